@@ -1,0 +1,95 @@
+// The scenes' script objects (there are no scene files): for each scene the code loads, which objects hold
+// which of the game's scripts, which start inactive, and which script fields point at them.
+// Nothing more: everything else a script uses is a blank placeholder.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public static class Scenes
+{
+	public class Entry
+	{
+		public string name;
+		public Type script;
+		public bool active;
+		public string[] fields;
+	}
+
+	static Entry Active(string name, Type script, params string[] fields)
+	{
+		return new Entry { name = name, script = script, active = true, fields = fields };
+	}
+
+	static Entry Inactive(string name, Type script, params string[] fields)
+	{
+		return new Entry { name = name, script = script, active = false, fields = fields };
+	}
+
+	// the persistent object, made once at the start and kept across scene loads (GameManager.Awake keeps it)
+	public static readonly Type[] GameManagerObject = {
+		typeof(GameManager), typeof(Server), typeof(MainEventManager), typeof(GameData),
+		typeof(SoundManager), typeof(ItemImagesScript), typeof(LevelImagesScript)
+	};
+
+	public const string FirstScene = "scn_tutorial";
+
+	public static readonly Dictionary<string, Entry[]> Table = new Dictionary<string, Entry[]> {
+		{ "scn_tutorial", new[] {
+			Active("RegisterUser", typeof(RegisterUser)),
+			Inactive("SuccesText", null, "RegisterUser.SuccesText"),
+			Inactive("FailureText", null, "RegisterUser.FailureText"),
+			Inactive("LinkDevicePanel", null, "RegisterUser.LinkDevicePanel"),
+			Inactive("RegisterCodePanel", null, "RegisterUser.RegisterCodePanel"),
+			Inactive("duplicatePanel", null, "RegisterUser.duplicatePanel"),
+		} },
+		{ "START_SCENE", new[] {
+			Active("Login", typeof(Login)),
+		} },
+		{ "scn_home", new[] {
+			Active("HomeScreen", typeof(HomeScreen)),
+			Active("MainMenu", null, "HomeScreen.mainMenu"),
+			Inactive("BankMenu", null, "HomeScreen.bankMenu"),
+			Inactive("AccuracyMenu", null, "HomeScreen.accuracyMenu"),
+			Inactive("CarsMenu", null, "HomeScreen.carsMenu"),
+			Inactive("MasksMenu", null, "HomeScreen.masksMenu"),
+			Inactive("HousesMenu", null, "HomeScreen.houseMenu"),
+			Inactive("LoansMenu", null, "HomeScreen.loansMenu"),
+			Inactive("MessagesMenu", null, "HomeScreen.messagesMenu"),
+			Inactive("SettingsMenu", null, "HomeScreen.settingsMenu"),
+			Inactive("GiftCardsMenu", null, "HomeScreen.giftCardsMenu"),
+			Inactive("BowMessage", null, "HomeScreen.bowMessage"),
+			Inactive("FinanceMessage", null, "HomeScreen.financeMessage"),
+		} },
+	};
+
+	// makes the scene's objects inactive, adds their scripts and points the fields at them, then activates them
+	public static void Build(string scene)
+	{
+		Entry[] entries;
+		if (!Table.TryGetValue(scene, out entries))
+			return;
+		Dictionary<Entry, GameObject> made = new Dictionary<Entry, GameObject>();
+		foreach (Entry e in entries) {
+			GameObject go = new GameObject(e.name);
+			go.SetActive(false);
+			if (e.script != null)
+				go.AddComponent(e.script);
+			made[e] = go;
+		}
+		foreach (Entry e in entries) {
+			foreach (string link in e.fields) {
+				string[] parts = link.Split('.');
+				Component holder = made.Values.SelectMany(go => go.GetComponentsInChildren<MonoBehaviour>(true)).First(c => c.GetType().Name == parts[0]);
+				System.Reflection.FieldInfo f = holder.GetType().GetField(parts[1]);
+				if (f.FieldType == typeof(GameObject))
+					f.SetValue(holder, made[e]);
+				else
+					f.SetValue(holder, made[e].GetComponentsInChildren<Component>(true).First(c => f.FieldType.IsInstanceOfType(c)));
+			}
+		}
+		foreach (Entry e in entries)
+			if (e.active)
+				made[e].SetActive(true);
+	}
+}

@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using SimpleJSON;
+
+// The persistent manager every scene reaches: it holds the server connection, the event manager,
+// the game's prices and the player's data, and lives across scene loads.
+public class GameManager : MonoBehaviour {
+
+	public static GameManager Instance;
+
+	public Server server;
+	public MainEventManager mainEventManager;
+	public GameData gameData;
+	public PlayerData playerData;
+
+	public bool initCheck;
+	public bool RemberMe;
+	public int connectionTryCount;
+
+	public int bowId;
+	public int numberOfTickets;
+
+	public int bluePieces;
+	public int yellowPieces;
+	public int pinkPieces;
+	public int blackPieces;
+
+	public bool hoodLocked;
+	public bool hoodUnlocked;
+	public int hoodLevelNew;
+	public int hoodLevelOld;
+
+	void Awake()
+	{
+		Instance = this;
+		DontDestroyOnLoad(gameObject);
+		server = GetComponent<Server>();
+		mainEventManager = GetComponent<MainEventManager>();
+		gameData = GetComponent<GameData>();
+		playerData = new PlayerData();
+	}
+
+	// digits with commas below 10K (the pay buttons' amounts are parsed back), then K and M
+	public string FormatKNumber(int number)
+	{
+		if (number >= 1000000) {
+			return (number / 1000000f).ToString("0.#", CultureInfo.InvariantCulture) + "M";
+		}
+		if (number >= 10000) {
+			return (number / 1000f).ToString("0.#", CultureInfo.InvariantCulture) + "K";
+		}
+		return number.ToString("#,0", CultureInfo.InvariantCulture);
+	}
+
+	// a financed item past its due time: ask for the messages, where the server tells what became of it
+	public void CheckFinanceExpired()
+	{
+		if (playerData.Inventory.Any(i => i.isFinanced && i.financeDueTime < DateTime.UtcNow)) {
+			server.CheckMessages();
+		}
+	}
+
+	// the loans still outstanding: those with items still pawned for them
+	public List<Loan> CheckLoans(List<Loan> loans, List<InventoryItem> items)
+	{
+		return loans.Where(l => items.Any(i => i.pawned && i.loanID == l.loanID)).ToList();
+	}
+
+	// coins bought in the store; the server's ADD_COIN_OK tells how many to add to the wallet
+	public void AddCoin(int amount)
+	{
+		JSONNode json = new JSONClass();
+		json["type"] = "ADD_COIN";
+		json["coin"].AsInt = amount;
+		server.SendMessage(json);
+	}
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+// The picture of each item subtype; money prizes share one.
+public class ItemImagesScript : MonoBehaviour {
+
+	public static ItemImagesScript _instance;
+
+	public Sprite[] carSprites;
+	public Sprite[] houseSprites;
+	public Sprite[] gunSprites;
+	public Sprite[] maskSprites;
+	public Sprite[] colorPieceSprites;
+	public Sprite moneySprite;
+
+	void Awake()
+	{
+		_instance = this;
+	}
+
+	public Sprite DetermineItems(int item)
+	{
+		switch ((ItemType)GameManager.Instance.playerData.GetItemFromSubtype(item)) {
+		case ItemType.Car:
+			return carSprites[item - (int)ItemSubType.Hoopty];
+		case ItemType.House:
+			return houseSprites[item - (int)ItemSubType.CrackHouse];
+		case ItemType.Gun:
+			return gunSprites[item - (int)ItemSubType.Revolver38];
+		case ItemType.Mask:
+			return maskSprites[item - (int)ItemSubType.Jason];
+		}
+		if (item >= (int)ItemSubType.Red && item <= (int)ItemSubType.Black) {
+			return colorPieceSprites[item - (int)ItemSubType.Red];
+		}
+		return moneySprite;
+	}
+}

@@ -1,0 +1,105 @@
+using System;
+
+// The data the server sends for inventory items, loans, messages, scratch-off tickets and Balls of Wealth prizes.
+// InventoryItem, Loan, ScratchoffsItem and Prize are filled field by field without new: exactly these fields.
+
+public struct InventoryItem {
+	public int itemID;
+	public ItemType type;
+	public ItemSubType subType;
+	public bool pawned;
+	public bool locked;
+	public int giftcardID;
+	public int loanID;
+	public bool isFinanced;
+	public int financeHourlyRate;
+	public int finance_pawnshopid;
+	public bool isSpend;
+	public DateTime financeTime;
+	public bool isEquipped;
+	public DateTime financeDueTime;
+	public DateTime buyTime;
+}
+
+public struct Loan {
+	public int loanID;
+	public DateTime loanTime;
+	public int interestRate;
+	public int loanAmount;
+	public int pawnShopId;
+}
+
+public struct ScratchoffsItem {
+	public int ticketid;
+	public int hood;
+	public int shopid;
+	public int price;
+	public int commonPrize;
+	public int grandPrize;
+	public int itemId;
+	public float chance;
+}
+
+public struct Prize {
+	public int color;
+	public string description;
+	public int numberOfBalls;
+}
+
+public class Message {
+	public int messageID;
+	public string message;
+	public int bowid;
+	public int numBOWTickets;
+	public GlobalMessageType messageType;
+	public DateTime messageTime;
+	public bool isRead;
+	public int loanid;
+	public int itemid;
+	public int level;
+}
+
+// the server's item_type numbers
+public enum ItemType {
+	Money,
+	Car,
+	House,
+	Gun,
+	Mask
+}
+
+// the server's item_subtype numbers: cars, houses, guns, masks, then colour pieces
+public enum ItemSubType {
+	Hoopty = 1,
+	RegularSedan,
+	RedFerrari,
+	HyperCar,
+	LuxurySedan,
+	CrackHouse,
+	RegularHouse,
+	LargeHouse,
+	Mansion,
+	Estate,
+	Revolver38,
+	NineMM,
+	SawedOff,
+	Tech9,
+	Jason,
+	Batman,
+	Minecraft,
+	Red,
+	Blue,
+	Yellow,
+	Pink,
+	Black
+}
+
+// the server's msg_type numbers
+public enum GlobalMessageType {
+	BowMsg,
+	LoansMsg,
+	ClassUpMsg,
+	ClassDownMsg,
+	FinanceMsg,
+	ItemTaken
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+// The player's data as the server last sent it (GameManager.playerData); the inventory is also kept split by kind.
+public class PlayerData {
+
+	public int PlayerID;
+	public string Username = "";
+	public string Country = "";
+	public string FacebokID = "";
+	public string Email = "";
+	public int WalletAmount;
+	public int BankAmount;
+	public float Accuracy;
+	public int Level;
+	public string LocationName = "";
+	public int LocationID;
+	public int MaskID;
+	public int Fuel;
+	public bool IsInside;
+	public int XP;
+	public int HotCash;
+	public bool Pawn1IsOpen, Pawn2IsOpen, Pawn3IsOpen, Pawn4IsOpen, Pawn5IsOpen;
+	public int Pawn1TrustMeter, Pawn2TrustMeter, Pawn3TrustMeter, Pawn4TrustMeter, Pawn5TrustMeter;
+	public DateTime Pawn1OpenTime, Pawn2OpenTime, Pawn3OpenTime, Pawn4OpenTime, Pawn5OpenTime;
+	public DateTime AccuracyTime;
+	public int AccuracyTrainingMinutes;
+	public DateTime HotcashTime;
+	public int LoanCount;
+	public int Pawn1LaunderCount, Pawn2LaunderCount, Pawn3LaunderCount, Pawn4LaunderCount, Pawn5LaunderCount;
+	public int AtmLevel;
+	public DateTime AtmLevelTime;
+	public DateTime Pawn1LaunderTime, Pawn2LaunderTime, Pawn3LaunderTime, Pawn4LaunderTime, Pawn5LaunderTime;
+	public int Pawn1BribeVideo, Pawn2BribeVideo, Pawn3BribeVideo, Pawn4BribeVideo, Pawn5BribeVideo;
+	public bool ColorPieceAdded;
+	public DateTime ServerTime;
+
+	public int MapStartId;
+	public int MapEndId;
+	public Vector3 MapPos;
+	public DateTime MapStartTime;
+	public DateTime MapEndTime;
+
+	public List<InventoryItem> Inventory = new List<InventoryItem>();
+	public List<InventoryItem> Cars = new List<InventoryItem>();
+	public List<InventoryItem> Houses = new List<InventoryItem>();
+	public List<InventoryItem> Guns = new List<InventoryItem>();
+	public List<InventoryItem> Masks = new List<InventoryItem>();
+	public List<InventoryItem> ColorPieces = new List<InventoryItem>();
+	public List<Loan> Loans = new List<Loan>();
+	public List<Message> Messages = new List<Message>();
+	public List<ScratchoffsItem> ScratchOffsList = new List<ScratchoffsItem>();
+
+	public void _ClearInventory()
+	{
+		Inventory.Clear();
+		Cars.Clear();
+		Houses.Clear();
+		Guns.Clear();
+		Masks.Clear();
+		ColorPieces.Clear();
+	}
+
+	public void _AddInventoryItem(InventoryItem item)
+	{
+		Inventory.Add(item);
+		if (item.type == ItemType.Car) {
+			Cars.Add(item);
+		} else if (item.type == ItemType.House) {
+			Houses.Add(item);
+		} else if (item.type == ItemType.Gun) {
+			Guns.Add(item);
+		} else if (item.type == ItemType.Mask) {
+			Masks.Add(item);
+		} else if (item.subType >= ItemSubType.Red && item.subType <= ItemSubType.Black) {
+			ColorPieces.Add(item);
+		}
+	}
+
+	public void _ClearLoans()
+	{
+		Loans.Clear();
+	}
+
+	public void _AddLoan(Loan loan)
+	{
+		Loans.Add(loan);
+	}
+
+	public void _ClearMessages()
+	{
+		Messages.Clear();
+	}
+
+	public void _AddMessage(Message message)
+	{
+		Messages.Add(message);
+	}
+
+	public void _ClearScratchOffsList()
+	{
+		ScratchOffsList.Clear();
+	}
+
+	public void _AddScratchOffListItem(ScratchoffsItem item)
+	{
+		ScratchOffsList.Add(item);
+	}
+
+	// the kind (ItemType) of an item subtype; every other number is an amount of money
+	public int GetItemFromSubtype(int subtype)
+	{
+		if (subtype >= (int)ItemSubType.Hoopty && subtype <= (int)ItemSubType.LuxurySedan) {
+			return (int)ItemType.Car;
+		}
+		if (subtype >= (int)ItemSubType.CrackHouse && subtype <= (int)ItemSubType.Estate) {
+			return (int)ItemType.House;
+		}
+		if (subtype >= (int)ItemSubType.Revolver38 && subtype <= (int)ItemSubType.Tech9) {
+			return (int)ItemType.Gun;
+		}
+		if (subtype >= (int)ItemSubType.Jason && subtype <= (int)ItemSubType.Minecraft) {
+			return (int)ItemType.Mask;
+		}
+		return (int)ItemType.Money;
+	}
+}

@@ -1,0 +1,248 @@
+// Stand-in for the Unity engine: the console log, time, scenes, the screen, PlayerPrefs, and the plain value and asset types.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static void Log(object message)
+		{
+			Console.WriteLine(message == null ? "Null" : message.ToString());
+		}
+
+		public static void LogError(object message)
+		{
+			Log(message);
+		}
+	}
+
+	public static class Time
+	{
+		public static float deltaTime { get; internal set; }
+		public static float time { get; internal set; }
+		public static float timeScale { get; set; } = 1f;
+	}
+
+	public class AsyncOperation
+	{
+	}
+
+	public static class Application
+	{
+		public static string loadedLevelName { get; internal set; } = "";
+
+		public static void LoadLevel(string name)
+		{
+			Engine.LoadScene(name);
+		}
+
+		public static AsyncOperation LoadLevelAsync(string levelName)
+		{
+			Engine.LoadScene(levelName);
+			return new AsyncOperation();
+		}
+	}
+
+	public enum ScreenOrientation
+	{
+		Portrait
+	}
+
+	public static class Screen
+	{
+		public static ScreenOrientation orientation { get; set; }
+	}
+
+	// kept in a file of key=value lines: PlayerPrefs.txt in the working folder, or where PLAYERPREFS points
+	public static class PlayerPrefs
+	{
+		static string Path
+		{
+			get { return Environment.GetEnvironmentVariable("PLAYERPREFS") ?? "PlayerPrefs.txt"; }
+		}
+
+		static Dictionary<string, string> Load()
+		{
+			Dictionary<string, string> prefs = new Dictionary<string, string>();
+			if (File.Exists(Path))
+				foreach (string line in File.ReadAllLines(Path))
+					if (line.Contains('='))
+						prefs[line.Substring(0, line.IndexOf('='))] = line.Substring(line.IndexOf('=') + 1);
+			return prefs;
+		}
+
+		static void Save(Dictionary<string, string> prefs)
+		{
+			File.WriteAllLines(Path, prefs.Select(p => p.Key + "=" + p.Value));
+		}
+
+		public static void SetString(string key, string value)
+		{
+			Dictionary<string, string> prefs = Load();
+			prefs[key] = value ?? "";
+			Save(prefs);
+		}
+
+		public static void SetInt(string key, int value)
+		{
+			SetString(key, value.ToString());
+		}
+
+		public static string GetString(string key)
+		{
+			string value;
+			return Load().TryGetValue(key, out value) ? value : "";
+		}
+
+		public static bool HasKey(string key)
+		{
+			return Load().ContainsKey(key);
+		}
+
+		public static void DeleteAll()
+		{
+			Save(new Dictionary<string, string>());
+		}
+	}
+
+	public class YieldInstruction
+	{
+	}
+
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+
+		public WaitForSeconds(float seconds)
+		{
+			this.seconds = seconds;
+		}
+	}
+
+	public sealed class WaitForEndOfFrame : YieldInstruction
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public class HeaderAttribute : Attribute
+	{
+		public HeaderAttribute(string header)
+		{
+		}
+	}
+
+	public struct Vector2
+	{
+		public float x;
+		public float y;
+
+		public Vector2(float x, float y)
+		{
+			this.x = x;
+			this.y = y;
+		}
+
+		public static implicit operator Vector3(Vector2 v)
+		{
+			return new Vector3(v.x, v.y, 0f);
+		}
+	}
+
+	public struct Vector3
+	{
+		public float x;
+		public float y;
+		public float z;
+
+		public Vector3(float x, float y, float z)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+		}
+
+		public override string ToString()
+		{
+			return "(" + x + ", " + y + ", " + z + ")";
+		}
+	}
+
+	public struct Color
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public static Color Lerp(Color a, Color b, float t)
+		{
+			t = Math.Clamp(t, 0f, 1f);
+			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+		}
+
+		public static implicit operator Color(Color32 c)
+		{
+			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+		}
+	}
+
+	public struct Color32
+	{
+		public byte r;
+		public byte g;
+		public byte b;
+		public byte a;
+
+		public Color32(byte r, byte g, byte b, byte a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+	}
+
+	public class Sprite : Object
+	{
+	}
+
+	public class AudioClip : Object
+	{
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public float volume { get; set; } = 1f;
+	}
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public static class SceneManager
+	{
+		// raised once a scene has loaded, for the player to create that scene's objects
+		public static event Action<string> sceneLoaded;
+
+		public static void LoadScene(string sceneName)
+		{
+			Engine.LoadScene(sceneName);
+		}
+
+		internal static void Loaded(string name)
+		{
+			if (sceneLoaded != null)
+				sceneLoaded(name);
+		}
+	}
+}

@@ -1,0 +1,89 @@
+// Starts the game server stand-in on a free loopback port and the game through the Player's own setup and
+// scene table, gives commands as the Player does, and runs frames until what is awaited is seen.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Harness : IDisposable
+{
+	public readonly GameServer server;
+	readonly string prefs = Path.GetTempFileName();
+
+	public Harness()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		server = new GameServer(port);
+		server.Start();
+		Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
+		Player.Start("ws://127.0.0.1:" + port);
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		File.Delete(prefs);
+		SmartIAPListener.errorCode = 1;
+	}
+
+	public static string Scene
+	{
+		get { return Application.loadedLevelName; }
+	}
+
+	public static PlayerData Data
+	{
+		get { return GameManager.Instance.playerData; }
+	}
+
+	public void Do(string command)
+	{
+		Assert.True(Player.Execute(command));
+	}
+
+	public void Until(Func<bool> seen, float seconds = 10f)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (!seen() && DateTime.UtcNow < end) {
+			Player.Frame();
+			Thread.Sleep(5);
+		}
+		Assert.True(seen(), "not seen in " + seconds + " s");
+	}
+
+	// frames for a while, for replies that must not change anything
+	public void Frames(float seconds)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (DateTime.UtcNow < end) {
+			Player.Frame();
+			Thread.Sleep(5);
+		}
+	}
+
+	public static GameObject Object(string name)
+	{
+		return Player.Object(name);
+	}
+
+	public static string Text(string name)
+	{
+		return Object(name).GetComponent<UnityEngine.UI.Text>().text;
+	}
+
+	// a new player picks a name and arrives on the home screen with its data in
+	public void Register(string name)
+	{
+		Do("type RegisterUser.field " + name);
+		Do("click RegisterUser.OnBtnDoneClick");
+		Until(() => Scene == "scn_home" && Data.Username == name && Data.Level > 0);
+	}
+}
