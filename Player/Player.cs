@@ -147,9 +147,16 @@ public static class Player
 		return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 	}
 
+	// presses the Button on that object; a Toggle there flips
 	static void Press(string name)
 	{
-		Button button = Object(name).GetComponent<Button>();
+		GameObject go = Object(name);
+		Toggle toggle = Held<Toggle>(go);
+		if (toggle != null) {
+			toggle.isOn = !toggle.isOn;
+			return;
+		}
+		Button button = go.GetComponent<Button>();
 		if (!button.interactable) {
 			Console.WriteLine(name + " is not interactable");
 			return;
@@ -161,20 +168,32 @@ public static class Player
 		}
 	}
 
-	// the object and its children, one a line: name, active or not, and its text, input or sprite
+	// the component the object itself holds, without adding one as GetComponent does
+	static T Held<T>(GameObject go) where T : Component
+	{
+		return go.GetComponentsInChildren<T>(true).FirstOrDefault(c => c.gameObject == go);
+	}
+
+	// the object and its children, one a line: name, active or not, and its text, input or sprite (a toggle's state, a sound's volume)
 	public static string Show(GameObject go, string indent)
 	{
 		StringBuilder sb = new StringBuilder(indent + go.name + (go.activeSelf ? " active" : " inactive"));
-		Text text = go.GetComponentsInChildren<Text>(true).FirstOrDefault(t => t.gameObject == go);
-		InputField input = go.GetComponentsInChildren<InputField>(true).FirstOrDefault(t => t.gameObject == go);
-		Image image = go.GetComponentsInChildren<Image>(true).FirstOrDefault(t => t.gameObject == go);
-		Button button = go.GetComponentsInChildren<Button>(true).FirstOrDefault(t => t.gameObject == go);
+		Text text = Held<Text>(go);
+		InputField input = Held<InputField>(go);
+		Image image = Held<Image>(go);
+		Button button = Held<Button>(go);
 		if (text != null)
 			sb.Append(" text \"" + text.text + "\"");
 		if (input != null)
 			sb.Append(" input \"" + input.text + "\"");
 		if (image != null && image.sprite != null)
 			sb.Append(" sprite " + image.sprite.name);
+		Toggle toggle = Held<Toggle>(go);
+		AudioSource audio = Held<AudioSource>(go);
+		if (toggle != null)
+			sb.Append(toggle.isOn ? " on" : " off");
+		if (audio != null)
+			sb.Append(" volume " + audio.volume);
 		if (button != null && !button.interactable)
 			sb.Append(" not interactable");
 		sb.AppendLine();

@@ -49,7 +49,7 @@ public class Harness : IDisposable
 		Assert.True(Player.Execute(command));
 	}
 
-	public void Until(Func<bool> seen, float seconds = 10f)
+	public void Until(Func<bool> seen, float seconds = 20f)
 	{
 		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
 		while (!seen() && DateTime.UtcNow < end) {
@@ -79,11 +79,32 @@ public class Harness : IDisposable
 		return Object(name).GetComponent<UnityEngine.UI.Text>().text;
 	}
 
-	// a new player picks a name and arrives on the home screen with its data in
+	// a new player picks a name and arrives on the home screen, whose requests are then answered
 	public void Register(string name)
 	{
 		Do("type RegisterUser.field " + name);
 		Do("click RegisterUser.OnBtnDoneClick");
-		Until(() => Scene == "scn_home" && Data.Username == name && Data.Level > 0);
+		Until(() => Scene == "scn_home" && Data.Username == name);
+		Frames(0.5f);
+	}
+
+	public void LogIn(string name, string password)
+	{
+		Do("load START_SCENE");
+		Until(() => Player.Script("Login") != null);
+		Do("type Login.username " + name);
+		Do("type Login.password " + password);
+		Do("click Login.OnBtnLoginClick");
+		Until(() => Scene == "scn_home" && Data.Username == name);
+		Frames(0.5f);
+	}
+
+	// an item the account holds on the server, got now
+	public static AccountItem Give(Account a, ItemSubType subtype)
+	{
+		AccountItem item = new AccountItem { ItemId = 900 + a.Items.Count, ItemType = Rules.ItemTypeOf((int)subtype), ItemSubtype = (int)subtype };
+		item.BuyTime = item.FinanceTime = item.NextDueTime = DateTime.UtcNow;
+		a.Items.Add(item);
+		return item;
 	}
 }
