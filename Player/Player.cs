@@ -90,7 +90,7 @@ public static class Player
 	// a script the scene holds (also inactive ones), by its class name
 	public static MonoBehaviour Script(string name)
 	{
-		List<MonoBehaviour> all = Engine.Behaviours(true).Where(s => s.GetType().Name == name).ToList();
+		List<MonoBehaviour> all = Engine.Behaviours().Where(s => s.GetType().Name == name).ToList();
 		return all.FirstOrDefault(s => s.isActiveAndEnabled) ?? all.FirstOrDefault();
 	}
 

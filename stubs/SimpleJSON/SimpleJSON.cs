@@ -1,6 +1,5 @@
 // Stand-in for SimpleJSON (the classic API with JSONClass), written from the game's calls: nodes that
 // read and write JSON text; a missing key reads as an empty node that adds itself to its parent when set.
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -20,7 +19,6 @@ namespace SimpleJSON
 		public virtual JSONNode this[int index]
 		{
 			get { return new JSONLazyCreator(null, null); }
-			set { }
 		}
 
 		public virtual string Value
@@ -70,11 +68,6 @@ namespace SimpleJSON
 				return bool.TryParse(Value, out v) ? v : !string.IsNullOrEmpty(Value);
 			}
 			set { Set(new JSONData(value ? "true" : "false", false)); }
-		}
-
-		public JSONArray AsArray
-		{
-			get { return this as JSONArray; }
 		}
 
 		// a value set through AsInt, AsBool...: stored in place, or by the empty node into its parent
@@ -199,14 +192,13 @@ namespace SimpleJSON
 		}
 	}
 
-	public class JSONArray : JSONNode, IEnumerable
+	public class JSONArray : JSONNode
 	{
 		readonly List<JSONNode> items = new List<JSONNode>();
 
 		public override JSONNode this[int index]
 		{
 			get { return index >= 0 && index < items.Count ? items[index] : new JSONLazyCreator(null, null); }
-			set { items[index] = value; }
 		}
 
 		public override int Count
@@ -217,11 +209,6 @@ namespace SimpleJSON
 		public override void Add(JSONNode item)
 		{
 			items.Add(item);
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return items.GetEnumerator();
 		}
 
 		public override string ToString()

@@ -51,7 +51,7 @@ namespace UnityEngine
 			frame++;
 			Time.deltaTime = deltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			List<MonoBehaviour> scripts = Behaviours(true);
+			List<MonoBehaviour> scripts = Behaviours();
 			foreach (MonoBehaviour mb in scripts) {
 				if (mb.awoken && !mb.started && !mb.destroyed && mb.isActiveAndEnabled) {
 					mb.started = true;
@@ -97,19 +97,16 @@ namespace UnityEngine
 			pendingScene = name;
 		}
 
-		// every script under the roots; with all, also those of inactive objects
-		public static List<MonoBehaviour> Behaviours(bool all)
-		{
-			List<MonoBehaviour> found = new List<MonoBehaviour>();
-			foreach (GameObject root in roots.ToList())
-				found.AddRange(root.GetComponentsInChildren<MonoBehaviour>(all));
-			return found;
-		}
-
 		// every object of the scene and the kept ones, also inactive
 		public static IEnumerable<GameObject> All()
 		{
 			return roots.ToList().SelectMany(root => root.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject);
+		}
+
+		// the scripts of all these objects
+		public static List<MonoBehaviour> Behaviours()
+		{
+			return All().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
 		}
 
 		static IEnumerable<GameObject> Active(GameObject go)
@@ -137,11 +134,6 @@ namespace UnityEngine
 		internal static GameObject Find(Func<GameObject, bool> match)
 		{
 			return Searchable().FirstOrDefault(match);
-		}
-
-		internal static IEnumerable<GameObject> FindAll(Func<GameObject, bool> match)
-		{
-			return Searchable().Where(match);
 		}
 
 		// a blank object kept under that key, for a lookup that found nothing real
@@ -400,7 +392,7 @@ namespace UnityEngine
 				return null;
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) {
 				if (type.Assembly != typeof(Object).Assembly) {
-					MonoBehaviour existing = Behaviours(true).FirstOrDefault(b => type.IsInstanceOfType(b));
+					MonoBehaviour existing = Behaviours().FirstOrDefault(b => type.IsInstanceOfType(b));
 					if (existing != null)
 						return existing;
 				}
@@ -435,7 +427,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (!gameObject.activeInHierarchy) {
-				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				Debug.Log("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
 			return Engine.StartCoroutine(this, routine, null);

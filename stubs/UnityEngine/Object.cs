@@ -81,7 +81,6 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
-		public GameObject gameObject { get { return this; } }
 
 		public GameObject() : this("New Game Object")
 		{
@@ -161,12 +160,7 @@ namespace UnityEngine
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
-			return Engine.Find(go => go.tag == tag) ?? Engine.Placeholder("tag:" + tag, tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine.FindAll(go => go.tag == tag).ToArray();
+			return Engine.Find(go => go.tag == tag) ?? Engine.Placeholder("tag:" + tag, tag, tag);
 		}
 	}
 
@@ -221,7 +215,6 @@ namespace UnityEngine
 		internal Transform up { get { return _parent; } }
 		internal List<Transform> children = new List<Transform>();
 
-		public Vector3 position { get; set; }
 		public Vector3 localPosition { get; set; }
 		public Vector3 localScale { get; set; } = new Vector3(1f, 1f, 1f);
 
@@ -237,7 +230,7 @@ namespace UnityEngine
 			set { SetParent(value); }
 		}
 
-		public Transform root
+		internal Transform root
 		{
 			get { return _parent == null ? this : _parent.root; }
 		}
@@ -282,12 +275,6 @@ namespace UnityEngine
 				Engine.Activation(go, !was);
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform child in children.ToList())
-				child.SetParent(null);
-		}
-
 		public void SetAsLastSibling()
 		{
 			if (_parent != null) {
@@ -298,7 +285,6 @@ namespace UnityEngine
 
 		internal virtual void CopyPose(Transform t)
 		{
-			position = t.position;
 			localPosition = t.localPosition;
 			localScale = t.localScale;
 		}

@@ -12,11 +12,6 @@ namespace UnityEngine
 		{
 			Console.WriteLine(message == null ? "Null" : message.ToString());
 		}
-
-		public static void LogError(object message)
-		{
-			Log(message);
-		}
 	}
 
 	public static class Time
