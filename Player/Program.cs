@@ -20,9 +20,14 @@ public static class Program
 		Player.Start(args.Length > 0 ? args[0] : "ws://127.0.0.1:7000");
 		while (!lines.IsCompleted) {
 			string command;
-			while (lines.TryTake(out command))
-				if (!Player.Execute(command))
-					Environment.Exit(0);
+			while (lines.TryTake(out command)) {
+				try {
+					if (!Player.Execute(command))
+						Environment.Exit(0);
+				} catch (Exception e) {
+					Console.WriteLine("cannot " + command + ": " + e.Message);
+				}
+			}
 			Player.Frame();
 			Thread.Sleep(16);
 		}
