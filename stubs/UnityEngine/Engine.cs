@@ -163,7 +163,7 @@ namespace UnityEngine
 				} else if (mb.awoken) {
 					if (mb.enabled)
 						Call(mb, "OnDisable");
-					StopCoroutines(mb, null);
+					StopCoroutines(mb);
 				}
 			}
 		}
@@ -191,7 +191,7 @@ namespace UnityEngine
 		// calls a script's message method (Awake, Start, Update... or an Invoke target), if it has one
 		internal static void Call(MonoBehaviour mb, string method)
 		{
-			MethodInfo m = Message(mb.GetType(), method, typeof(void));
+			MethodInfo m = Message(mb.GetType(), method);
 			if (m == null)
 				return;
 			try {
@@ -201,14 +201,14 @@ namespace UnityEngine
 			}
 		}
 
-		internal static MethodInfo Message(Type type, string method, Type returns)
+		static MethodInfo Message(Type type, string method)
 		{
 			string key = type.FullName + "." + method;
 			MethodInfo m;
 			if (!messages.TryGetValue(key, out m)) {
 				for (Type t = type; m == null && t != typeof(MonoBehaviour); t = t.BaseType)
 					m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-				if (m != null && m.ReturnType != returns)
+				if (m != null && m.ReturnType != typeof(void))
 					m = null;
 				messages[key] = m;
 			}
@@ -222,9 +222,9 @@ namespace UnityEngine
 			Console.WriteLine("Exception: " + where + ": " + e.GetType().Name + ": " + e.Message + at);
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { owner = owner, routine = routine, method = method };
+			Coroutine co = new Coroutine { owner = owner, routine = routine };
 			coroutines.Add(co);
 			Step(co);
 			return co;
@@ -256,10 +256,10 @@ namespace UnityEngine
 				co.endOfFrame = true;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string method)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in coroutines)
-				if (co.owner == owner && (method == null || co.method == method))
+				if (co.owner == owner)
 					co.done = true;
 		}
 
@@ -285,7 +285,7 @@ namespace UnityEngine
 					if (mb.isActiveAndEnabled)
 						Call(mb, "OnDisable");
 					Call(mb, "OnDestroy");
-					StopCoroutines(mb, null);
+					StopCoroutines(mb);
 				}
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
@@ -412,7 +412,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string method;
 		internal bool done;
 		internal bool endOfFrame;
 		internal int frame;
@@ -430,12 +429,12 @@ namespace UnityEngine
 				Debug.Log("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
-			return Engine.StartCoroutine(this, routine, null);
+			return Engine.StartCoroutine(this, routine);
 		}
 
 		public void StopAllCoroutines()
 		{
-			Engine.StopCoroutines(this, null);
+			Engine.StopCoroutines(this);
 		}
 
 		public void Invoke(string methodName, float time)

@@ -242,7 +242,6 @@ public class HomeTests
 			game.Until(() => quinn.Items.Count == 1);
 			int colour = quinn.Items[0].ItemSubtype;
 			GameManager gm = GameManager.Instance;
-			int[] counts = { gm.bluePieces, gm.yellowPieces, gm.pinkPieces, gm.blackPieces };
 			game.Until(() => colour == (int)ItemSubType.Red || new[] { gm.bluePieces, gm.yellowPieces, gm.pinkPieces, gm.blackPieces }[colour - (int)ItemSubType.Blue] == 1);
 
 			bool shown = Home.LinkDevicePanel.activeSelf;
