@@ -18,6 +18,7 @@ namespace UnityEngine
 		static Dictionary<string, GameObject> placeholders = new Dictionary<string, GameObject>();
 		static List<Coroutine> coroutines = new List<Coroutine>();
 		static List<Invocation> invokes = new List<Invocation>();
+		static List<KeyValuePair<int, Action>> callbacks = new List<KeyValuePair<int, Action>>();
 		static List<Object> destroyQueue = new List<Object>();
 		static Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
 		static string pendingScene;
@@ -38,6 +39,7 @@ namespace UnityEngine
 			placeholders.Clear();
 			coroutines.Clear();
 			invokes.Clear();
+			callbacks.Clear();
 			destroyQueue.Clear();
 			pendingScene = null;
 			Time.time = 0f;
@@ -71,6 +73,14 @@ namespace UnityEngine
 						Call(inv.target, inv.method);
 				}
 			}
+			foreach (KeyValuePair<int, Action> callback in callbacks.Where(c => c.Key < frame).ToList()) {
+				callbacks.Remove(callback);
+				try {
+					callback.Value();
+				} catch (Exception e) {
+					Report("callback", e);
+				}
+			}
 			foreach (Coroutine co in coroutines.ToList())
 				if (!co.done && co.endOfFrame)
 					Step(co);
@@ -90,6 +100,12 @@ namespace UnityEngine
 				Application.loadedLevelName = scene;
 				SceneManager.Loaded(scene);
 			}
+		}
+
+		// what a service (the ads) reports back, on the next frame
+		internal static void NextFrame(Action callback)
+		{
+			callbacks.Add(new KeyValuePair<int, Action>(frame, callback));
 		}
 
 		internal static void LoadScene(string name)

@@ -216,9 +216,39 @@ namespace UnityEngine
 	{
 	}
 
+	// no sound here: a source keeps the clip it was last given to play, and whether it plays
 	public class AudioSource : Behaviour
 	{
 		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public AudioClip clip { get; set; }
+		public bool isPlaying { get; private set; }
+
+		public void Play()
+		{
+			isPlaying = true;
+		}
+
+		public void Stop()
+		{
+			isPlaying = false;
+		}
+	}
+
+	public static class Random
+	{
+		static System.Random random = new System.Random();
+
+		// the max is excluded
+		public static int Range(int min, int max)
+		{
+			return random.Next(min, max);
+		}
+
+		public static float Range(float min, float max)
+		{
+			return min + (float)random.NextDouble() * (max - min);
+		}
 	}
 }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using SimpleJSON;
 
 // The persistent manager every scene reaches: it holds the server connection, the event manager,
@@ -33,6 +34,14 @@ public class GameManager : MonoBehaviour {
 	public int hoodLevelNew;
 	public int hoodLevelOld;
 
+	// a "Go pay" button sets these before loading the map, which then drives to that shop by itself
+	public bool goPay;
+	public int AutoDriveLocation;
+	public bool buyGas;
+
+	// the client's clock less the server's: UtcNow - timeDiffNow is the server's now
+	public TimeSpan timeDiffNow;
+
 	void Awake()
 	{
 		Instance = this;
@@ -41,6 +50,16 @@ public class GameManager : MonoBehaviour {
 		mainEventManager = GetComponent<MainEventManager>();
 		gameData = GetComponent<GameData>();
 		playerData = new PlayerData();
+	}
+
+	void Start()
+	{
+		mainEventManager.GetTimeOk += OnGetTimeOk;
+	}
+
+	void OnGetTimeOk(object sender, EventArgs e)
+	{
+		timeDiffNow = DateTime.UtcNow - playerData.ServerTime;
 	}
 
 	// digits with commas below 10K (the pay buttons' amounts are parsed back), then K and M
@@ -53,6 +72,24 @@ public class GameManager : MonoBehaviour {
 			return (number / 1000f).ToString("0.#", CultureInfo.InvariantCulture) + "K";
 		}
 		return number.ToString("#,0", CultureInfo.InvariantCulture);
+	}
+
+	// thousands separated by commas: 5000 is "5,000"
+	public string FormatToComma(int number)
+	{
+		return number.ToString("#,0", CultureInfo.InvariantCulture);
+	}
+
+	// the wallet shown in the scene loaded: the shops' "WalletAmount", or the home screen's "Wallet"
+	public void UpdateWalletDisplay()
+	{
+		GameObject wallet = GameObject.Find("WalletAmount");
+		if (wallet == null) {
+			wallet = GameObject.Find("Wallet");
+		}
+		if (wallet != null) {
+			wallet.GetComponent<Text>().text = FormatKNumber(playerData.WalletAmount);
+		}
 	}
 
 	// a financed item past its due time: ask for the messages, where the server tells what became of it
