@@ -2,7 +2,7 @@
 using System;
 using System.Collections.Generic;
 
-public class Account
+public partial class Account
 {
 	public int PlayerId;
 	public string Username = "";

@@ -13,7 +13,7 @@ using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 
-public class GameServer
+public partial class GameServer
 {
 	public readonly int Port;
 	private string stateFile;

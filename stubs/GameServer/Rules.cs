@@ -11,7 +11,7 @@ public class BowPrize
 	public int Credit;			// money put in the wallet (0 for an item)
 }
 
-public static class Rules
+public static partial class Rules
 {
 	// Message types (GlobalMessageType in the client).
 	public const int BowMsg = 0, LoansMsg = 1, ClassUpMsg = 2, ClassDownMsg = 3, FinanceMsg = 4, ItemTaken = 5;
