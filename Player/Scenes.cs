@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Scenes
 {
@@ -61,7 +62,39 @@ public static class Scenes
 			Inactive("BowMessage", null, "HomeScreen.bowMessage"),
 			Inactive("FinanceMessage", null, "HomeScreen.financeMessage"),
 		} },
+		{ "scn_gas_station", new[] {
+			Active("SceneManager", typeof(GasStation)),
+			Active("GasStationCanvas", typeof(GasStationCanvas)),
+			Active("WalletAmount", typeof(Text)),
+			Inactive("RobberyEndPanel", null, "GasStation.robberyEndPanel"),
+			Active("RobberyEndPanel/EndText", typeof(Text), "GasStation.robberyEndPanelText"),
+			Inactive("BuyGasPanel", typeof(BuyGasGasStation)),
+			// the ATM's "watch a video or pay the fee" prefab: its buttons are children 1 and 2
+			Active("AtmVideoPrefab", null, "GasStation.AtmVideoPrefab"),
+			Active("AtmVideoPrefab/VideoText", null),
+			Active("AtmVideoPrefab/WatchButton", null),
+			Active("AtmVideoPrefab/PayButton", null),
+			Active("ScratchOffs", typeof(ScratchOffTickets)),
+			Inactive("TicketPanel", null, "ScratchOffTickets.ticketHorizontalPanel", "GasStation.ticketHorizontalPanel"),
+			Inactive("BuyTicketPanel", null, "ScratchOffTickets.BuyTicketPanel"),
+			Inactive("WonItemPanel", null, "ScratchOffTickets.WonItemPanel"),
+			// the ticket being played; its cells' covers tell ScratchOffTickets, above them, when scratched
+			Inactive("ScratchOffs/TicketScratchPanel", null, "ScratchOffTickets.ticketHorizontalPanelBuy", "ScratchOffTickets.TicketBuyPanel", "GasStation.TicketHorizontalBuy"),
+			Active("ScratchOffs/TicketScratchPanel/ScratchPlane", null),
+			Active("ScratchOffs/TicketScratchPanel/ScratchPlane/WinningPlane", null),
+			Active("ScratchOffs/TicketScratchPanel/ScratchPlane/YourPlane", null),
+			Active("ScratchOffs/TicketScratchPanel/NumberPanel", null),
+			Active("ScratchOffs/TicketScratchPanel/NumberPanel/WinningNumbers", null),
+			Active("ScratchOffs/TicketScratchPanel/NumberPanel/YourNumbers", null),
+		}.Concat(Cells("ScratchOffs/TicketScratchPanel/ScratchPlane/WinningPlane/W", 5, typeof(RemoveTexture)))
+		.Concat(Cells("ScratchOffs/TicketScratchPanel/ScratchPlane/YourPlane/Y", 16, typeof(RemoveTexture))).ToArray() },
 	};
+
+	// cells named prefix1, prefix2..., each holding that script
+	static IEnumerable<Entry> Cells(string prefix, int count, Type script)
+	{
+		return Enumerable.Range(1, count).Select(i => Active(prefix + i, script));
+	}
 
 	// makes the scene's objects inactive, adds their scripts and points the fields at them, then activates them
 	public static void Build(string scene)
@@ -71,8 +104,12 @@ public static class Scenes
 			return;
 		Dictionary<Entry, GameObject> made = new Dictionary<Entry, GameObject>();
 		foreach (Entry e in entries) {
-			GameObject go = new GameObject(e.name);
+			// "Parent/Child" is a child of the object made for the entry "Parent"
+			int slash = e.name.LastIndexOf('/');
+			GameObject go = new GameObject(e.name.Substring(slash + 1));
 			go.SetActive(false);
+			if (slash >= 0)
+				go.transform.SetParent(made[entries.First(p => p.name == e.name.Substring(0, slash))].transform);
 			if (e.script != null)
 				go.AddComponent(e.script);
 			made[e] = go;

@@ -102,6 +102,7 @@ public partial class GameServer
 			ws = (await context.AcceptWebSocketAsync (null)).WebSocket;
 			lock (stateLock)
 				sockets.Add (ws);
+			Online (conn, ws);
 			byte[] buffer = new byte[4096];
 			MemoryStream frame = new MemoryStream ();
 			while (true) {
@@ -116,12 +117,13 @@ public partial class GameServer
 				JsonObject reply = Handle (conn, Encoding.UTF8.GetString (frame.ToArray ()));
 				frame.SetLength (0);
 				if (reply != null)
-					await ws.SendAsync (new ArraySegment<byte> (Encoding.UTF8.GetBytes (reply.ToJsonString ())), WebSocketMessageType.Text, true, CancellationToken.None);
+					Send (conn, reply);
 			}
 		} catch (Exception) {
 			// the client went away
 		}
 		if (ws != null) {
+			Online (conn, null);
 			lock (stateLock)
 				sockets.Remove (ws);
 			ws.Dispose ();
@@ -303,6 +305,14 @@ public partial class GameServer
 				Rules.RunDraw (state, now, random);
 				Save ();
 				return null;
+			case "GET_SCRATCHOFFS": return ScratchOffs ();
+			case "GET_SHOP_TICKET_LIST": return ShopTickets (a, Int (req, "shopid", 0), now);
+			case "PLAY_SCRATCHOFF": return PlayScratchOff (a, Int (req, "ticket_id", 0), now);
+			case "REPLENISH_TICKET": return ReplenishTicket (a, Int (req, "shopid", 0), Int (req, "ticketid", 0), now);
+			case "ROBBERY_START": return RobberyStart (a, Int (req, "user_to_rob", 0));
+			case "CALL_GUNFIGHT": return Gunfight (a);
+			case "ROBBERY_CALL_POLICE": return CallPolice (a, now);
+			case "ROBBERY_LEAVE": return RobberyLeave (a);
 			}
 			return null;
 		}

@@ -152,6 +152,12 @@ namespace UnityEngine
 			return Searchable().FirstOrDefault(match);
 		}
 
+		// the real objects only, no placeholder
+		internal static GameObject[] FindAll(Func<GameObject, bool> match)
+		{
+			return Searchable().Where(match).ToArray();
+		}
+
 		// a blank object kept under that key, for a lookup that found nothing real
 		internal static GameObject Placeholder(string key, string name, string tag = null)
 		{
@@ -272,10 +278,11 @@ namespace UnityEngine
 				co.endOfFrame = true;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner)
+		// the owner's coroutines, or only those it started by that method's name
+		internal static void StopCoroutines(MonoBehaviour owner, string method = null)
 		{
 			foreach (Coroutine co in coroutines)
-				if (co.owner == owner)
+				if (co.owner == owner && (method == null || co.method == method))
 					co.done = true;
 		}
 
@@ -428,6 +435,7 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
+		internal string method;
 		internal bool done;
 		internal bool endOfFrame;
 		internal int frame;
@@ -446,6 +454,27 @@ namespace UnityEngine
 				return null;
 			}
 			return Engine.StartCoroutine(this, routine);
+		}
+
+		// the method by its name, which StopCoroutine(name) can stop
+		public Coroutine StartCoroutine(string methodName)
+		{
+			MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			Coroutine co = StartCoroutine((IEnumerator)m.Invoke(this, null));
+			if (co != null)
+				co.method = methodName;
+			return co;
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			Engine.StopCoroutines(this, methodName);
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null)
+				routine.done = true;
 		}
 
 		public void StopAllCoroutines()

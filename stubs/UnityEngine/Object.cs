@@ -71,6 +71,13 @@ namespace UnityEngine
 		{
 			return Engine.Instantiate(original);
 		}
+
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+		{
+			T copy = Engine.Instantiate(original);
+			(copy is Component c ? c.transform : (copy as GameObject).transform).position = position;
+			return copy;
+		}
 	}
 
 	public sealed class GameObject : Object
@@ -162,6 +169,11 @@ namespace UnityEngine
 		{
 			return Engine.Find(go => go.tag == tag) ?? Engine.Placeholder("tag:" + tag, tag, tag);
 		}
+
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			return Engine.FindAll(go => go.tag == tag);
+		}
 	}
 
 	public class Component : Object
@@ -186,6 +198,14 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return go.GetComponent<T>();
+		}
+
+		// calls that method of every script of the object and of its parents
+		public void SendMessageUpwards(string methodName)
+		{
+			for (Transform t = transform; t != null; t = t.up)
+				foreach (MonoBehaviour mb in t.gameObject.components.OfType<MonoBehaviour>().ToList())
+					Engine.Call(mb, methodName);
 		}
 	}
 
@@ -217,6 +237,7 @@ namespace UnityEngine
 
 		public Vector3 localPosition { get; set; }
 		public Vector3 localScale { get; set; } = new Vector3(1f, 1f, 1f);
+		public Vector3 position { get; set; }
 
 		public Transform parent
 		{
@@ -275,6 +296,12 @@ namespace UnityEngine
 				Engine.Activation(go, !was);
 		}
 
+		public void DetachChildren()
+		{
+			foreach (Transform child in children.ToList())
+				child.SetParent(null);
+		}
+
 		public void SetAsLastSibling()
 		{
 			if (_parent != null) {
@@ -301,6 +328,9 @@ namespace UnityEngine
 		public Vector2 offsetMax { get; set; }
 		public Vector2 offsetMin { get; set; }
 		public Vector2 anchoredPosition { get; set; }
+		public Vector2 anchorMin { get; set; }
+		public Vector2 anchorMax { get; set; }
+		public Vector2 pivot { get; set; }
 
 		internal override void CopyPose(Transform t)
 		{

@@ -1,0 +1,331 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class GasStationTests
+{
+	// a new player in the gas station of hood 7, entered as the map would, with the shop's tickets listed
+	static Account Enter(Harness game, string name, Action<Account> before = null)
+	{
+		game.Register(name);
+		Account a = game.server.FindAccount(name);
+		if (before != null) {
+			before(a);
+			game.Do("click Server.GetData");
+			game.Frames(0.5f);
+		}
+		Harness.Data.LocationID = 7;
+		game.Do("load scn_gas_station");
+		game.Until(() => a.IsInside && Avail().Contains("/"));
+		return a;
+	}
+
+	// "available / total" tickets
+	static string Avail()
+	{
+		return Harness.Object("TicketsAvail").transform.GetChild(0).GetComponent<Text>().text;
+	}
+
+	// the text of that object's child, or grandchild ("Child/GrandChild")
+	static string Text(string parent, string path)
+	{
+		Transform t = Harness.Object(parent).transform;
+		foreach (string child in path.Split('/'))
+			t = t.Find(child);
+		return t.GetComponent<Text>().text;
+	}
+
+	// the other player, on a connection of his own: the requests the debug panel's robbery buttons send
+	class Robber : IDisposable
+	{
+		readonly ClientWebSocket ws = new ClientWebSocket();
+		public readonly ConcurrentQueue<string> got = new ConcurrentQueue<string>();
+
+		public Robber(GameServer server, string name)
+		{
+			ws.ConnectAsync(new Uri("ws://127.0.0.1:" + server.Port), CancellationToken.None).Wait();
+			Send("{\"type\":\"LOGIN\",\"username\":\"" + name + "\",\"password\":\"pw\"}");
+			Task.Run(async () => {
+				byte[] buffer = new byte[65536];
+				while (ws.State == WebSocketState.Open) {
+					WebSocketReceiveResult r = await ws.ReceiveAsync(buffer, CancellationToken.None);
+					got.Enqueue(Encoding.UTF8.GetString(buffer, 0, r.Count));
+				}
+			});
+		}
+
+		public void Send(string json)
+		{
+			ws.SendAsync(Encoding.UTF8.GetBytes(json), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+		}
+
+		public void Rob(Account victim)
+		{
+			Send("{\"type\":\"ROBBERY_START\",\"user_to_rob\":\"" + victim.PlayerId + "\"}");
+		}
+
+		public bool Got(string type)
+		{
+			return got.Any(m => m.Contains("\"" + type + "\""));
+		}
+
+		public void Dispose()
+		{
+			ws.Abort();
+		}
+	}
+
+	[Fact]
+	public void BeingRobbedMovesMoneyInTicksUntilAGunfightOrThePolice()
+	{
+		using (Harness game = new Harness())
+		using (Robber robber = new Robber(game.server, "rob")) {
+			Account vic = Enter(game, "vic");
+			Account rob = game.server.FindAccount("rob");
+			rob.Accuracy = 20;
+			robber.Rob(vic);
+			game.Until(() => Harness.Text("RobberNameText") == "rob");
+			Assert.Equal("0%", Harness.Text("YourAccuracyText"));
+			game.Until(() => Harness.Text("StolenCashText") == "200");
+			Assert.True(robber.Got("ROBBERY_TICK"));
+			game.Do("press FightButton");
+			game.Until(() => Harness.Object("LostPanelPrefab(Clone)") != null);
+			int taken = rob.Wallet - 10000;
+			Assert.Equal("-" + taken, Text("LostPanelPrefab(Clone)", "MoneyText"));
+			Assert.Equal(10000 - taken, Harness.Data.WalletAmount);
+			Assert.Equal(vic.Wallet, Harness.Data.WalletAmount);
+			Assert.True(robber.Got("ROBBERY_SHOOTOUT"));
+			game.Do("press ContinueButton");
+
+			robber.Rob(vic);
+			game.Until(() => vic.Wallet < 10000 - taken);
+			game.Do("press PoliceButton");
+			game.Until(() => !Harness.Object("FightButton").GetComponent<Button>().interactable);
+			Assert.True(Harness.Object("PoliceText").activeSelf);
+			game.Until(() => Harness.Text("EndText") == "Robber was Caught!", 15f);
+			Assert.True(robber.Got("POLICE_CAUGHT"));
+			game.Do("click GasStation.OnBtnOkClick");
+			game.Until(() => !Harness.Object("RobberyEndPanel").activeSelf);
+			Assert.Equal(10000 - taken, vic.Wallet);
+			Assert.Equal(10000 + taken, rob.Wallet);
+		}
+	}
+
+	[Fact]
+	public void AtmDepositsPayingTheFeeAndWithdrawsForAVideo()
+	{
+		using (Harness game = new Harness()) {
+			Account a = Enter(game, "ann");
+			game.Do("click GasStation.OnBtnAtmClick");
+			foreach (string press in new[] { "Deposit", "1", "0", "0", "0", "Enter" })
+				game.Do("press " + press);
+			Assert.Equal("40", Harness.Text("ATMFeeAmount"));
+			Assert.Equal("(4%)", Harness.Text("ATMFeeText"));
+			game.Do("press Enter");
+			game.Do("press PayButton");
+			game.Until(() => a.Bank == 960);
+			Assert.Equal(9000, a.Wallet);
+			Assert.Equal("9,000", Harness.Text("WalletAmount"));
+			Assert.Equal("960", Harness.Text("ATMBankAmountText"));
+
+			foreach (string press in new[] { "Withdraw", "9", "9", "9" })
+				game.Do("press " + press);
+			Assert.Equal("99", Harness.Text("ATMEnteredAmount"));
+			foreach (string press in new[] { "Clear", "5", "0", "0", "Enter" })
+				game.Do("press " + press);
+			Assert.Equal("20", Harness.Text("ATMFeeAmount"));
+			game.Do("click GasStation.ShowATMAd");
+			game.Until(() => a.Bank == 460);
+			Assert.Equal(9500, a.Wallet);
+			game.Do("press Close");
+			game.Frames(0.1f);
+			Assert.True(GameObject.Find("ATM") == null);
+		}
+	}
+
+	[Fact]
+	public void BuyingGasRaisesFuelAndLowersTheWallet()
+	{
+		using (Harness game = new Harness()) {
+			Account a = Enter(game, "gus", x => x.Fuel = 5);
+			game.Do("click BuyGasPanel.SetActive true");
+			for (int i = 0; i < 3; i++)
+				game.Do("click BuyGasGasStation.OnBtnPlusClick");
+			Assert.Equal("6", ((BuyGasGasStation)Player.Script("BuyGasGasStation")).moneyDisplayText.text);
+			game.Do("click BuyGasGasStation.OnBtnBuyGasClick");
+			game.Until(() => a.Fuel == 8);
+			Assert.Equal(9994, a.Wallet);
+			Assert.Equal("9,994", Harness.Text("WalletAmount"));
+			Assert.False(Harness.Object("BuyGasPanel").activeSelf);
+		}
+	}
+
+	[Fact]
+	public void ATicketBoughtScratchedAndClaimedPaysItsPrize()
+	{
+		using (Harness game = new Harness()) {
+			Account a = Enter(game, "sal");
+			Assert.Equal("4 / 4", Avail());
+			Assert.Equal("200", Text("ticketDisplayPrefabs4(Clone)", "Price/PriceText"));
+			game.Do("press ticketDisplayPrefabs4(Clone)");
+			Assert.Equal("Buy this ticket?", Text("TicketPanel", "BuyTicketText"));
+			game.Do("click ScratchOffTickets.OnTicketBuyBtn");
+			game.Do("click ScratchOffTickets.OnBtnYesTicketClick");
+			Assert.Equal("9,800", Harness.Text("WalletAmount"));
+			game.Until(() => Avail() == "3 / 4");
+			Transform numbers = Harness.Object("WinningNumbers").transform;
+			Assert.All(Enumerable.Range(0, 3), i => Assert.NotEqual("", numbers.GetChild(i).GetComponent<Text>().text));
+
+			foreach (string cell in Enumerable.Range(1, 5).Select(i => "W" + i).Concat(Enumerable.Range(1, 16).Select(i => "Y" + i)))
+				game.Do("press " + cell);
+			Assert.False(Harness.Object("ScratchPlane").activeSelf);
+			string result = Text("TicketScratchPanel", "BuyTicketText");
+			game.Do("click ScratchOffTickets.OnBtnResultClick");
+			game.Until(() => Harness.Data.WalletAmount == a.Wallet);
+			int won = a.Wallet - 9800;
+			Assert.Contains(won, new[] { 0, 400, 10000 });
+			Assert.Equal(won == 0 && a.Items.Count == 0 ? "Better Luck next time!" : "You Won", result);
+			Assert.Equal(GameManager.Instance.FormatKNumber(a.Wallet), Harness.Text("WalletAmount"));
+		}
+	}
+
+	[Fact]
+	public void ASoldOutTicketCountsDownAndRestocks()
+	{
+		using (Harness game = new Harness()) {
+			Account a = Enter(game, "tom", x => x.TicketPlayTime[5] = DateTime.UtcNow - Rules.RestockTime + TimeSpan.FromSeconds(3));
+			Assert.Equal("3 / 4", Avail());
+			game.Do("press ticketDisplayPrefabs4(Clone)");
+			Transform countdown = Harness.Object("TicketPanel").transform.Find("Text").GetChild(0).GetChild(0);
+			Assert.Matches("^[1-3]s$", countdown.GetComponent<Text>().text);
+			game.Until(() => Avail() == "4 / 4", 6f);
+			Assert.False(a.TicketPlayTime.ContainsKey(5));
+		}
+	}
+
+	[Fact]
+	public void LeavingSavesThePlayerOutsideAndLoadsTheMap()
+	{
+		using (Harness game = new Harness()) {
+			Account a = Enter(game, "lou");
+			game.Do("click GasStation.OnBtnMapClick");
+			game.Until(() => Harness.Scene == "scn_map" && !a.IsInside);
+		}
+	}
+
+	[Fact]
+	public void FuelAndTicketsStopAtWhatTheTankAndTheWalletHold()
+	{
+		using (Harness game = new Harness()) {
+			Account a = Enter(game, "fay", x => { x.Fuel = 18; x.Wallet = 100; });
+			game.Do("click BuyGasPanel.SetActive true");
+			for (int i = 0; i < 4; i++)
+				game.Do("click BuyGasGasStation.OnBtnPlusClick");
+			Assert.Equal("2", ((BuyGasGasStation)Player.Script("BuyGasGasStation")).gasAmountDisplayText.text);
+
+			game.Do("press ticketDisplayPrefabs4(Clone)");
+			game.Do("click ScratchOffTickets.OnBtnYesTicketClick");
+			Assert.Equal("Not enough money!", Text("TicketPanel", "BuyTicketText"));
+			Assert.True(Harness.Object("TicketPanel").transform.Find("ButtonOk").gameObject.activeSelf);
+			game.Frames(0.5f);
+			Assert.Equal(100, a.Wallet);
+			Assert.Empty(a.TicketPlayTime);
+		}
+	}
+
+	// the draws the server's random gives, in order
+	class Draws : System.Random
+	{
+		readonly int[] values;
+		int next;
+
+		public Draws(params int[] values)
+		{
+			this.values = values;
+		}
+
+		public override int Next(int maxValue)
+		{
+			return values[next++];
+		}
+	}
+
+	[Fact]
+	public void ATicketPlayedTakesItsPriceSellsOutAndPaysWhatItDraws()
+	{
+		ServerState state = new ServerState();
+		DateTime now = DateTime.UtcNow;
+		Assert.Equal(new[] { 5, 6, 7, 8 }, Rules.ScratchOffs.Where(t => t.ShopId == 7).Select(t => t.TicketId));
+		ScratchOff ticket = Rules.ScratchOffs[4];
+		Account a = new Account { Wallet = 150 };
+		Assert.Null(Rules.PlayScratchOff(state, a, ticket, now, new Draws(0, 5)));
+		Assert.Equal(150, a.Wallet);
+
+		a.Wallet = 1000;
+		Assert.Equal((0, 0), Rules.PlayScratchOff(state, a, ticket, now, new Draws(ticket.Chances, 5)));
+		Assert.Equal(800, a.Wallet);
+		Assert.Equal(360, Rules.TicketTimeLeft(a, 5, now));
+		Assert.Null(Rules.PlayScratchOff(state, a, ticket, now, new Draws(0, 5)));
+		Assert.Equal(0, Rules.TicketTimeLeft(a, 5, now + Rules.RestockTime));
+
+		Assert.Equal((800, 0), Rules.PlayScratchOff(state, a, Rules.ScratchOffs[5], now, new Draws(0, 9)));
+		Assert.Equal((30000, 0), Rules.PlayScratchOff(state, a, Rules.ScratchOffs[6], now, new Draws(0, 1)));
+		Assert.Equal((0, 8), Rules.PlayScratchOff(state, a, Rules.ScratchOffs[7], now, new Draws(0, 0)));
+		Assert.Equal(800 - 400 + 800 - 600 + 30000 - 800, a.Wallet);
+		Assert.Equal(8, Assert.Single(a.Items).ItemSubtype);
+	}
+
+	[Fact]
+	public void ARobberyTakesAShareEachTickAndEndsByGunfightPoliceOrAnEmptyWallet()
+	{
+		Account robber = new Account { Accuracy = 20 };
+		Account victim = new Account { Wallet = 10000, IsInside = true, LocationId = 7 };
+		List<Robbery> robberies = new List<Robbery>();
+		Assert.True(Rules.CanRob(robber, victim, true, robberies));
+		Assert.False(Rules.CanRob(robber, victim, false, robberies));
+		Assert.False(Rules.CanRob(victim, victim, true, robberies));
+		victim.LocationId = 3;
+		Assert.False(Rules.CanRob(robber, victim, true, robberies));
+		victim.LocationId = 7;
+		victim.IsInside = false;
+		Assert.False(Rules.CanRob(robber, victim, true, robberies));
+		victim.IsInside = true;
+
+		Robbery r = Rules.StartRobbery(robber, victim);
+		robberies.Add(r);
+		Assert.False(Rules.CanRob(new Account(), victim, true, robberies));
+		Assert.False(Rules.CanRob(robber, new Account { IsInside = true, LocationId = 6 }, true, robberies));
+		Assert.False(Rules.RobberyTick(r));
+		Assert.False(Rules.RobberyTick(r));
+		Assert.Equal((9800, 200, 200), (victim.Wallet, robber.Wallet, r.Taken));
+		Assert.False(Rules.Gunfight(r));
+		Assert.Equal((9800, 200), (victim.Wallet, robber.Wallet));
+
+		r = Rules.StartRobbery(robber, victim);
+		Rules.RobberyTick(r);
+		Rules.PoliceArrive(r);
+		Assert.Equal((9800, 200), (victim.Wallet, robber.Wallet));
+
+		victim.Accuracy = 20;
+		r = Rules.StartRobbery(robber, victim);
+		Rules.RobberyTick(r);
+		Assert.True(Rules.Gunfight(r));
+		Assert.Equal((9800 + 98, 200 - 98), (victim.Wallet, robber.Wallet));
+
+		victim.Wallet = 2;
+		r = Rules.StartRobbery(robber, victim);
+		Assert.False(Rules.RobberyTick(r));
+		Assert.True(Rules.RobberyTick(r));
+		for (victim.Wallet = 100, r = Rules.StartRobbery(robber, victim); !Rules.RobberyTick(r); )
+			;
+		Assert.Equal((Rules.RobberyTicks, 70), (r.Ticks, victim.Wallet));
+	}
+}
