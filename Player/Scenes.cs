@@ -29,7 +29,7 @@ public static class Scenes
 	// the persistent object, made once at the start and kept across scene loads (GameManager.Awake keeps it)
 	public static readonly Type[] GameManagerObject = {
 		typeof(GameManager), typeof(Server), typeof(MainEventManager), typeof(GameData),
-		typeof(SoundManager), typeof(ItemImagesScript), typeof(LevelImagesScript)
+		typeof(SoundManager), typeof(ItemImagesScript), typeof(LevelImagesScript), typeof(HotCashManager)
 	};
 
 	public const string FirstScene = "scn_tutorial";

@@ -299,6 +299,7 @@ public partial class GameServer
 				a.BowTickets += tickets;
 				Save ();
 				return Reply ("BUY_BOW_OK");
+			case "BURN_TIME": return BurnTime (a, now);
 			case "DEBUG_EXEC_BOW":
 				Rules.RunDraw (state, now, random);
 				Save ();
