@@ -61,6 +61,9 @@ public static class Scenes
 			Inactive("BowMessage", null, "HomeScreen.bowMessage"),
 			Inactive("FinanceMessage", null, "HomeScreen.financeMessage"),
 		} },
+		{ "TestScene", new[] {
+			Active("TestScene", typeof(TestScene)),
+		} },
 	};
 
 	// makes the scene's objects inactive, adds their scripts and points the fields at them, then activates them

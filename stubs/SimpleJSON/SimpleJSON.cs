@@ -1,5 +1,6 @@
 // Stand-in for SimpleJSON (the classic API with JSONClass), written from the game's calls: nodes that
 // read and write JSON text; a missing key reads as an empty node that adds itself to its parent when set.
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -68,6 +69,11 @@ namespace SimpleJSON
 				return bool.TryParse(Value, out v) ? v : !string.IsNullOrEmpty(Value);
 			}
 			set { Set(new JSONData(value ? "true" : "false", false)); }
+		}
+
+		public JSONArray AsArray
+		{
+			get { return this as JSONArray; }
 		}
 
 		// a value set through AsInt, AsBool...: stored in place, or by the empty node into its parent
@@ -192,7 +198,7 @@ namespace SimpleJSON
 		}
 	}
 
-	public class JSONArray : JSONNode
+	public class JSONArray : JSONNode, IEnumerable
 	{
 		readonly List<JSONNode> items = new List<JSONNode>();
 
@@ -209,6 +215,11 @@ namespace SimpleJSON
 		public override void Add(JSONNode item)
 		{
 			items.Add(item);
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return items.GetEnumerator();
 		}
 
 		public override string ToString()

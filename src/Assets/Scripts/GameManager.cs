@@ -106,6 +106,44 @@ public class GameManager : MonoBehaviour {
 		return loans.Where(l => items.Any(i => i.pawned && i.loanID == l.loanID)).ToList();
 	}
 
+	// accuracy points to training minutes and back: each point up to 40, 50, 60, 70 and 75 takes
+	// GameData's AccuracyDuration1..5 minutes to train (as AcurracyMenu counts them); 75 is the most
+	public int accuracyPercentToMin(int percent)
+	{
+		int minutes = 0;
+		for (int point = 1; point <= percent && point <= 75; point++) {
+			minutes += AccuracyPointMinutes(point);
+		}
+		return minutes;
+	}
+
+	public int accuracyMinToPercent(int minutes)
+	{
+		int percent = 0;
+		while (percent < 75 && AccuracyPointMinutes(percent + 1) <= minutes) {
+			percent++;
+			minutes -= AccuracyPointMinutes(percent);
+		}
+		return percent;
+	}
+
+	int AccuracyPointMinutes(int point)
+	{
+		if (point <= 40) {
+			return gameData.AccuracyDuration1;
+		}
+		if (point <= 50) {
+			return gameData.AccuracyDuration2;
+		}
+		if (point <= 60) {
+			return gameData.AccuracyDuration3;
+		}
+		if (point <= 70) {
+			return gameData.AccuracyDuration4;
+		}
+		return gameData.AccuracyDuration5;
+	}
+
 	// coins bought in the store; the server's ADD_COIN_OK tells how many to add to the wallet
 	public void AddCoin(int amount)
 	{

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 // The player's data as the server last sent it (GameManager.playerData); the inventory is also kept split by kind.
@@ -106,6 +108,45 @@ public class PlayerData {
 	public void _AddScratchOffListItem(ScratchoffsItem item)
 	{
 		ScratchOffsList.Add(item);
+	}
+
+	// the debug panel's printouts: each object's fields on one line
+	public void DebugPrintData()
+	{
+		Debug.Log("PlayerData " + DebugFields(this));
+	}
+
+	public void DebugPrintInventory()
+	{
+		DebugPrintList("Inventory", Inventory);
+	}
+
+	public void DebugPrintLoans()
+	{
+		DebugPrintList("Loans", Loans);
+	}
+
+	public void DebugPrintMessages()
+	{
+		DebugPrintList("Messages", Messages);
+	}
+
+	public void DebugPrintScratchOffsList()
+	{
+		DebugPrintList("ScratchOffsList", ScratchOffsList);
+	}
+
+	void DebugPrintList(string name, IList list)
+	{
+		Debug.Log(name + ": " + list.Count);
+		foreach (object o in list) {
+			Debug.Log("  " + DebugFields(o));
+		}
+	}
+
+	static string DebugFields(object o)
+	{
+		return string.Join(", ", o.GetType().GetFields().Where(f => !(f.GetValue(o) is IList)).Select(f => f.Name + "=" + f.GetValue(o)));
 	}
 
 	// the kind (ItemType) of an item subtype; every other number is an amount of money
