@@ -25,6 +25,14 @@ public static class Player
 		foreach (Type script in Scenes.GameManagerObject)
 			gm.AddComponent(script);
 		gm.GetComponent<Server>().Address = address;
+		// the prefab the Server shows when the connection is lost: an asset, so kept out of the scene under an inactive holder
+		GameObject prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		prefabs.transform.SetParent(gm.transform);
+		GameObject connectionLost = new GameObject("ConnectionLost");
+		connectionLost.transform.SetParent(prefabs.transform);
+		connectionLost.AddComponent<ConnectionLost>();
+		gm.GetComponent<Server>().connectionLostDisplay = connectionLost;
 		gm.SetActive(true);
 		SceneManager.LoadScene(Scenes.FirstScene);
 		Frame();

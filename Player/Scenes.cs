@@ -45,6 +45,7 @@ public static class Scenes
 		} },
 		{ "START_SCENE", new[] {
 			Active("Login", typeof(Login)),
+			Inactive("FacebookLogin", typeof(LoginManager)),
 		} },
 		{ "scn_home", new[] {
 			Active("HomeScreen", typeof(HomeScreen)),

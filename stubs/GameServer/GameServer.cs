@@ -100,8 +100,10 @@ public partial class GameServer
 		WebSocket ws = null;
 		try {
 			ws = (await context.AcceptWebSocketAsync (null)).WebSocket;
-			lock (stateLock)
+			lock (stateLock) {
 				sockets.Add (ws);
+				connections.Add (conn);
+			}
 			byte[] buffer = new byte[4096];
 			MemoryStream frame = new MemoryStream ();
 			while (true) {
@@ -122,8 +124,10 @@ public partial class GameServer
 			// the client went away
 		}
 		if (ws != null) {
-			lock (stateLock)
+			lock (stateLock) {
 				sockets.Remove (ws);
+				connections.Remove (conn);
+			}
 			ws.Dispose ();
 		}
 	}
@@ -186,6 +190,12 @@ public partial class GameServer
 				ok ["access_code"] = known.AccessCode;
 				return ok;
 			}
+			if (type == "REGISTERED_LOGIN")
+				return RegisteredLogin (conn, req);
+			if (type == "FACEBOOK_LOGIN")
+				return FacebookLogin (conn, req, now);
+			if (type == "VALIDATE_CODE")
+				return ValidateCode (conn, req);
 			Account a = conn.Account;
 			if (a == null)
 				return null;
@@ -299,6 +309,10 @@ public partial class GameServer
 				a.BowTickets += tickets;
 				Save ();
 				return Reply ("BUY_BOW_OK");
+			case "GET_PLAYERS_AT":
+				return PlayersAt (req);
+			case "DELETE_INVENTORY_ITEM":
+				return DeleteInventoryItem (a, req);
 			case "DEBUG_EXEC_BOW":
 				Rules.RunDraw (state, now, random);
 				Save ();

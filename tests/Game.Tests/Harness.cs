@@ -15,13 +15,13 @@ public class Harness : IDisposable
 	public readonly GameServer server;
 	readonly string prefs = Path.GetTempFileName();
 
-	public Harness()
+	public Harness(string stateFile = null)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		server = new GameServer(port);
+		server = new GameServer(port, stateFile);
 		server.Start();
 		Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
 		Player.Start("ws://127.0.0.1:" + port);
@@ -106,5 +106,11 @@ public class Harness : IDisposable
 		item.BuyTime = item.FinanceTime = item.NextDueTime = DateTime.UtcNow;
 		a.Items.Add(item);
 		return item;
+	}
+
+	// the Player started again on the same server and PlayerPrefs: a second start, or a second device
+	public void Restart()
+	{
+		Player.Start("ws://127.0.0.1:" + server.Port);
 	}
 }

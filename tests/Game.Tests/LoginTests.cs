@@ -14,6 +14,7 @@ public class LoginTests
 			Assert.Equal(alice.PlayerId, Harness.Data.PlayerID);
 			Assert.Equal(alice.AccessCode, PlayerPrefs.GetString("access_code"));
 
+			PlayerPrefs.DeleteAll();	// another device, with no stored login
 			game.Do("load scn_tutorial");
 			game.Until(() => Harness.Scene == "scn_tutorial" && Player.Script("RegisterUser") != null);
 			game.Do("type RegisterUser.field alice");

@@ -7,6 +7,11 @@ using UnityEngine.SceneManagement;
 public class LoginManager : MonoBehaviour
 {
 
+	void Start()
+	{
+		FB.Init(InitCallback, OnHideUnity);
+	}
+
 	/* Facebook Function */
 	private void InitCallback()
 	{

@@ -28,6 +28,8 @@ public class RegisterUser : MonoBehaviour
         GameManager.Instance.mainEventManager.GetDataOk+=OnGetDataOk; 
         GameManager.Instance.mainEventManager.LoginExist+=OnLoginExist;
 		GameManager.Instance.mainEventManager.DuplicateUser+=OnDuplicateUser;
+        if (PlayerPrefs.HasKey("UserName"))
+            OnRegisteredLoginClick(PlayerPrefs.GetString("UserName"));
     }
     void OnDestroy()
     {

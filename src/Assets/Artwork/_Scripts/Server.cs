@@ -84,6 +84,7 @@ public class Server : MonoBehaviour
 	private void OnClose (object sender, CloseEventArgs e)
 	{
 		Debug.Log ("Closed: " + e.Code);
+		connectionLost |= !e.WasClean;	// websocket-sharp reports a lost connection as a close without the closing handshake
 	}
 
 	public void OnMessage (object sender, MessageEventArgs e)

@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// D1: the protocol test panel (TestScene) and the accuracy tiers it logs.
+public class DebugPanelTests
+{
+	// the console, kept while the panel logs
+	class Log : StringWriter
+	{
+		public override void Write(char c) { lock (this) base.Write(c); }
+		public override void Write(string s) { lock (this) base.Write(s); }
+		public override void WriteLine(string s) { lock (this) base.WriteLine(s); }
+		public bool Has(string s) { lock (this) return ToString().Contains(s); }
+	}
+
+	[Fact]
+	public void ThePanelLogsInAsPlayer1AndLogsEachReply()
+	{
+		TextWriter console = Console.Out;
+		Log log = new Log();
+		Console.SetOut(log);
+		try {
+			using (Harness game = new Harness()) {
+				game.Do("load TestScene");
+				game.Until(() => log.Has("GET LOANS OK"));
+				Assert.Equal("PASSWORD_PLACEHOLDER", game.server.FindAccount("player1").Password);
+				Assert.True(log.Has("PERCENT TO MIN 55 - 75"));
+				game.server.FindAccount("player1").Items.Add(new AccountItem { ItemId = 378, ItemType = 1, ItemSubtype = 1 });
+				string[,] buttons = {
+					{ "OnBtnSetTestdata", "SET_DATA_OK" }, { "OnBtnGetData", "Test scene getadataok" }, { "OnBtnGetInventory", "Inventory: 1" },
+					{ "OnBtnDeleteInventoryItem", "DELETE OK" }, { "OnBtnDeleteInventoryItem", "DELETE ERROR" }, { "OnBtnGetLoans", "GET LOANS OK" },
+					{ "BtnGetPlayersAtLocation", "10000001 player1 5" }, { "BtnGetTime", "GET TIME refresh" }, { "BtnBuyBOW", "BUY BOW OK" },
+					{ "BtngetMapData", "GET_MAPDATA_OK" }, { "BtnCheckBOW", "OnCheckBOWERROR" }, { "BtnCheckMessages", "OnCheckMessagesOk" },
+					{ "BtnGetBOWPrizes", "OnGetBOWPrizesOk" }, { "BtnSetMessageAsRead", "SetMessageAsReadError" }
+				};
+				for (int i = 0; i < buttons.GetLength(0); i++) {
+					int before = log.ToString().Length;
+					game.Do("click TestScene." + buttons[i, 0]);
+					game.Until(() => log.ToString().Substring(before).Contains(buttons[i, 1]));
+				}
+				Assert.DoesNotContain(game.server.FindAccount("player1").Items, item => item.ItemId == 378);
+			}
+		} finally {
+			Console.SetOut(console);
+		}
+	}
+
+	[Fact]
+	public void AccuracyPointsAndTrainingMinutesFollowTheTiers()
+	{
+		Engine.Reset();
+		GameObject go = new GameObject("GameManager");
+		go.AddComponent<GameData>();
+		GameManager gm = go.AddComponent<GameManager>();
+		Assert.Equal(40, gm.accuracyPercentToMin(40));
+		Assert.Equal(75, gm.accuracyPercentToMin(55));
+		Assert.Equal(155, gm.accuracyPercentToMin(1111));
+		Assert.Equal(0, gm.accuracyPercentToMin(0));
+		Assert.Equal(52, gm.accuracyMinToPercent(66));
+		Assert.Equal(74, gm.accuracyMinToPercent(150));
+		Assert.Equal(75, gm.accuracyMinToPercent(5000));
+		Assert.Equal(55, gm.accuracyMinToPercent(gm.accuracyPercentToMin(55)));
+	}
+}

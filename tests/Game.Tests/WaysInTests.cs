@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+
+// L3-L6: a stored login, Facebook, linking a device, and a lost connection.
+public class WaysInTests
+{
+	[Fact]
+	public void AStoredLoginLogsInByItselfAndTwiceAtOnceIsADuplicate()
+	{
+		using (Harness game = new Harness()) {
+			game.Register("alice");
+			GameManager.Instance.server.Close();	// the first start quits
+			game.Restart();
+			game.Until(() => Harness.Scene == "scn_home" && Harness.Data.Username == "alice");
+
+			game.Restart();		// a second start while that one plays
+			game.Until(() => Harness.Object("duplicatePanel").activeSelf);
+			RegisterUser first = (RegisterUser)Player.Script("RegisterUser");
+			game.Do("click RegisterUser.QuitGame");
+			game.Until(() => Player.Script("RegisterUser") != first && Player.Script("RegisterUser") != null);
+			Assert.Equal("scn_tutorial", Harness.Scene);
+			Assert.False(PlayerPrefs.HasKey("UserName"));
+			Assert.False(PlayerPrefs.HasKey("access_code"));
+		}
+	}
+
+	[Fact]
+	public void FacebookSignsInTheTestUserAndATypedNameNamesTheAccount()
+	{
+		using (Harness game = new Harness()) {
+			game.Do("load START_SCENE");
+			game.Until(() => Player.Script("Login") != null);
+			game.Do("click FacebookLogin.SetActive true");
+			game.Until(() => Harness.Scene == "scn_home" && Harness.Data.FacebokID != "");
+			string fbId = AccessToken.CurrentAccessToken.UserId;
+			Assert.Equal(fbId, Harness.Data.FacebokID);
+			int playerId = game.server.FindAccount(fbId).PlayerId;
+
+			game.Do("load START_SCENE");
+			game.Until(() => Player.Script("Login") != null);
+			game.Do("click FacebookLogin.SetActive true");
+			Player.Frame();		// LoginManager starts and signs in; the name is typed before the reply
+			game.Do("type Login.fbUserName frank");
+			game.Do("click Login.OnBtnEnterUsername");
+			game.Until(() => Harness.Scene == "scn_home" && Harness.Data.Username == "frank");
+			Assert.Equal(playerId, Harness.Data.PlayerID);
+			Assert.Equal(fbId, game.server.FindAccount("frank").FacebookId);
+		}
+	}
+
+	[Fact]
+	public void LinkingWithAnotherAccountsCodeLogsInAsThatAccount()
+	{
+		using (Harness game = new Harness()) {
+			game.Register("dora");
+			string code = game.server.FindAccount("dora").AccessCode;
+			GameManager.Instance.server.Close();
+			PlayerPrefs.DeleteAll();	// another device
+			game.Restart();
+			game.Until(() => Player.Script("RegisterUser") != null);
+			game.Do("click RegisterUser.OnBtnReturnPlayer");
+			game.Do("click RegisterUser.OnBtnLinkDevice");
+			game.Do("type RegisterUser.oldCodeField 1" + code);
+			game.Do("click RegisterUser.LinkOldDevice");
+			game.Frames(1f);
+			Assert.Equal("scn_tutorial", Harness.Scene);
+			Assert.True(Harness.Object("RegisterCodePanel").activeSelf);
+
+			game.Do("type RegisterUser.oldCodeField " + code);
+			game.Do("click RegisterUser.LinkOldDevice");
+			game.Until(() => Harness.Scene == "scn_home" && Harness.Data.Username == "dora");
+			Assert.Equal(code, PlayerPrefs.GetString("access_code"));
+		}
+	}
+
+	[Fact]
+	public void ALostServerShowsConnectionLostAndItsReturnLogsBackIn()
+	{
+		string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+		using (Harness game = new Harness(file)) {
+			game.Register("erin");
+			game.server.Stop();
+			game.Until(() => GameObject.Find("ConnectionLostCanvas") != null);
+			Assert.NotNull(GameObject.Find("ConnectionLostCanvas").GetComponent<ConnectionLost>());
+			game.Until(() => Harness.Scene == "scn_tutorial");
+
+			GameServer back = new GameServer(game.server.Port, file);
+			back.Start();
+			try {
+				game.Until(() => Harness.Scene == "scn_home" && GameObject.Find("ConnectionLostCanvas") == null);
+				Assert.Equal(back.FindAccount("erin").PlayerId, Harness.Data.PlayerID);
+			} finally {
+				back.Stop();
+				File.Delete(file);
+			}
+		}
+	}
+
+	[Fact]
+	public void AStaleStoredCodeFailsAndFacebookCannotTakeAnotherAccountsName()
+	{
+		using (Harness game = new Harness()) {
+			game.Register("gus");
+			GameManager.Instance.server.Close();
+			PlayerPrefs.SetString("access_code", "1");
+			game.Restart();
+			game.Frames(1.5f);
+			Assert.Equal("scn_tutorial", Harness.Scene);
+			Assert.False(Harness.Object("SuccesText").activeSelf);
+
+			game.Do("load START_SCENE");
+			game.Until(() => Player.Script("Login") != null);
+			game.Do("click FacebookLogin.SetActive true");
+			Player.Frame();
+			game.Do("type Login.fbUserName gus");
+			game.Do("click Login.OnBtnEnterUsername");
+			game.Until(() => Harness.Scene == "scn_home" && Harness.Data.FacebokID != "");
+			Assert.Equal(Harness.Data.FacebokID, Harness.Data.Username);
+			Assert.Equal("", game.server.FindAccount("gus").FacebookId);
+		}
+	}
+}
