@@ -32,9 +32,12 @@ public static class Scenes
 		typeof(SoundManager), typeof(ItemImagesScript), typeof(LevelImagesScript), typeof(HotCashManager)
 	};
 
-	public const string FirstScene = "scn_tutorial";
+	public const string FirstScene = "scn_intro";
 
 	public static readonly Dictionary<string, Entry[]> Table = new Dictionary<string, Entry[]> {
+		{ "scn_intro", new[] {
+			Active("Playback", typeof(Playback)),
+		} },
 		{ "scn_tutorial", new[] {
 			Active("RegisterUser", typeof(RegisterUser)),
 			Inactive("SuccesText", null, "RegisterUser.SuccesText"),
@@ -61,6 +64,31 @@ public static class Scenes
 			Inactive("BowMessage", null, "HomeScreen.bowMessage"),
 			Inactive("FinanceMessage", null, "HomeScreen.financeMessage"),
 		} },
+		{ "scn_map", new[] {
+			Active("Player", null),
+			Active("SceneManager", typeof(Map)),
+			Active("MapCanvas", typeof(MapCanvasScript)),
+			Inactive("DriveHerePanel", null, "MapCanvasScript.driveHerePanel"),
+			Inactive("TravelMarker", typeof(IndicatorTravel), "Map.travelMarker"),
+			Active("Indicator", typeof(IndicatorScript)),
+			Active("BillboardSprites", typeof(BillboardSprites)),
+			Active("Billboard", typeof(Billboard)),
+			Active("ShopInfo", typeof(ShopInfo)),
+			Active("Pin6Info", null),
+			Active("Pin7Info", null),
+			Active("Pin8Info", null),
+			Active("Pin9Info", null),
+			Active("Pin10Info", null),
+			Active("PoliceCar", typeof(PoliceController)),
+			Active("PoliceCar2", typeof(PoliceScript)),
+			Active("Mist", typeof(MistSorting)),
+			Active("Pins", typeof(PreserveSize)),
+			Active("Spinner", typeof(RotateAround)),
+			Active("HomeButton", typeof(HomeButtonBlink)),
+			Active("MessagesMenu", typeof(MessagesMenu)),
+		} },
+		{ "scn_pawn_shop", new Entry[0] },
+		{ "scn_gas_station", new Entry[0] },
 	};
 
 	// makes the scene's objects inactive, adds their scripts and points the fields at them, then activates them

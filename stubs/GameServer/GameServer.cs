@@ -300,6 +300,8 @@ public partial class GameServer
 				Save ();
 				return Reply ("BUY_BOW_OK");
 			case "BURN_TIME": return BurnTime (a, now);
+			case "GET_SHOP_INFO": return ShopInfo (a, req);
+			case "SET_MAPDATA": return SetMapData (a, req);
 			case "DEBUG_EXEC_BOW":
 				Rules.RunDraw (state, now, random);
 				Save ();

@@ -13,4 +13,19 @@ public static partial class Rules
 			return 0;
 		return Math.Max (0, (int)(a.HotCashTime + HotCashLife - now).TotalSeconds);
 	}
+
+	// Rule: the 20 scratch-off tickets are sold 4 to each hood's gas station (shops 6-10, GET_SHOP_INFO's shopid);
+	// all of them can be played there until a ticket sells out.
+	public const int TicketsPerShop = 4;
+
+	public static int PlayableTickets (int shopId)
+	{
+		return shopId >= 6 && shopId <= 10 ? TicketsPerShop : 0;
+	}
+
+	// Rule: the players one can rob at a hood's gas station are the others inside it (locationid that shop, is_inside).
+	public static int RobbablePlayers (ServerState state, Account a, int shopId)
+	{
+		return state.Accounts.FindAll (x => x != a && x.LocationId == shopId && x.IsInside).Count;
+	}
 }

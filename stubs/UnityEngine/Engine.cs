@@ -152,6 +152,11 @@ namespace UnityEngine
 			return Searchable().FirstOrDefault(match);
 		}
 
+		internal static IEnumerable<GameObject> FindAll(Func<GameObject, bool> match)
+		{
+			return Searchable().Where(match);
+		}
+
 		// a blank object kept under that key, for a lookup that found nothing real
 		internal static GameObject Placeholder(string key, string name, string tag = null)
 		{
@@ -272,10 +277,11 @@ namespace UnityEngine
 				co.endOfFrame = true;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner)
+		// all the owner's coroutines, or those started by that method's name
+		internal static void StopCoroutines(MonoBehaviour owner, string method = null)
 		{
 			foreach (Coroutine co in coroutines)
-				if (co.owner == owner)
+				if (co.owner == owner && (method == null || co.method == method))
 					co.done = true;
 		}
 
@@ -428,6 +434,7 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
+		internal string method;
 		internal bool done;
 		internal bool endOfFrame;
 		internal int frame;
@@ -446,6 +453,26 @@ namespace UnityEngine
 				return null;
 			}
 			return Engine.StartCoroutine(this, routine);
+		}
+
+		// the coroutine method of that name (StopCoroutine with the name stops it)
+		public Coroutine StartCoroutine(string methodName)
+		{
+			Coroutine co = StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(this, null));
+			if (co != null)
+				co.method = methodName;
+			return co;
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			Engine.StopCoroutines(this, methodName);
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null)
+				routine.done = true;
 		}
 
 		public void StopAllCoroutines()

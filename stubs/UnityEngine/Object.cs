@@ -95,6 +95,8 @@ namespace UnityEngine
 			Engine.roots.Add(this);
 		}
 
+		public GameObject gameObject { get { return this; } }
+
 		public bool activeSelf { get { return active; } }
 
 		public bool activeInHierarchy
@@ -162,6 +164,11 @@ namespace UnityEngine
 		{
 			return Engine.Find(go => go.tag == tag) ?? Engine.Placeholder("tag:" + tag, tag, tag);
 		}
+
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			return Engine.FindAll(go => go.tag == tag).ToArray();
+		}
 	}
 
 	public class Component : Object
@@ -217,6 +224,28 @@ namespace UnityEngine
 
 		public Vector3 localPosition { get; set; }
 		public Vector3 localScale { get; set; } = new Vector3(1f, 1f, 1f);
+		// turned so far about each axis, in degrees
+		internal Vector3 angles;
+
+		// the parents' positions plus its own (no rotation or scale is applied)
+		public Vector3 position
+		{
+			get
+			{
+				Vector3 p = _parent == null ? new Vector3() : _parent.position;
+				return new Vector3(p.x + localPosition.x, p.y + localPosition.y, p.z + localPosition.z);
+			}
+			set
+			{
+				Vector3 p = _parent == null ? new Vector3() : _parent.position;
+				localPosition = new Vector3(value.x - p.x, value.y - p.y, value.z - p.z);
+			}
+		}
+
+		public void Rotate(Vector3 axis, float angle)
+		{
+			angles = new Vector3(angles.x + axis.x * angle, angles.y + axis.y * angle, angles.z + axis.z * angle);
+		}
 
 		public Transform parent
 		{

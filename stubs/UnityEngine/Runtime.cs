@@ -92,6 +92,12 @@ namespace UnityEngine
 			return Load().TryGetValue(key, out value) ? value : "";
 		}
 
+		public static int GetInt(string key)
+		{
+			int value;
+			return int.TryParse(GetString(key), out value) ? value : 0;
+		}
+
 		public static bool HasKey(string key)
 		{
 			return Load().ContainsKey(key);
@@ -163,6 +169,41 @@ namespace UnityEngine
 		{
 			return "(" + x + ", " + y + ", " + z + ")";
 		}
+
+		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
+		{
+			t = Math.Clamp(t, 0f, 1f);
+			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+		}
+	}
+
+	public struct Vector4
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		public static implicit operator Color(Vector4 v)
+		{
+			return new Color(v.x, v.y, v.z, v.w);
+		}
+	}
+
+	public static class Mathf
+	{
+		public static float Clamp(float value, float min, float max)
+		{
+			return Math.Clamp(value, min, max);
+		}
 	}
 
 	public struct Color
@@ -184,6 +225,11 @@ namespace UnityEngine
 		{
 			t = Math.Clamp(t, 0f, 1f);
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+		}
+
+		public static Color operator *(Color a, Color b)
+		{
+			return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
 		}
 
 		public static implicit operator Color(Color32 c)

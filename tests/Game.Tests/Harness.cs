@@ -25,6 +25,7 @@ public class Harness : IDisposable
 		server.Start();
 		Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
 		Player.Start("ws://127.0.0.1:" + port);
+		Until(() => Scene == "scn_tutorial");
 	}
 
 	public void Dispose()
