@@ -16,10 +16,14 @@ public class Map : MonoBehaviour {
 	NavMeshAgent agent;
 	bool driving;
 
+	void Awake()
+	{
+		agent = GameObject.Find("Player").GetComponent<NavMeshAgent>();
+	}
+
 	void Start()
 	{
 		PlayerData data = GameManager.Instance.playerData;
-		agent = GameObject.Find("Player").GetComponent<NavMeshAgent>();
 		// the billboard's draw countdown, and the hot cash on the map
 		GameManager.Instance.server.GetBowPrizes();
 		MapCanvasScript._instance.InitiateHotCash();
