@@ -35,13 +35,14 @@ public class MapTests
 			GameObject.Find("3").transform.position = new Vector3(0, 0, 8);
 			game.Do("click MapCanvasScript.TakeCarToPosition");
 			game.Do("click Map.Drive");
-			Account tom = game.server.FindAccount("tom");
-			game.Until(() => tom.MapEndId == 3);
-			Assert.Equal(2, (tom.MapEndTime - tom.MapStartTime).TotalSeconds);	// 8 away at the speed of no car (Car1Speed 4)
-			Assert.Equal("scn_map", Harness.Scene);
+			float start = Time.time;
 			game.Until(() => Harness.Scene == "scn_pawn_shop");
+			Assert.InRange(Time.time - start, 1.9f, 2.2f);	// 8 away at the speed of no car (Car1Speed 4)
 			Assert.Equal(3, Harness.Data.LocationID);
+			Account tom = game.server.FindAccount("tom");
 			game.Until(() => tom.LocationId == 3);
+			Assert.Equal(3, tom.MapEndId);
+			Assert.Equal(2, (tom.MapEndTime - tom.MapStartTime).TotalSeconds);
 		}
 	}
 

@@ -30,6 +30,7 @@ public class Map : MonoBehaviour {
 		if (GameManager.Instance.goPay) {
 			GameManager.Instance.goPay = false;
 			ChooseLocation(GameManager.Instance.AutoDriveLocation);
+			MapCanvasScript._instance.TakeCarToPosition();
 			Drive();
 		} else if (data.MapEndId != 0 && data.MapEndId != data.LocationID) {
 			agent.transform.position = data.MapPos;
