@@ -30,12 +30,15 @@ public static class Scenes
 	// the persistent object, made once at the start and kept across scene loads (GameManager.Awake keeps it)
 	public static readonly Type[] GameManagerObject = {
 		typeof(GameManager), typeof(Server), typeof(MainEventManager), typeof(GameData),
-		typeof(SoundManager), typeof(ItemImagesScript), typeof(LevelImagesScript)
+		typeof(SoundManager), typeof(ItemImagesScript), typeof(LevelImagesScript), typeof(HotCashManager)
 	};
 
-	public const string FirstScene = "scn_tutorial";
+	public const string FirstScene = "scn_intro";
 
 	public static readonly Dictionary<string, Entry[]> Table = new Dictionary<string, Entry[]> {
+		{ "scn_intro", new[] {
+			Active("Playback", typeof(Playback)),
+		} },
 		{ "scn_tutorial", new[] {
 			Active("RegisterUser", typeof(RegisterUser)),
 			Inactive("SuccesText", null, "RegisterUser.SuccesText"),
@@ -46,6 +49,7 @@ public static class Scenes
 		} },
 		{ "START_SCENE", new[] {
 			Active("Login", typeof(Login)),
+			Inactive("FacebookLogin", typeof(LoginManager)),
 		} },
 		{ "scn_home", new[] {
 			Active("HomeScreen", typeof(HomeScreen)),
@@ -62,6 +66,33 @@ public static class Scenes
 			Inactive("BowMessage", null, "HomeScreen.bowMessage"),
 			Inactive("FinanceMessage", null, "HomeScreen.financeMessage"),
 		} },
+		{ "TestScene", new[] {
+			Active("TestScene", typeof(TestScene)),
+		} },
+		{ "scn_map", new[] {
+			Active("Player", null),
+			Active("SceneManager", typeof(Map)),
+			Active("MapCanvas", typeof(MapCanvasScript)),
+			Inactive("DriveHerePanel", null, "MapCanvasScript.driveHerePanel"),
+			Inactive("TravelMarker", typeof(IndicatorTravel), "Map.travelMarker"),
+			Active("Indicator", typeof(IndicatorScript)),
+			Active("BillboardSprites", typeof(BillboardSprites)),
+			Active("Billboard", typeof(Billboard)),
+			Active("ShopInfo", typeof(ShopInfo)),
+			Active("Pin6Info", null),
+			Active("Pin7Info", null),
+			Active("Pin8Info", null),
+			Active("Pin9Info", null),
+			Active("Pin10Info", null),
+			Active("PoliceCar", typeof(PoliceController)),
+			Active("PoliceCar2", typeof(PoliceScript)),
+			Active("Mist", typeof(MistSorting)),
+			Active("Pins", typeof(PreserveSize)),
+			Active("Spinner", typeof(RotateAround)),
+			Active("HomeButton", typeof(HomeButtonBlink)),
+			Active("MessagesMenu", typeof(MessagesMenu)),
+		} },
+		{ "scn_pawn_shop", new Entry[0] },
 		{ "scn_gas_station", new[] {
 			Active("SceneManager", typeof(GasStation)),
 			Active("GasStationCanvas", typeof(GasStationCanvas)),
@@ -78,6 +109,9 @@ public static class Scenes
 			Inactive("TicketPanel", null, "ScratchOffTickets.ticketHorizontalPanel", "GasStation.ticketHorizontalPanel"),
 			Inactive("BuyTicketPanel", null, "ScratchOffTickets.BuyTicketPanel"),
 			Inactive("WonItemPanel", null, "ScratchOffTickets.WonItemPanel"),
+			Active("WonItemPanel/Prize", null),
+			Active("WonItemPanel/Prize/PrizeImage#ItemWon", null),
+			Active("HotCash#HotCash", null),
 			// the ticket being played; its cells' covers tell ScratchOffTickets, above them, when scratched
 			Inactive("ScratchOffs/TicketScratchPanel", null, "ScratchOffTickets.ticketHorizontalPanelBuy", "ScratchOffTickets.TicketBuyPanel", "GasStation.TicketHorizontalBuy"),
 			Active("ScratchOffs/TicketScratchPanel/ScratchPlane", null),
@@ -104,9 +138,11 @@ public static class Scenes
 			return;
 		Dictionary<Entry, GameObject> made = new Dictionary<Entry, GameObject>();
 		foreach (Entry e in entries) {
-			// "Parent/Child" is a child of the object made for the entry "Parent"
+			// "Parent/Child" is a child of the object made for the entry "Parent"; "Name#Tag" has that tag
 			int slash = e.name.LastIndexOf('/');
-			GameObject go = new GameObject(e.name.Substring(slash + 1));
+			string[] nameTag = e.name.Substring(slash + 1).Split('#');
+			GameObject go = new GameObject(nameTag[0]);
+			go.tag = nameTag.Length > 1 ? nameTag[1] : go.tag;
 			go.SetActive(false);
 			if (slash >= 0)
 				go.transform.SetParent(made[entries.First(p => p.name == e.name.Substring(0, slash))].transform);

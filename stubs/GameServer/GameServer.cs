@@ -100,9 +100,11 @@ public partial class GameServer
 		WebSocket ws = null;
 		try {
 			ws = (await context.AcceptWebSocketAsync (null)).WebSocket;
-			lock (stateLock)
+			conn.Socket = ws;
+			lock (stateLock) {
 				sockets.Add (ws);
-			Online (conn, ws);
+				connections.Add (conn);
+			}
 			byte[] buffer = new byte[4096];
 			MemoryStream frame = new MemoryStream ();
 			while (true) {
@@ -123,9 +125,10 @@ public partial class GameServer
 			// the client went away
 		}
 		if (ws != null) {
-			Online (conn, null);
-			lock (stateLock)
+			lock (stateLock) {
 				sockets.Remove (ws);
+				connections.Remove (conn);
+			}
 			ws.Dispose ();
 		}
 	}
@@ -188,6 +191,12 @@ public partial class GameServer
 				ok ["access_code"] = known.AccessCode;
 				return ok;
 			}
+			if (type == "REGISTERED_LOGIN")
+				return RegisteredLogin (conn, req);
+			if (type == "FACEBOOK_LOGIN")
+				return FacebookLogin (conn, req, now);
+			if (type == "VALIDATE_CODE")
+				return ValidateCode (conn, req);
 			Account a = conn.Account;
 			if (a == null)
 				return null;
@@ -301,6 +310,13 @@ public partial class GameServer
 				a.BowTickets += tickets;
 				Save ();
 				return Reply ("BUY_BOW_OK");
+			case "BURN_TIME": return BurnTime (a, now);
+			case "GET_PLAYERS_AT":
+				return PlayersAt (req);
+			case "DELETE_INVENTORY_ITEM":
+				return DeleteInventoryItem (a, req);
+			case "GET_SHOP_INFO": return ShopInfo (a, req);
+			case "SET_MAPDATA": return SetMapData (a, req);
 			case "DEBUG_EXEC_BOW":
 				Rules.RunDraw (state, now, random);
 				Save ();
@@ -464,7 +480,7 @@ public partial class GameServer
 }
 
 // One client connection; bound to an account once it logs in.
-public class GameConnection
+public partial class GameConnection
 {
 	internal Account Account;
 }

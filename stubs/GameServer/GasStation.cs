@@ -8,34 +8,22 @@ using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 
+public partial class GameConnection
+{
+	internal WebSocket Socket;
+}
+
 public partial class GameServer
 {
-	private Dictionary<GameConnection, WebSocket> online = new Dictionary<GameConnection, WebSocket> ();
 	private List<Robbery> robberies = new List<Robbery> ();
 	private Timer robberyTimer;
-
-	// a connection opened (its socket) or closed (null)
-	private void Online (GameConnection conn, WebSocket ws)
-	{
-		lock (stateLock) {
-			if (ws == null)
-				online.Remove (conn);
-			else
-				online [conn] = ws;
-		}
-	}
 
 	// sends on that connection, one message at a time on a socket; a connection gone is let be
 	private void Send (GameConnection conn, JsonObject message)
 	{
-		WebSocket ws;
-		lock (stateLock) {
-			if (!online.TryGetValue (conn, out ws))
-				return;
-		}
-		lock (ws) {
+		lock (conn.Socket) {
 			try {
-				ws.SendAsync (new ArraySegment<byte> (Encoding.UTF8.GetBytes (message.ToJsonString ())), WebSocketMessageType.Text, true, CancellationToken.None).Wait ();
+				conn.Socket.SendAsync (new ArraySegment<byte> (Encoding.UTF8.GetBytes (message.ToJsonString ())), WebSocketMessageType.Text, true, CancellationToken.None).Wait ();
 			} catch (Exception) {
 			}
 		}
@@ -44,7 +32,7 @@ public partial class GameServer
 	// to every connection of that player
 	private void Push (Account a, JsonObject message)
 	{
-		foreach (GameConnection conn in online.Keys.Where (c => c.Account == a).ToList ())
+		foreach (GameConnection conn in connections.Where (c => c.Account == a).ToList ())
 			Send (conn, message);
 	}
 
@@ -105,7 +93,7 @@ public partial class GameServer
 	private JsonObject RobberyStart (Account a, int victimId)
 	{
 		Account victim = state.Accounts.Find (x => x.PlayerId == victimId);
-		if (victim == null || !Rules.CanRob (a, victim, online.Keys.Any (c => c.Account == victim), robberies)) {
+		if (victim == null || !Rules.CanRob (a, victim, connections.Exists (c => c.Account == victim), robberies)) {
 			JsonObject error = Reply ("ROBBERY_START_ERROR");
 			error ["message"] = "This player can't be robbed";
 			return error;

@@ -152,10 +152,9 @@ namespace UnityEngine
 			return Searchable().FirstOrDefault(match);
 		}
 
-		// the real objects only, no placeholder
-		internal static GameObject[] FindAll(Func<GameObject, bool> match)
+		internal static IEnumerable<GameObject> FindAll(Func<GameObject, bool> match)
 		{
-			return Searchable().Where(match).ToArray();
+			return Searchable().Where(match);
 		}
 
 		// a blank object kept under that key, for a lookup that found nothing real
@@ -278,7 +277,7 @@ namespace UnityEngine
 				co.endOfFrame = true;
 		}
 
-		// the owner's coroutines, or only those it started by that method's name
+		// all the owner's coroutines, or those started by that method's name
 		internal static void StopCoroutines(MonoBehaviour owner, string method = null)
 		{
 			foreach (Coroutine co in coroutines)
@@ -456,11 +455,10 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, routine);
 		}
 
-		// the method by its name, which StopCoroutine(name) can stop
+		// the coroutine method of that name (StopCoroutine with the name stops it)
 		public Coroutine StartCoroutine(string methodName)
 		{
-			MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			Coroutine co = StartCoroutine((IEnumerator)m.Invoke(this, null));
+			Coroutine co = StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(this, null));
 			if (co != null)
 				co.method = methodName;
 			return co;

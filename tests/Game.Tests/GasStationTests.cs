@@ -1,18 +1,17 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
-using System.Net.WebSockets;
 using System.Text;
-using System.Threading;
-using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class GasStationTests
 {
-	// a new player in the gas station of hood 7, entered as the map would, with the shop's tickets listed
+	// a new player, driven from the map into the gas station of hood 7 (a second away), with the shop's tickets listed
 	static Account Enter(Harness game, string name, Action<Account> before = null)
 	{
 		game.Register(name);
@@ -22,9 +21,13 @@ public class GasStationTests
 			game.Do("click Server.GetData");
 			game.Frames(0.5f);
 		}
-		Harness.Data.LocationID = 7;
-		game.Do("load scn_gas_station");
-		game.Until(() => a.IsInside && Avail().Contains("/"));
+		game.Do("click HomeScreen.OnBtnMapClick");
+		game.Until(() => Player.Script("Map") != null);
+		game.Frames(0.2f);
+		GameObject.Find("7").transform.position = new Vector3(0, 0, 4);
+		foreach (string click in new[] { "Map.ChooseLocation 7", "MapCanvasScript.TakeCarToPosition", "Map.Drive" })
+			game.Do("click " + click);
+		game.Until(() => a.IsInside && a.LocationId == 7 && Avail().Contains("/"));
 		return a;
 	}
 
@@ -43,79 +46,81 @@ public class GasStationTests
 		return t.GetComponent<Text>().text;
 	}
 
-	// the other player, on a connection of his own: the requests the debug panel's robbery buttons send
-	class Robber : IDisposable
+	// a second Player on the same server, in the debug panel (TestScene), which logs in as player1 and robs player 10000002
+	class SecondPlayer : IDisposable
 	{
-		readonly ClientWebSocket ws = new ClientWebSocket();
-		public readonly ConcurrentQueue<string> got = new ConcurrentQueue<string>();
+		readonly Process process;
+		readonly StringBuilder output = new StringBuilder();
+		readonly string prefs = Path.GetTempFileName();
 
-		public Robber(GameServer server, string name)
+		public SecondPlayer(GameServer server)
 		{
-			ws.ConnectAsync(new Uri("ws://127.0.0.1:" + server.Port), CancellationToken.None).Wait();
-			Send("{\"type\":\"LOGIN\",\"username\":\"" + name + "\",\"password\":\"pw\"}");
-			Task.Run(async () => {
-				byte[] buffer = new byte[65536];
-				while (ws.State == WebSocketState.Open) {
-					WebSocketReceiveResult r = await ws.ReceiveAsync(buffer, CancellationToken.None);
-					got.Enqueue(Encoding.UTF8.GetString(buffer, 0, r.Count));
-				}
-			});
+			ProcessStartInfo start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "Player"), "ws://127.0.0.1:" + server.Port);
+			start.RedirectStandardInput = start.RedirectStandardOutput = true;
+			start.Environment["PLAYERPREFS"] = prefs;
+			process = Process.Start(start);
+			process.OutputDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
+			process.BeginOutputReadLine();
 		}
 
-		public void Send(string json)
+		public void Do(string command)
 		{
-			ws.SendAsync(Encoding.UTF8.GetBytes(json), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+			process.StandardInput.WriteLine(command);
 		}
 
-		public void Rob(Account victim)
+		public bool Got(string text)
 		{
-			Send("{\"type\":\"ROBBERY_START\",\"user_to_rob\":\"" + victim.PlayerId + "\"}");
-		}
-
-		public bool Got(string type)
-		{
-			return got.Any(m => m.Contains("\"" + type + "\""));
+			lock (output) return output.ToString().Contains(text);
 		}
 
 		public void Dispose()
 		{
-			ws.Abort();
+			process.Kill();
+			process.WaitForExit();
+			File.Delete(prefs);
 		}
 	}
 
 	[Fact]
-	public void BeingRobbedMovesMoneyInTicksUntilAGunfightOrThePolice()
+	public void RobbedByAnotherPlayerTheMoneyGoesInTicksUntilAGunfightHeLeavesOrThePolice()
 	{
 		using (Harness game = new Harness())
-		using (Robber robber = new Robber(game.server, "rob")) {
+		using (SecondPlayer robber = new SecondPlayer(game.server)) {
+			game.Until(() => robber.Got("scene scn_tutorial"));
+			robber.Do("load TestScene");
+			game.Until(() => game.server.FindAccount("player1") != null);
+			Account rob = game.server.FindAccount("player1");
 			Account vic = Enter(game, "vic");
-			Account rob = game.server.FindAccount("rob");
+			Assert.Equal(10000002, vic.PlayerId);
 			rob.Accuracy = 20;
-			robber.Rob(vic);
-			game.Until(() => Harness.Text("RobberNameText") == "rob");
+			robber.Do("click TestScene.StartRobberyButton");
+			game.Until(() => Harness.Text("RobberNameText") == "player1");
 			Assert.Equal("0%", Harness.Text("YourAccuracyText"));
 			game.Until(() => Harness.Text("StolenCashText") == "200");
-			Assert.True(robber.Got("ROBBERY_TICK"));
 			game.Do("press FightButton");
 			game.Until(() => Harness.Object("LostPanelPrefab(Clone)") != null);
-			int taken = rob.Wallet - 10000;
+			int taken = 10000 - vic.Wallet;
 			Assert.Equal("-" + taken, Text("LostPanelPrefab(Clone)", "MoneyText"));
-			Assert.Equal(10000 - taken, Harness.Data.WalletAmount);
 			Assert.Equal(vic.Wallet, Harness.Data.WalletAmount);
-			Assert.True(robber.Got("ROBBERY_SHOOTOUT"));
+			game.Until(() => robber.Got("ROBBERY_TICK") && robber.Got("ROBBERY_SHOOTOUT"));
 			game.Do("press ContinueButton");
 
-			robber.Rob(vic);
+			robber.Do("click TestScene.StartRobberyButton");
+			game.Until(() => vic.Wallet < 10000 - taken);
+			robber.Do("click Server.LeaveRobbery " + vic.PlayerId);
+			game.Until(() => Harness.Text("EndText").StartsWith("player1 left with $"));
+			game.Do("click GasStation.OnBtnOkClick");
+			game.Until(() => Harness.Data.WalletAmount == vic.Wallet);
+			taken = 10000 - vic.Wallet;
+
+			robber.Do("click TestScene.StartRobberyButton");
 			game.Until(() => vic.Wallet < 10000 - taken);
 			game.Do("press PoliceButton");
 			game.Until(() => !Harness.Object("FightButton").GetComponent<Button>().interactable);
 			Assert.True(Harness.Object("PoliceText").activeSelf);
 			game.Until(() => Harness.Text("EndText") == "Robber was Caught!", 15f);
-			Assert.True(robber.Got("POLICE_CAUGHT"));
-			game.Do("click GasStation.OnBtnOkClick");
-			game.Until(() => !Harness.Object("RobberyEndPanel").activeSelf);
-			Assert.Equal(10000 - taken, vic.Wallet);
-			Assert.Equal(10000 + taken, rob.Wallet);
+			game.Until(() => robber.Got("POLICE_CAUGHT"));
+			Assert.Equal((10000 - taken, 10000 + taken), (vic.Wallet, rob.Wallet));
 		}
 	}
 
@@ -188,11 +193,14 @@ public class GasStationTests
 				game.Do("press " + cell);
 			Assert.False(Harness.Object("ScratchPlane").activeSelf);
 			string result = Text("TicketScratchPanel", "BuyTicketText");
+			string prize = Harness.Object("WonItemPanel").activeSelf ? Text("WonItemPanel", "Label/ItemName") : "";
+			game.Do("click ScratchOffTickets.OnClaimWonItem");
 			game.Do("click ScratchOffTickets.OnBtnResultClick");
 			game.Until(() => Harness.Data.WalletAmount == a.Wallet);
 			int won = a.Wallet - 9800;
 			Assert.Contains(won, new[] { 0, 400, 10000 });
 			Assert.Equal(won == 0 && a.Items.Count == 0 ? "Better Luck next time!" : "You Won", result);
+			Assert.Equal(won > 0 ? GameManager.Instance.FormatKNumber(won) : a.Items.Count > 0 ? "Car" : "", prize);
 			Assert.Equal(GameManager.Instance.FormatKNumber(a.Wallet), Harness.Text("WalletAmount"));
 		}
 	}
@@ -201,13 +209,23 @@ public class GasStationTests
 	public void ASoldOutTicketCountsDownAndRestocks()
 	{
 		using (Harness game = new Harness()) {
-			Account a = Enter(game, "tom", x => x.TicketPlayTime[5] = DateTime.UtcNow - Rules.RestockTime + TimeSpan.FromSeconds(3));
+			Account a = Enter(game, "tom", x => x.TicketPlayTime[5] = DateTime.UtcNow - Rules.RestockTime + TimeSpan.FromSeconds(8));
 			Assert.Equal("3 / 4", Avail());
 			game.Do("press ticketDisplayPrefabs4(Clone)");
 			Transform countdown = Harness.Object("TicketPanel").transform.Find("Text").GetChild(0).GetChild(0);
-			Assert.Matches("^[1-3]s$", countdown.GetComponent<Text>().text);
-			game.Until(() => Avail() == "4 / 4", 6f);
+			Assert.Matches("^[1-8]s$", countdown.GetComponent<Text>().text);
+			game.Until(() => Avail() == "4 / 4", 10f);
 			Assert.False(a.TicketPlayTime.ContainsKey(5));
+		}
+	}
+
+	[Fact]
+	public void HotCashCountsDownAndBurns()
+	{
+		using (Harness game = new Harness()) {
+			Enter(game, "hal", x => { x.HotCash = 1000; x.HotCashTime = DateTime.UtcNow.AddSeconds(8) - Rules.HotCashLife; });
+			game.Until(() => Harness.Object("HotCash").transform.GetChild(3).GetComponent<Text>().text.EndsWith("s"));
+			game.Until(() => Harness.Object("HotCash") == null, 12f);
 		}
 	}
 
