@@ -1,6 +1,7 @@
 // The scenes' script objects (there are no scene files): for each scene the code loads, which objects hold
 // which of the game's scripts, which start inactive, and which script fields point at them.
-// Nothing more: everything else a script uses is a blank placeholder.
+// Nothing more: everything else a script uses is a blank placeholder. An entry "Parent/Child" is a child of the
+// entry "Parent"; "Name#Tag" has that tag, for an object the code finds by its tag.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -97,6 +98,7 @@ public static class Scenes
 			Active("SceneManager", typeof(GasStation)),
 			Active("GasStationCanvas", typeof(GasStationCanvas)),
 			Active("WalletAmount", typeof(Text)),
+			Active("RobbedPanel", typeof(RobbedPanelScript), "GasStation.robbedPanelPrefab"),
 			Inactive("RobberyEndPanel", null, "GasStation.robberyEndPanel"),
 			Active("RobberyEndPanel/EndText", typeof(Text), "GasStation.robberyEndPanelText"),
 			Inactive("BuyGasPanel", typeof(BuyGasGasStation)),
@@ -138,7 +140,6 @@ public static class Scenes
 			return;
 		Dictionary<Entry, GameObject> made = new Dictionary<Entry, GameObject>();
 		foreach (Entry e in entries) {
-			// "Parent/Child" is a child of the object made for the entry "Parent"; "Name#Tag" has that tag
 			int slash = e.name.LastIndexOf('/');
 			string[] nameTag = e.name.Substring(slash + 1).Split('#');
 			GameObject go = new GameObject(nameTag[0]);

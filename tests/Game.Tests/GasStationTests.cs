@@ -147,9 +147,11 @@ public class GasStationTests
 			foreach (string press in new[] { "Clear", "5", "0", "0", "Enter" })
 				game.Do("press " + press);
 			Assert.Equal("20", Harness.Text("ATMFeeAmount"));
-			game.Do("click GasStation.ShowATMAd");
+			game.Do("press Enter");
+			game.Do("press WatchButton");
 			game.Until(() => a.Bank == 460);
 			Assert.Equal(9500, a.Wallet);
+			Assert.True(GameObject.Find("VideoPanel") == null);
 			game.Do("press Close");
 			game.Frames(0.1f);
 			Assert.True(GameObject.Find("ATM") == null);

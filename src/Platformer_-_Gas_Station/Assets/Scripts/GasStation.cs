@@ -973,7 +973,6 @@ public class GasStation : MonoBehaviour
     void VideoPanelWatchVideo()
     {
         WatchATMVideo();
-        OnBtnEnterClick();
         Destroy(GameObject.Find("VideoPanel"));
     }
 
