@@ -116,7 +116,10 @@ public partial class GameServer
 				JsonObject reply = Handle (conn, Encoding.UTF8.GetString (frame.ToArray ()));
 				frame.SetLength (0);
 				if (reply != null)
-					await ws.SendAsync (new ArraySegment<byte> (Encoding.UTF8.GetBytes (reply.ToJsonString ())), WebSocketMessageType.Text, true, CancellationToken.None);
+					conn.Pushes.Insert (0, reply);
+				foreach (JsonObject message in conn.Pushes)
+					await ws.SendAsync (new ArraySegment<byte> (Encoding.UTF8.GetBytes (message.ToJsonString ())), WebSocketMessageType.Text, true, CancellationToken.None);
+				conn.Pushes.Clear ();
 			}
 		} catch (Exception) {
 			// the client went away
@@ -198,16 +201,7 @@ public partial class GameServer
 				Save ();
 				return Reply ("SET_DATA_OK");
 			case "GET_LOANS":
-				r = Reply ("GET_LOANS_OK");
-				JsonArray loans = new JsonArray ();
-				foreach (AccountLoan loan in a.Loans) {
-					loans.Add (new JsonObject {
-						["loanid"] = loan.LoanId, ["loan_time"] = Date (loan.LoanTime), ["interest_rate"] = loan.InterestRate,
-						["loan_amount"] = loan.LoanAmount, ["pawnshopid"] = loan.PawnshopId
-					});
-				}
-				r ["loans"] = loans;
-				return r;
+				return Loans (a, "GET_LOANS_OK");
 			case "GET_TIME":
 				r = Reply ("GET_TIME_OK");
 				r ["current_time"] = Date (now);
@@ -299,6 +293,9 @@ public partial class GameServer
 				a.BowTickets += tickets;
 				Save ();
 				return Reply ("BUY_BOW_OK");
+			case "ADD_INVENTORY_ITEM": case "ADD_LOAN": case "LOAN_PAYMENT": case "DELETE_LOAN": case "LAUNDER_CASH":
+			case "FINANCE_ITEM": case "FINANCE_PAYMENT": case "FINANCE_TERMINATE":
+				return PawnShop (conn, a, type, req, now);
 			case "DEBUG_EXEC_BOW":
 				Rules.RunDraw (state, now, random);
 				Save ();
@@ -457,4 +454,5 @@ public partial class GameServer
 public class GameConnection
 {
 	internal Account Account;
+	internal List<JsonObject> Pushes = new List<JsonObject> ();	// messages sent after the reply
 }
