@@ -162,6 +162,11 @@ namespace UnityEngine
 		{
 			return Engine.Find(go => go.tag == tag) ?? Engine.Placeholder("tag:" + tag, tag, tag);
 		}
+
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			return Engine.All().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
+		}
 	}
 
 	public class Component : Object
@@ -273,6 +278,12 @@ namespace UnityEngine
 				Engine.roots.Add(go);
 			if (was != go.activeInHierarchy)
 				Engine.Activation(go, !was);
+		}
+
+		public void DetachChildren()
+		{
+			foreach (Transform child in children.ToList())
+				child.SetParent(null);
 		}
 
 		public void SetAsLastSibling()

@@ -125,4 +125,20 @@ public class PlayerData {
 		}
 		return (int)ItemType.Money;
 	}
+
+	// the level banner of an item: the class (2-5) whose items it is one of, 6 (the X banner) for the others
+	public int GetBannerFromSubtype(int subtype)
+	{
+		switch ((ItemSubType)subtype) {
+		case ItemSubType.RegularSedan: case ItemSubType.CrackHouse: case ItemSubType.NineMM: case ItemSubType.Jason:
+			return 2;
+		case ItemSubType.RedFerrari: case ItemSubType.RegularHouse: case ItemSubType.SawedOff: case ItemSubType.Batman:
+			return 3;
+		case ItemSubType.HyperCar: case ItemSubType.LargeHouse: case ItemSubType.Minecraft:
+			return 4;
+		case ItemSubType.LuxurySedan: case ItemSubType.Mansion:
+			return 5;
+		}
+		return 6;
+	}
 }
