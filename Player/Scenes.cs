@@ -1,5 +1,6 @@
 // The scenes' script objects (there are no scene files): for each scene the code loads, which objects hold
-// which of the game's scripts, which start inactive, and which script fields point at them.
+// which of the game's scripts, which start inactive, and which script fields point at them. A name "A/B" is the
+// object B made a child of the object A listed before it (a scroller's content is its first child).
 // Nothing more: everything else a script uses is a blank placeholder.
 using System;
 using System.Collections.Generic;
@@ -50,14 +51,23 @@ public static class Scenes
 			Active("HomeScreen", typeof(HomeScreen)),
 			Active("MainMenu", null, "HomeScreen.mainMenu"),
 			Inactive("BankMenu", null, "HomeScreen.bankMenu"),
-			Inactive("AccuracyMenu", null, "HomeScreen.accuracyMenu"),
-			Inactive("CarsMenu", null, "HomeScreen.carsMenu"),
-			Inactive("MasksMenu", null, "HomeScreen.masksMenu"),
-			Inactive("HousesMenu", null, "HomeScreen.houseMenu"),
-			Inactive("LoansMenu", null, "HomeScreen.loansMenu"),
+			Inactive("AccuracyMenu", typeof(AcurracyMenu), "HomeScreen.accuracyMenu"),
+			Inactive("CarsMenu", typeof(CarsMenu), "HomeScreen.carsMenu"),
+			Active("CarsMenu/ScrollSnap", typeof(ScrollSnapRect), "CarsMenu.scrollSnapObject"),
+			Active("CarsMenu/ScrollSnap/ContentCars", null, "CarsMenu.contentCars"),
+			Inactive("MasksMenu", typeof(GunsMasksMenu), "HomeScreen.masksMenu"),
+			Active("MasksMenu/ScrollSnap", typeof(ScrollSnapRect), "GunsMasksMenu.scrollSnapObject"),
+			Active("MasksMenu/ScrollSnap/ContentGunsMasks", null, "GunsMasksMenu.contentGunsMasks"),
+			Inactive("HousesMenu", typeof(HousesMenu), "HomeScreen.houseMenu"),
+			Active("HousesMenu/ScrollSnap", typeof(ScrollSnapRect), "HousesMenu.scrollSnapObject"),
+			Active("HousesMenu/ScrollSnap/ContentHouses", null, "HousesMenu.contentHouses"),
+			Inactive("HousesMenu/NoHouse", null, "HousesMenu.noHouse"),
+			Inactive("LoansMenu", typeof(LoansMenu), "HomeScreen.loansMenu"),
+			Active("LoansMenu/ScrollSnap", typeof(ScrollSnapRect), "LoansMenu.scrollSnapObject", "LoansMenu.scrollSnapLoansPay"),
+			Active("LoansMenu/ScrollSnap/ContentOutstandingLoans", null, "LoansMenu.contentOutstandingLoans"),
 			Inactive("MessagesMenu", null, "HomeScreen.messagesMenu"),
 			Inactive("SettingsMenu", null, "HomeScreen.settingsMenu"),
-			Inactive("GiftCardsMenu", null, "HomeScreen.giftCardsMenu"),
+			Inactive("GiftCardsMenu", typeof(GiftCardsMenu), "HomeScreen.giftCardsMenu"),
 			Inactive("BowMessage", null, "HomeScreen.bowMessage"),
 			Inactive("FinanceMessage", null, "HomeScreen.financeMessage"),
 		} },
@@ -71,8 +81,11 @@ public static class Scenes
 			return;
 		Dictionary<Entry, GameObject> made = new Dictionary<Entry, GameObject>();
 		foreach (Entry e in entries) {
-			GameObject go = new GameObject(e.name);
+			int slash = e.name.LastIndexOf('/');
+			GameObject go = new GameObject(e.name.Substring(slash + 1));
 			go.SetActive(false);
+			if (slash > 0)
+				go.transform.SetParent(made[entries.First(p => p.name == e.name.Substring(0, slash))].transform);
 			if (e.script != null)
 				go.AddComponent(e.script);
 			made[e] = go;

@@ -231,7 +231,7 @@ public class LoansMenu : MonoBehaviour
         {
             if (!stop)
             {
-                if (contentLoanItems.transform.childCount > 0)
+                if (contentOutstandingLoans.transform.childCount > 0)
                 {
 
                     loanDueId = Int32.Parse(contentOutstandingLoans.transform.GetChild(scrollSnapLoansPay._currentPage).name);

@@ -192,6 +192,7 @@ public partial class GameServer
 			JsonObject r;
 			switch (type) {
 			case "GET_DATA":
+				Rules.FinishTraining (a, now);
 				return PlayerData (a);
 			case "SET_DATA":
 				SetData (a, req);
@@ -303,6 +304,12 @@ public partial class GameServer
 				Rules.RunDraw (state, now, random);
 				Save ();
 				return null;
+			case "EQUIP_ITEM": return EquipItem (a, req);
+			case "BUY_ACCURACY_MINUTES": return BuyAccuracyMinutes (a, req, now);
+			case "SPEEDUP_TRAINING": return SpeedUpTraining (a, Int (req, "minutes", 0), now);
+			case "GET_GIFT_CARDS": return GiftCards (a);
+			case "SPEND_PIECE": return SpendPiece (a, req, now);
+			case "REDEEM_CARD": return RedeemCard (a, req);
 			}
 			return null;
 		}

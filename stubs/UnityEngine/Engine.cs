@@ -152,6 +152,12 @@ namespace UnityEngine
 			return Searchable().FirstOrDefault(match);
 		}
 
+		// the real objects only, no placeholder
+		internal static GameObject[] FindAll(Func<GameObject, bool> match)
+		{
+			return Searchable().Where(match).ToArray();
+		}
+
 		// a blank object kept under that key, for a lookup that found nothing real
 		internal static GameObject Placeholder(string key, string name, string tag = null)
 		{
@@ -446,6 +452,12 @@ namespace UnityEngine
 				return null;
 			}
 			return Engine.StartCoroutine(this, routine);
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null)
+				routine.done = true;
 		}
 
 		public void StopAllCoroutines()

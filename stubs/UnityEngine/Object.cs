@@ -162,6 +162,13 @@ namespace UnityEngine
 		{
 			return Engine.Find(go => go.tag == tag) ?? Engine.Placeholder("tag:" + tag, tag, tag);
 		}
+
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			return Engine.FindAll(go => go.tag == tag);
+		}
+
+		public GameObject gameObject { get { return this; } }
 	}
 
 	public class Component : Object
@@ -273,6 +280,12 @@ namespace UnityEngine
 				Engine.roots.Add(go);
 			if (was != go.activeInHierarchy)
 				Engine.Activation(go, !was);
+		}
+
+		public void DetachChildren()
+		{
+			foreach (Transform child in children.ToList())
+				child.SetParent(null);
 		}
 
 		public void SetAsLastSibling()

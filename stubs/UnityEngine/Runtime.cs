@@ -12,6 +12,11 @@ namespace UnityEngine
 		{
 			Console.WriteLine(message == null ? "Null" : message.ToString());
 		}
+
+		public static void LogError(object message)
+		{
+			Log(message);
+		}
 	}
 
 	public static class Time
@@ -140,6 +145,11 @@ namespace UnityEngine
 			this.y = y;
 		}
 
+		public static Vector2 operator +(Vector2 a, Vector2 b)
+		{
+			return new Vector2(a.x + b.x, a.y + b.y);
+		}
+
 		public static implicit operator Vector3(Vector2 v)
 		{
 			return new Vector3(v.x, v.y, 0f);
@@ -180,6 +190,10 @@ namespace UnityEngine
 			this.a = a;
 		}
 
+		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
+		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
+		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+
 		public static Color Lerp(Color a, Color b, float t)
 		{
 			t = Math.Clamp(t, 0f, 1f);
@@ -205,6 +219,19 @@ namespace UnityEngine
 			this.g = g;
 			this.b = b;
 			this.a = a;
+		}
+	}
+
+	public static class Mathf
+	{
+		public static int FloorToInt(float f)
+		{
+			return (int)Math.Floor(f);
+		}
+
+		public static int RoundToInt(float f)
+		{
+			return (int)Math.Round(f, MidpointRounding.ToEven);
 		}
 	}
 

@@ -73,4 +73,15 @@ namespace UnityEngine.UI
 	public class Scrollbar : Selectable
 	{
 	}
+
+	public class ScrollRect : Behaviour
+	{
+		public float verticalNormalizedPosition { get; set; }
+	}
+
+	public class Slider : Selectable
+	{
+		public float maxValue { get; set; } = 1f;
+		public float value { get; set; }
+	}
 }

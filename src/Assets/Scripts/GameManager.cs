@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -97,6 +98,25 @@ public class GameManager : MonoBehaviour {
 	{
 		if (playerData.Inventory.Any(i => i.isFinanced && i.financeDueTime < DateTime.UtcNow)) {
 			server.CheckMessages();
+		}
+	}
+
+	// counts down, once a second, to the due time of the financed item of that subtype, as "Xh Ymin Zs" in the
+	// payment-due panel's "LoseItemTimeText" while it is shown; at zero it hides it and asks for the inventory again
+	// (CarsMenu.FinanceCountdown is its twin)
+	public IEnumerator Countdown(int subtype)
+	{
+		GameObject loseItemTimeText = GameObject.Find("LoseItemTimeText");
+		while (loseItemTimeText.activeSelf) {
+			InventoryItem item = playerData.Inventory.FirstOrDefault(i => (int)i.subType == subtype && i.isFinanced);
+			TimeSpan passedTime = item.financeDueTime - DateTime.UtcNow;
+			int hour = passedTime.Hours + passedTime.Days * 24;
+			loseItemTimeText.GetComponent<Text>().text = hour + "h " + passedTime.Minutes + "min " + passedTime.Seconds + "s";
+			if (passedTime.TotalSeconds <= 0) {
+				loseItemTimeText.SetActive(false);
+				server.GetInventory();
+			}
+			yield return new WaitForSeconds(1);
 		}
 	}
 

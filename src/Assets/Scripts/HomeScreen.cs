@@ -864,6 +864,7 @@ public class HomeScreen: MonoBehaviour {
 
 	//Changes the screen when gift cards button is touched
 	public void OnBtnGiftCardsClick() {
+		giftCardsMenu.SetActive(true);
 		glowHomeButton.SetActive (true);
 		mainMenu.SetActive(false);
 	}

@@ -46,6 +46,18 @@ public struct Prize {
 	public int numberOfBalls;
 }
 
+// a gift card being filled with colour pieces (GET_GIFT_CARDS), built with an initializer
+public struct GiftCard {
+	public int red_count;
+	public int blue_count;
+	public int yellow_count;
+	public int pink_count;
+	public int black_count;
+	public int cardId;
+	public int item_subtype_id;
+	public DateTime start_time;
+}
+
 public class Message {
 	public int messageID;
 	public string message;

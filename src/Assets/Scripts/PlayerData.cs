@@ -51,6 +51,7 @@ public class PlayerData {
 	public List<Loan> Loans = new List<Loan>();
 	public List<Message> Messages = new List<Message>();
 	public List<ScratchoffsItem> ScratchOffsList = new List<ScratchoffsItem>();
+	public List<GiftCard> giftCardsList = new List<GiftCard>();
 
 	public void _ClearInventory()
 	{
@@ -86,6 +87,13 @@ public class PlayerData {
 	public void _AddLoan(Loan loan)
 	{
 		Loans.Add(loan);
+	}
+
+	public void DebugPrintLoans()
+	{
+		foreach (Loan loan in Loans) {
+			Debug.Log("loan " + loan.loanID + ": " + loan.loanAmount + " at pawn shop " + loan.pawnShopId + ", taken " + loan.loanTime);
+		}
 	}
 
 	public void _ClearMessages()
@@ -124,5 +132,17 @@ public class PlayerData {
 			return (int)ItemType.Mask;
 		}
 		return (int)ItemType.Money;
+	}
+
+	// the class an item counts towards (the bank's next-class lists), for the level banner of a loan's items;
+	// 6 ("X") for the items no class asks for, 0 for what is no item
+	static readonly int[] bannerClass = { 0, 1, 2, 3, 4, 5, 2, 3, 4, 5, 6, 1, 2, 3, 6, 2, 3, 4 };
+
+	public int GetBannerFromSubtype(int subtype)
+	{
+		if (subtype > 0 && subtype < bannerClass.Length) {
+			return bannerClass[subtype];
+		}
+		return 0;
 	}
 }
