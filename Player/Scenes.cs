@@ -30,7 +30,7 @@ public static class Scenes
 	// the persistent object, made once at the start and kept across scene loads (GameManager.Awake keeps it)
 	public static readonly Type[] GameManagerObject = {
 		typeof(GameManager), typeof(Server), typeof(MainEventManager), typeof(GameData),
-		typeof(SoundManager), typeof(ItemImagesScript), typeof(LevelImagesScript)
+		typeof(SoundManager), typeof(ItemImagesScript), typeof(LevelImagesScript), typeof(HotCashManager)
 	};
 
 	public const string FirstScene = "scn_tutorial";
@@ -46,6 +46,7 @@ public static class Scenes
 		} },
 		{ "START_SCENE", new[] {
 			Active("Login", typeof(Login)),
+			Inactive("FacebookLogin", typeof(LoginManager)),
 		} },
 		{ "scn_home", new[] {
 			Active("HomeScreen", typeof(HomeScreen)),
@@ -70,6 +71,9 @@ public static class Scenes
 			Inactive("GiftCardsMenu", typeof(GiftCardsMenu), "HomeScreen.giftCardsMenu"),
 			Inactive("BowMessage", null, "HomeScreen.bowMessage"),
 			Inactive("FinanceMessage", null, "HomeScreen.financeMessage"),
+		} },
+		{ "TestScene", new[] {
+			Active("TestScene", typeof(TestScene)),
 		} },
 	};
 
