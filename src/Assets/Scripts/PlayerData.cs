@@ -91,13 +91,6 @@ public class PlayerData {
 		Loans.Add(loan);
 	}
 
-	public void DebugPrintLoans()
-	{
-		foreach (Loan loan in Loans) {
-			Debug.Log("loan " + loan.loanID + ": " + loan.loanAmount + " at pawn shop " + loan.pawnShopId + ", taken " + loan.loanTime);
-		}
-	}
-
 	public void _ClearMessages()
 	{
 		Messages.Clear();
