@@ -304,6 +304,12 @@ namespace UnityEngine
 				Engine.Activation(go, !was);
 		}
 
+		public void DetachChildren()
+		{
+			foreach (Transform child in children.ToList())
+				child.SetParent(null);
+		}
+
 		public void SetAsLastSibling()
 		{
 			if (_parent != null) {
