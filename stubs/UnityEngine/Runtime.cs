@@ -48,8 +48,7 @@ namespace UnityEngine
 
 	public enum ScreenOrientation
 	{
-		Portrait,
-		Landscape
+		Portrait
 	}
 
 	public static class Screen
@@ -223,7 +222,7 @@ namespace UnityEngine
 
 		public static int RoundToInt(float f)
 		{
-			return (int)Math.Round(f);
+			return (int)Math.Round(f, MidpointRounding.ToEven);
 		}
 	}
 
@@ -244,6 +243,7 @@ namespace UnityEngine
 
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
+		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 
 		public static Color Lerp(Color a, Color b, float t)
 		{
@@ -275,18 +275,6 @@ namespace UnityEngine
 			this.g = g;
 			this.b = b;
 			this.a = a;
-		}
-	}
-
-	// no animation here: triggers and states are taken and forgotten
-	public class Animator : Behaviour
-	{
-		public void SetTrigger(string name)
-		{
-		}
-
-		public void Play(string stateName)
-		{
 		}
 	}
 

@@ -53,6 +53,7 @@ public class PlayerData {
 	public List<Loan> Loans = new List<Loan>();
 	public List<Message> Messages = new List<Message>();
 	public List<ScratchoffsItem> ScratchOffsList = new List<ScratchoffsItem>();
+	public List<GiftCard> giftCardsList = new List<GiftCard>();
 
 	public void _ClearInventory()
 	{
@@ -167,19 +168,15 @@ public class PlayerData {
 		return (int)ItemType.Money;
 	}
 
-	// the level banner of an item: the class (2-5) whose items it is one of, 6 (the X banner) for the others
+	// the class an item counts towards (the bank's next-class lists), for the level banner of a loan's items;
+	// 6 ("X") for the items no class asks for, 0 for what is no item
+	static readonly int[] bannerClass = { 0, 1, 2, 3, 4, 5, 2, 3, 4, 5, 6, 1, 2, 3, 6, 2, 3, 4 };
+
 	public int GetBannerFromSubtype(int subtype)
 	{
-		switch ((ItemSubType)subtype) {
-		case ItemSubType.RegularSedan: case ItemSubType.CrackHouse: case ItemSubType.NineMM: case ItemSubType.Jason:
-			return 2;
-		case ItemSubType.RedFerrari: case ItemSubType.RegularHouse: case ItemSubType.SawedOff: case ItemSubType.Batman:
-			return 3;
-		case ItemSubType.HyperCar: case ItemSubType.LargeHouse: case ItemSubType.Minecraft:
-			return 4;
-		case ItemSubType.LuxurySedan: case ItemSubType.Mansion:
-			return 5;
+		if (subtype > 0 && subtype < bannerClass.Length) {
+			return bannerClass[subtype];
 		}
-		return 6;
+		return 0;
 	}
 }
