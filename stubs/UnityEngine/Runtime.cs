@@ -48,7 +48,8 @@ namespace UnityEngine
 
 	public enum ScreenOrientation
 	{
-		Portrait
+		Portrait,
+		Landscape
 	}
 
 	public static class Screen
@@ -275,6 +276,18 @@ namespace UnityEngine
 			this.g = g;
 			this.b = b;
 			this.a = a;
+		}
+	}
+
+	// no animation here: triggers and states are taken and forgotten
+	public class Animator : Behaviour
+	{
+		public void SetTrigger(string name)
+		{
+		}
+
+		public void Play(string stateName)
+		{
 		}
 	}
 

@@ -40,9 +40,21 @@ namespace UnityEngine.UI
 		public Sprite sprite { get; set; }
 	}
 
+	public struct SpriteState
+	{
+		public Sprite pressedSprite { get; set; }
+	}
+
 	public class Selectable : Behaviour
 	{
 		public bool interactable { get; set; } = true;
+		public SpriteState spriteState { get; set; }
+
+		// the graphic it draws with: the Image on its object
+		public Image image
+		{
+			get { return GetComponent<Image>(); }
+		}
 	}
 
 	public class Button : Selectable
