@@ -1173,11 +1173,11 @@ public class PawnShop : MonoBehaviour
             switch (buyMaskLevel)
             {
                 case 1:
-                    bubbleTommyText.text = "Congratulations you bought a Batman mask!";
+                    bubbleTommyText.text = "Congratulations you bought a Jason mask!";
                     GameManager.Instance.playerData.WalletAmount -= GameManager.Instance.gameData.Mask1Price;
                     break;
                 case 2:
-                    bubbleTommyText.text = "Congratulations you bought a Jason mask!";
+                    bubbleTommyText.text = "Congratulations you bought a Batman mask!";
                     GameManager.Instance.playerData.WalletAmount -= GameManager.Instance.gameData.Mask2Price;
                     break;
                 case 3:
@@ -1806,6 +1806,7 @@ public class PawnShop : MonoBehaviour
 
         Debug.Log("Deleting gameobject");
         loanItemList.Remove(obj);
+        itemNumber = int.Parse(number);
 
         Debug.Log("Number to remove in switchcase: " + int.Parse(number));
         switch (int.Parse(number))
