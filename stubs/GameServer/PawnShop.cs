@@ -10,7 +10,7 @@ public partial class GameServer
 	// hold it at is followed by CHECK_LOCKER_OK: the hood of the old class locked, or of the new one unlocked.
 	private JsonObject PawnShop (GameConnection conn, Account a, string type, JsonObject req, DateTime now)
 	{
-		int level = Rules.ClassOf (a);
+		int before = Rules.ClassOf (a);
 		bool done = false;
 		JsonObject r = Reply (type + "_OK");
 		switch (type) {
@@ -56,12 +56,13 @@ public partial class GameServer
 		if (!done)
 			return Reply (type + "_ERROR");
 		Save ();
-		if (Rules.ClassOf (a) != level) {
+		int level = Rules.ClassOf (a);
+		if (level != before) {
 			JsonObject locker = Reply ("CHECK_LOCKER_OK");
-			locker ["locked"] = Rules.ClassOf (a) < level;
-			locker ["unlocked"] = Rules.ClassOf (a) > level;
-			locker ["currentLevel"] = Rules.ClassOf (a);
-			locker ["previousLevel"] = level;
+			locker ["locked"] = level < before;
+			locker ["unlocked"] = level > before;
+			locker ["currentLevel"] = level;
+			locker ["previousLevel"] = before;
 			conn.Pushes.Add (locker);
 		}
 		return r;

@@ -45,14 +45,13 @@ public class PawnShopTests
 		return rows.Cast<Transform>().Select(r => r.Find("ItemTypeText").GetComponent<Text>().text + " " + r.GetChild(3).GetComponent<Text>().text).ToArray();
 	}
 
-	static AccountLoan GiveLoan(Account a, params AccountItem[] items)
+	// a loan of 3000 at 1% at shop 1, due a minute ago, with that item pawned
+	static AccountLoan GiveLoan(Account a, AccountItem item)
 	{
 		AccountLoan loan = new AccountLoan { LoanId = 50, LoanTime = DateTime.UtcNow.AddMinutes(-1), InterestRate = 1, LoanAmount = 3000, PawnshopId = 1 };
 		a.Loans.Add(loan);
-		foreach (AccountItem item in items) {
-			item.Pawned = true;
-			item.LoanId = loan.LoanId;
-		}
+		item.Pawned = true;
+		item.LoanId = loan.LoanId;
 		return loan;
 	}
 
