@@ -1,7 +1,8 @@
 // The scenes' script objects (there are no scene files): for each scene the code loads, which objects hold
-// which of the game's scripts, which start inactive, and which script fields point at them.
-// Nothing more: everything else a script uses is a blank placeholder. An entry "Parent/Child" is a child of the
-// entry "Parent"; "Name#Tag" has that tag, for an object the code finds by its tag.
+// which of the game's scripts, which start inactive, and which script fields point at them. A name "A/B" is the
+// object B made a child of the object A listed before it (a scroller's content is its first child).
+// Nothing more: everything else a script uses is a blank placeholder. "Name#Tag" has that tag, for an object the
+// code finds by its tag.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,14 +57,23 @@ public static class Scenes
 			Active("HomeScreen", typeof(HomeScreen)),
 			Active("MainMenu", null, "HomeScreen.mainMenu"),
 			Inactive("BankMenu", null, "HomeScreen.bankMenu"),
-			Inactive("AccuracyMenu", null, "HomeScreen.accuracyMenu"),
-			Inactive("CarsMenu", null, "HomeScreen.carsMenu"),
-			Inactive("MasksMenu", null, "HomeScreen.masksMenu"),
-			Inactive("HousesMenu", null, "HomeScreen.houseMenu"),
-			Inactive("LoansMenu", null, "HomeScreen.loansMenu"),
+			Inactive("AccuracyMenu", typeof(AcurracyMenu), "HomeScreen.accuracyMenu"),
+			Inactive("CarsMenu", typeof(CarsMenu), "HomeScreen.carsMenu"),
+			Active("CarsMenu/ScrollSnap", typeof(ScrollSnapRect), "CarsMenu.scrollSnapObject"),
+			Active("CarsMenu/ScrollSnap/ContentCars", null, "CarsMenu.contentCars"),
+			Inactive("MasksMenu", typeof(GunsMasksMenu), "HomeScreen.masksMenu"),
+			Active("MasksMenu/ScrollSnap", typeof(ScrollSnapRect), "GunsMasksMenu.scrollSnapObject"),
+			Active("MasksMenu/ScrollSnap/ContentGunsMasks", null, "GunsMasksMenu.contentGunsMasks"),
+			Inactive("HousesMenu", typeof(HousesMenu), "HomeScreen.houseMenu"),
+			Active("HousesMenu/ScrollSnap", typeof(ScrollSnapRect), "HousesMenu.scrollSnapObject"),
+			Active("HousesMenu/ScrollSnap/ContentHouses", null, "HousesMenu.contentHouses"),
+			Inactive("HousesMenu/NoHouse", null, "HousesMenu.noHouse"),
+			Inactive("LoansMenu", typeof(LoansMenu), "HomeScreen.loansMenu"),
+			Active("LoansMenu/ScrollSnap", typeof(ScrollSnapRect), "LoansMenu.scrollSnapObject", "LoansMenu.scrollSnapLoansPay"),
+			Active("LoansMenu/ScrollSnap/ContentOutstandingLoans", null, "LoansMenu.contentOutstandingLoans"),
 			Inactive("MessagesMenu", null, "HomeScreen.messagesMenu"),
 			Inactive("SettingsMenu", null, "HomeScreen.settingsMenu"),
-			Inactive("GiftCardsMenu", null, "HomeScreen.giftCardsMenu"),
+			Inactive("GiftCardsMenu", typeof(GiftCardsMenu), "HomeScreen.giftCardsMenu"),
 			Inactive("BowMessage", null, "HomeScreen.bowMessage"),
 			Inactive("FinanceMessage", null, "HomeScreen.financeMessage"),
 		} },
@@ -93,7 +103,31 @@ public static class Scenes
 			Active("HomeButton", typeof(HomeButtonBlink)),
 			Active("MessagesMenu", typeof(MessagesMenu)),
 		} },
-		{ "scn_pawn_shop", new Entry[0] },
+		{ "scn_pawn_shop", new[] {
+			Active("SceneManager", typeof(PawnShop)),
+			Inactive("CarScroll", typeof(CarsPawnShop), "PawnShop.carScroll"),
+			Inactive("HouseScroll", typeof(HousesPawnShop), "PawnShop.houseScroll"),
+			Active("MasksPawnShop", typeof(MasksPawnShop)),
+			Active("GunsPawnShop", typeof(GunsPawnShop)),
+			Active("Finance", typeof(Finance)),
+			Inactive("BuyCarPanel", null, "PawnShop.buyCarPanel", "CarsPawnShop.buyCarPanel"),
+			Inactive("BuyHousePanel", null, "PawnShop.buyHousePanel", "HousesPawnShop.buyHousePanel"),
+			Inactive("MaskDisplay", null, "PawnShop.maskDisplay", "MasksPawnShop.maskDisplay"),
+			Inactive("BuyMaskPanel", null, "PawnShop.buyMaskPanel", "MasksPawnShop.buyMaskPanel"),
+			Inactive("GunsDisplay", null, "PawnShop.gunsDisplay", "GunsPawnShop.gunDisplay"),
+			Inactive("BuyGunPanel", null, "PawnShop.buyGunPanel", "GunsPawnShop.buyGunPanel"),
+			Inactive("LoansDisplay", null, "PawnShop.loansDisplay"),
+			Active("LoansDisplay/ScrollSnap", typeof(ScrollSnapRect), "PawnShop.scrollSnapObject"),
+			Active("LoansDisplay/ScrollSnap/ContentLoanItems", null, "PawnShop.contentLoanItems"),
+			Inactive("LoansPayOff", null, "PawnShop.LoansPayOff"),
+			Active("LoansPayOff/ScrollSnap", typeof(ScrollSnapRect), "PawnShop.scrollSnapLoansPay"),
+			Active("LoansPayOff/ScrollSnap/ContentOutstandingLoans", null, "PawnShop.contentOutstandingLoans"),
+			Inactive("PayFinanceButton", null, "PawnShop.payFinanceButton"),
+			Inactive("PayFinancePanel", null, "PawnShop.payFinancePanel"),
+			Inactive("TerminateFinancePanel", null, "PawnShop.terminateFinancePanel"),
+			Active("Wallet", null),
+			Active("Wallet/WalletAmount", null),
+		} },
 		{ "scn_gas_station", new[] {
 			Active("SceneManager", typeof(GasStation)),
 			Active("GasStationCanvas", typeof(GasStationCanvas)),
@@ -145,7 +179,7 @@ public static class Scenes
 			GameObject go = new GameObject(nameTag[0]);
 			go.tag = nameTag.Length > 1 ? nameTag[1] : go.tag;
 			go.SetActive(false);
-			if (slash >= 0)
+			if (slash > 0)
 				go.transform.SetParent(made[entries.First(p => p.name == e.name.Substring(0, slash))].transform);
 			if (e.script != null)
 				go.AddComponent(e.script);

@@ -119,7 +119,10 @@ public partial class GameServer
 				JsonObject reply = Handle (conn, Encoding.UTF8.GetString (frame.ToArray ()));
 				frame.SetLength (0);
 				if (reply != null)
-					Send (conn, reply);
+					conn.Pushes.Insert (0, reply);
+				foreach (JsonObject message in conn.Pushes)
+					Send (conn, message);
+				conn.Pushes.Clear ();
 			}
 		} catch (Exception) {
 			// the client went away
@@ -203,22 +206,14 @@ public partial class GameServer
 			JsonObject r;
 			switch (type) {
 			case "GET_DATA":
+				Rules.FinishTraining (a, now);
 				return PlayerData (a);
 			case "SET_DATA":
 				SetData (a, req);
 				Save ();
 				return Reply ("SET_DATA_OK");
 			case "GET_LOANS":
-				r = Reply ("GET_LOANS_OK");
-				JsonArray loans = new JsonArray ();
-				foreach (AccountLoan loan in a.Loans) {
-					loans.Add (new JsonObject {
-						["loanid"] = loan.LoanId, ["loan_time"] = Date (loan.LoanTime), ["interest_rate"] = loan.InterestRate,
-						["loan_amount"] = loan.LoanAmount, ["pawnshopid"] = loan.PawnshopId
-					});
-				}
-				r ["loans"] = loans;
-				return r;
+				return Loans (a, "GET_LOANS_OK");
 			case "GET_TIME":
 				r = Reply ("GET_TIME_OK");
 				r ["current_time"] = Date (now);
@@ -310,6 +305,9 @@ public partial class GameServer
 				a.BowTickets += tickets;
 				Save ();
 				return Reply ("BUY_BOW_OK");
+			case "ADD_INVENTORY_ITEM": case "ADD_LOAN": case "LOAN_PAYMENT": case "DELETE_LOAN": case "LAUNDER_CASH":
+			case "FINANCE_ITEM": case "FINANCE_PAYMENT": case "FINANCE_TERMINATE":
+				return PawnShop (conn, a, type, req, now);
 			case "BURN_TIME": return BurnTime (a, now);
 			case "GET_PLAYERS_AT":
 				return PlayersAt (req);
@@ -321,6 +319,12 @@ public partial class GameServer
 				Rules.RunDraw (state, now, random);
 				Save ();
 				return null;
+			case "EQUIP_ITEM": return EquipItem (a, req);
+			case "BUY_ACCURACY_MINUTES": return BuyAccuracyMinutes (a, req, now);
+			case "SPEEDUP_TRAINING": return SpeedUpTraining (a, Int (req, "minutes", 0), now);
+			case "GET_GIFT_CARDS": return GiftCards (a);
+			case "SPEND_PIECE": return SpendPiece (a, req, now);
+			case "REDEEM_CARD": return RedeemCard (a, req);
 			case "GET_SCRATCHOFFS": return ScratchOffs ();
 			case "GET_SHOP_TICKET_LIST": return ShopTickets (a, Int (req, "shopid", 0), now);
 			case "PLAY_SCRATCHOFF": return PlayScratchOff (a, Int (req, "ticket_id", 0), now);
@@ -483,4 +487,5 @@ public partial class GameServer
 public partial class GameConnection
 {
 	internal Account Account;
+	internal List<JsonObject> Pushes = new List<JsonObject> ();	// messages sent after the reply
 }

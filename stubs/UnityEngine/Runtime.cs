@@ -220,6 +220,11 @@ namespace UnityEngine
 		{
 			return (int)Math.Floor(f);
 		}
+
+		public static int RoundToInt(float f)
+		{
+			return (int)Math.Round(f, MidpointRounding.ToEven);
+		}
 	}
 
 	public struct Color
@@ -239,6 +244,7 @@ namespace UnityEngine
 
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
+		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 
 		public static Color Lerp(Color a, Color b, float t)
 		{
@@ -284,6 +290,22 @@ namespace UnityEngine
 		}
 	}
 
+	// no animation here: triggers and states are taken and forgotten
+	public class Animator : Behaviour
+	{
+		public void SetTrigger(string name)
+		{
+		}
+
+		public void Play(string stateName)
+		{
+		}
+
+		public void SetBool(string name, bool value)
+		{
+		}
+	}
+
 	public class Sprite : Object
 	{
 	}
@@ -308,22 +330,6 @@ namespace UnityEngine
 		public void Stop()
 		{
 			isPlaying = false;
-		}
-	}
-
-	// no animation here: an animator keeps the parameters it was last given
-	public class Animator : Behaviour
-	{
-		readonly Dictionary<string, bool> parameters = new Dictionary<string, bool>();
-
-		public void SetTrigger(string name)
-		{
-			parameters[name] = true;
-		}
-
-		public void SetBool(string name, bool value)
-		{
-			parameters[name] = value;
 		}
 	}
 
