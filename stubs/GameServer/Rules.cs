@@ -18,7 +18,7 @@ public static partial class Rules
 
 	public static readonly string[] Colours = { "red", "blue", "yellow", "pink", "black" };
 
-	// Rule: a new account starts at level 1 with 10000 in the wallet, 0 in the bank, a full tank (100),
+	// Rule: a new account starts at level 1 with 10000 in the wallet, 0 in the bank, a full tank (20: BuyGasGasStation fills it up to 20),
 	// everything else 0/false/"", every date its creation time, and a random access code.
 	public static Account NewAccount (ServerState state, string username, string password, DateTime now, Random random)
 	{
@@ -29,7 +29,7 @@ public static partial class Rules
 		a.AccessCode = random.Next (100000000, 1000000000).ToString ();
 		a.Level = 1;
 		a.Wallet = 10000;
-		a.Fuel = 100;
+		a.Fuel = 20;
 		a.HotCashTime = a.AccuracyTime = a.AtmLevelTime = a.MapStartTime = a.MapEndTime = now;
 		for (int i = 0; i < 5; i++) {
 			a.PawnOpenTime [i] = now;

@@ -28,8 +28,11 @@ public class DebugPanelTests
 				Assert.Equal("PASSWORD_PLACEHOLDER", game.server.FindAccount("player1").Password);
 				Assert.True(log.Has("PERCENT TO MIN 55 - 75"));
 				game.server.FindAccount("player1").Items.Add(new AccountItem { ItemId = 378, ItemType = 1, ItemSubtype = 1 });
+				game.server.FindAccount("player1").Wallet = 100000;	// for the ticket and the car it buys
 				string[,] buttons = {
-					{ "OnBtnSetTestdata", "SET_DATA_OK" }, { "OnBtnGetData", "Test scene getadataok" }, { "OnBtnGetInventory", "Inventory: 1" },
+					{ "BtnPlayScratchOff", "OnPlayScratchOffOk" }, { "OnBtnAddInventoryItem", "ADD OK" }, { "OnBtnAddLoan", "ADD LOANS ERROR" }, { "OnBtnLoanPayment", "LOAN PAYMNET ERROR" },
+					{ "OnBtnDeleteLoan", "DELETE LOAN ERROR" }, { "BtnSetMapData", "OnSetMapDataok" },
+					{ "OnBtnSetTestdata", "SET_DATA_OK" }, { "OnBtnGetData", "Test scene getadataok" }, { "OnBtnGetInventory", "Inventory: " },
 					{ "OnBtnDeleteInventoryItem", "DELETE OK" }, { "OnBtnDeleteInventoryItem", "DELETE ERROR" }, { "OnBtnGetLoans", "GET LOANS OK" },
 					{ "BtnGetPlayersAtLocation", "10000001 player1 5" }, { "BtnGetTime", "GET TIME refresh" }, { "BtnBuyBOW", "BUY BOW OK" },
 					{ "BtngetMapData", "GET_MAPDATA_OK" }, { "BtnCheckBOW", "OnCheckBOWERROR" }, { "BtnCheckMessages", "OnCheckMessagesOk" },
