@@ -118,8 +118,9 @@ public partial class GameServer
 					continue;
 				JsonObject reply = Handle (conn, Encoding.UTF8.GetString (frame.ToArray ()));
 				frame.SetLength (0);
-				if (reply != null)
-					conn.Pushes.Insert (0, reply);
+				if (reply == null)
+					continue;	// what was pushed goes out with the next reply
+				conn.Pushes.Insert (0, reply);
 				foreach (JsonObject message in conn.Pushes)
 					Send (conn, message);
 				conn.Pushes.Clear ();
@@ -172,8 +173,12 @@ public partial class GameServer
 			if (req == null)
 				return null;
 			DateTime now = Now ();
-			if (type == "CLIENT_CHECK")
-				return Reply ("CLIENT_CHECK_OK");
+			if (type == "CLIENT_CHECK") {
+				// answered with the client's next request: websocket-sharp on .NET throws (BeginInvoke) when a message comes
+				// in while its OnOpen handler, which sends this request, still runs, and then delivers no more messages
+				conn.Pushes.Add (Reply ("CLIENT_CHECK_OK"));
+				return null;
+			}
 			if (type == "USERNAME_LOGIN" || type == "LOGIN") {
 				string username = Str (req, "username", "");
 				string password = type == "LOGIN" ? Str (req, "password", "") : null;
