@@ -318,7 +318,7 @@ public partial class GameServer
 				return PlayersAt (req);
 			case "DELETE_INVENTORY_ITEM":
 				return DeleteInventoryItem (a, req);
-			case "GET_SHOP_INFO": return ShopInfo (a, req);
+			case "GET_SHOP_INFO": return ShopInfo (a, req, now);
 			case "SET_MAPDATA": return SetMapData (a, req);
 			case "DEBUG_EXEC_BOW":
 				Rules.RunDraw (state, now, random);

@@ -12,11 +12,11 @@ public partial class GameServer
 		return r;
 	}
 
-	private JsonObject ShopInfo (Account a, JsonObject req)
+	private JsonObject ShopInfo (Account a, JsonObject req, DateTime now)
 	{
 		int shopId = Int (req, "shopid", 0);
 		JsonObject r = Reply ("GET_SHOP_INFO_OK");
-		r ["playable_tickets"] = Rules.PlayableTickets (shopId);
+		r ["playable_tickets"] = Rules.PlayableTickets (a, shopId, now);
 		r ["robbable_players"] = Rules.RobbablePlayers (state, a, shopId);
 		return r;
 	}

@@ -1,5 +1,6 @@
 // Stand-in for the Project Heist game server: the map's rules and the hot cash's burn time.
 using System;
+using System.Linq;
 
 public static partial class Rules
 {
@@ -14,13 +15,11 @@ public static partial class Rules
 		return Math.Max (0, (int)(a.HotCashTime + HotCashLife - now).TotalSeconds);
 	}
 
-	// Rule: the 20 scratch-off tickets are sold 4 to each hood's gas station (shops 6-10, GET_SHOP_INFO's shopid);
-	// all of them can be played there until a ticket sells out.
-	public const int TicketsPerShop = 4;
-
-	public static int PlayableTickets (int shopId)
+	// Rule: a hood's gas station (shops 6-10, GET_SHOP_INFO's shopid) has its scratch-off tickets (ScratchOffs) to play,
+	// less those sold out for this player.
+	public static int PlayableTickets (Account a, int shopId, DateTime now)
 	{
-		return shopId >= 6 && shopId <= 10 ? TicketsPerShop : 0;
+		return ScratchOffs.Count (t => t.ShopId == shopId && TicketTimeLeft (a, t.TicketId, now) == 0);
 	}
 
 	// Rule: the players one can rob at a hood's gas station are the others inside it (locationid that shop, is_inside).

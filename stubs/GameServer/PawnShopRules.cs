@@ -17,17 +17,6 @@ public static partial class Rules
 		return subtype >= 0 && subtype < Prices.Length ? Prices [subtype] : 500;
 	}
 
-	// Rule: the class the account's unpawned items hold it at, walked from its level as the messages rule walks it.
-	public static int ClassOf (Account a)
-	{
-		int level = a.Level;
-		while (level > 1 && level < ClassItems.Length && !OwnsAll (a, ClassItems [level]))
-			level--;
-		while (level >= 1 && level + 1 < ClassItems.Length && OwnsAll (a, ClassItems [level + 1]))
-			level++;
-		return level;
-	}
-
 	// Rule: buying takes the item's price from the wallet and adds the item; a wallet short of the price, or a
 	// subtype that is no car, house, gun or mask, buys nothing (null).
 	public static AccountItem Buy (ServerState state, Account a, int subtype, DateTime now)

@@ -151,17 +151,29 @@ public static partial class Rules
 		return true;
 	}
 
+	// Rule: the class the account's unpawned items hold it at: from its level, down while it no longer owns all the
+	// items that brought it there, then up while it owns all the next class's items.
+	public static int ClassOf (Account a)
+	{
+		int level = a.Level;
+		while (level > 1 && level < ClassItems.Length && !OwnsAll (a, ClassItems [level]))
+			level--;
+		while (level >= 1 && level + 1 < ClassItems.Length && OwnsAll (a, ClassItems [level + 1]))
+			level++;
+		return level;
+	}
+
 	// Message rules, applied on CHECK_MESSAGES.
 	public static void ApplyMessageRules (ServerState state, Account a, DateTime now)
 	{
-		// Rule: the class goes down, one level at a time, while the account no longer owns, unpawned, all the
-		// items that brought it to its class (ClassDownMsg with the new level) ...
-		while (a.Level > 1 && a.Level < ClassItems.Length && !OwnsAll (a, ClassItems [a.Level])) {
+		// Rule: the class moves to the one the account's items hold it at (ClassOf), one level at a time: a
+		// ClassDownMsg for each level down, a ClassUpMsg for each level up, with the new level.
+		int level = ClassOf (a);
+		while (a.Level > level) {
 			a.Level--;
 			AddMessage (state, a, ClassDownMsg, "You dropped to class " + a.Level, now).Level = a.Level;
 		}
-		// ... and goes up, one level at a time, while it owns, unpawned, all the next class's items (ClassUpMsg).
-		while (a.Level >= 1 && a.Level + 1 < ClassItems.Length && OwnsAll (a, ClassItems [a.Level + 1])) {
+		while (a.Level < level) {
 			a.Level++;
 			AddMessage (state, a, ClassUpMsg, "You moved up to class " + a.Level, now).Level = a.Level;
 		}

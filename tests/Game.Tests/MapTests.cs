@@ -221,7 +221,7 @@ public class MapTests
 		Rules.NewAccount(state, "out", "pw", now, random).LocationId = 6;
 		Assert.Equal(1, Rules.RobbablePlayers(state, me, 6));
 		Assert.Equal(0, Rules.RobbablePlayers(state, me, 7));
-		Assert.Equal(4, Rules.PlayableTickets(6));
-		Assert.Equal(0, Rules.PlayableTickets(3));
+		Assert.Equal(4, Rules.PlayableTickets(a, 6, now));
+		Assert.Equal(0, Rules.PlayableTickets(a, 3, now));
 	}
 }
