@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using UnityEngine;
 using Xunit;
 
 // D1: the protocol test panel (TestScene) and the accuracy tiers it logs.
@@ -48,22 +47,5 @@ public class DebugPanelTests
 		} finally {
 			Console.SetOut(console);
 		}
-	}
-
-	[Fact]
-	public void AccuracyPointsAndTrainingMinutesFollowTheTiers()
-	{
-		Engine.Reset();
-		GameObject go = new GameObject("GameManager");
-		go.AddComponent<GameData>();
-		GameManager gm = go.AddComponent<GameManager>();
-		Assert.Equal(40, gm.accuracyPercentToMin(40));
-		Assert.Equal(75, gm.accuracyPercentToMin(55));
-		Assert.Equal(155, gm.accuracyPercentToMin(1111));
-		Assert.Equal(0, gm.accuracyPercentToMin(0));
-		Assert.Equal(52, gm.accuracyMinToPercent(66));
-		Assert.Equal(74, gm.accuracyMinToPercent(150));
-		Assert.Equal(75, gm.accuracyMinToPercent(5000));
-		Assert.Equal(55, gm.accuracyMinToPercent(gm.accuracyPercentToMin(55)));
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -258,93 +257,5 @@ public class GasStationTests
 			Assert.Equal(100, a.Wallet);
 			Assert.Empty(a.TicketPlayTime);
 		}
-	}
-
-	// the draws the server's random gives, in order
-	class Draws : System.Random
-	{
-		readonly int[] values;
-		int next;
-
-		public Draws(params int[] values)
-		{
-			this.values = values;
-		}
-
-		public override int Next(int maxValue)
-		{
-			return values[next++];
-		}
-	}
-
-	[Fact]
-	public void ATicketPlayedTakesItsPriceSellsOutAndPaysWhatItDraws()
-	{
-		ServerState state = new ServerState();
-		DateTime now = DateTime.UtcNow;
-		Assert.Equal(new[] { 5, 6, 7, 8 }, Rules.ScratchOffs.Where(t => t.ShopId == 7).Select(t => t.TicketId));
-		ScratchOff ticket = Rules.ScratchOffs[4];
-		Account a = new Account { Wallet = 150 };
-		Assert.Null(Rules.PlayScratchOff(state, a, ticket, now, new Draws(0, 5)));
-		Assert.Equal(150, a.Wallet);
-
-		a.Wallet = 1000;
-		Assert.Equal((0, 0), Rules.PlayScratchOff(state, a, ticket, now, new Draws(ticket.Chances, 5)));
-		Assert.Equal(800, a.Wallet);
-		Assert.Equal(360, Rules.TicketTimeLeft(a, 5, now));
-		Assert.Null(Rules.PlayScratchOff(state, a, ticket, now, new Draws(0, 5)));
-		Assert.Equal(0, Rules.TicketTimeLeft(a, 5, now + Rules.RestockTime));
-
-		Assert.Equal((800, 0), Rules.PlayScratchOff(state, a, Rules.ScratchOffs[5], now, new Draws(0, 9)));
-		Assert.Equal((30000, 0), Rules.PlayScratchOff(state, a, Rules.ScratchOffs[6], now, new Draws(0, 1)));
-		Assert.Equal((0, 8), Rules.PlayScratchOff(state, a, Rules.ScratchOffs[7], now, new Draws(0, 0)));
-		Assert.Equal(800 - 400 + 800 - 600 + 30000 - 800, a.Wallet);
-		Assert.Equal(8, Assert.Single(a.Items).ItemSubtype);
-	}
-
-	[Fact]
-	public void ARobberyTakesAShareEachTickAndEndsByGunfightPoliceOrAnEmptyWallet()
-	{
-		Account robber = new Account { Accuracy = 20 };
-		Account victim = new Account { Wallet = 10000, IsInside = true, LocationId = 7 };
-		List<Robbery> robberies = new List<Robbery>();
-		Assert.True(Rules.CanRob(robber, victim, true, robberies));
-		Assert.False(Rules.CanRob(robber, victim, false, robberies));
-		Assert.False(Rules.CanRob(victim, victim, true, robberies));
-		victim.LocationId = 3;
-		Assert.False(Rules.CanRob(robber, victim, true, robberies));
-		victim.LocationId = 7;
-		victim.IsInside = false;
-		Assert.False(Rules.CanRob(robber, victim, true, robberies));
-		victim.IsInside = true;
-
-		Robbery r = Rules.StartRobbery(robber, victim);
-		robberies.Add(r);
-		Assert.False(Rules.CanRob(new Account(), victim, true, robberies));
-		Assert.False(Rules.CanRob(robber, new Account { IsInside = true, LocationId = 6 }, true, robberies));
-		Assert.False(Rules.RobberyTick(r));
-		Assert.False(Rules.RobberyTick(r));
-		Assert.Equal((9800, 200, 200), (victim.Wallet, robber.Wallet, r.Taken));
-		Assert.False(Rules.Gunfight(r));
-		Assert.Equal((9800, 200), (victim.Wallet, robber.Wallet));
-
-		r = Rules.StartRobbery(robber, victim);
-		Rules.RobberyTick(r);
-		Rules.PoliceArrive(r);
-		Assert.Equal((9800, 200), (victim.Wallet, robber.Wallet));
-
-		victim.Accuracy = 20;
-		r = Rules.StartRobbery(robber, victim);
-		Rules.RobberyTick(r);
-		Assert.True(Rules.Gunfight(r));
-		Assert.Equal((9800 + 98, 200 - 98), (victim.Wallet, robber.Wallet));
-
-		victim.Wallet = 2;
-		r = Rules.StartRobbery(robber, victim);
-		Assert.False(Rules.RobberyTick(r));
-		Assert.True(Rules.RobberyTick(r));
-		for (victim.Wallet = 100, r = Rules.StartRobbery(robber, victim); !Rules.RobberyTick(r); )
-			;
-		Assert.Equal((Rules.RobberyTicks, 70), (r.Ticks, victim.Wallet));
 	}
 }

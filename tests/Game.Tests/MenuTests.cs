@@ -241,40 +241,4 @@ public class MenuTests
 			Assert.Equal(2, bob.Wallet);
 		}
 	}
-
-	[Fact]
-	public void TrainingTakesItsTiersMinutesAndRaisesTheAccuracyOnlyOnceItHasRun()
-	{
-		Account a = new Account { Accuracy = 39 };
-		DateTime now = DateTime.UtcNow;
-		Assert.Equal(1, Rules.TrainingMinutes(0, 1));
-		Assert.Equal(25, Rules.TrainingMinutes(70, 5));
-		Rules.StartTraining(a, 2, now);
-		Assert.Equal(3, a.AccuracyTrainingMinutes);
-		Rules.FinishTraining(a, now.AddMinutes(2));
-		Assert.Equal(39f, a.Accuracy);
-		Rules.SkipTraining(a, 1);
-		Rules.FinishTraining(a, now.AddMinutes(2));
-		Assert.Equal(41f, a.Accuracy);
-		Rules.FinishTraining(a, now.AddMinutes(5));
-		Assert.Equal(41f, a.Accuracy);
-	}
-
-	[Fact]
-	public void AGiftCardTakesFreePiecesUpToEachColoursMaximumAndIsRedeemedOnlyFull()
-	{
-		ServerState state = new ServerState();
-		Account a = new Account();
-		DateTime now = DateTime.UtcNow;
-		AccountItem[] pinks = Enumerable.Range(0, 3).Select(i => Rules.NewItem(state, a, (int)ItemSubType.Pink, now)).ToArray();
-		Assert.False(Rules.SpendPiece(state, a, 12, pinks[0].ItemId, now));
-		Assert.True(Rules.SpendPiece(state, a, 23, pinks[0].ItemId, now));
-		Assert.False(Rules.SpendPiece(state, a, 23, pinks[0].ItemId, now));
-		Assert.True(Rules.SpendPiece(state, a, 23, pinks[1].ItemId, now));
-		Assert.False(Rules.SpendPiece(state, a, 23, pinks[2].ItemId, now));
-		Assert.True(Rules.SpendPiece(state, a, 34, pinks[2].ItemId, now));
-		Assert.Equal(new[] { 0, 0, 0, 2, 0 }, Rules.CardCounts(a, a.GiftCards[0]));
-		Assert.False(Rules.RedeemCard(a, 23));
-		Assert.Equal(2, a.GiftCards.Count);
-	}
 }

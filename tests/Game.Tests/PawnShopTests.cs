@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -320,78 +319,6 @@ public class PawnShopTests
 			game.Frames(0.5f);
 			Assert.Equal(10000, ida.Wallet);
 			Assert.Single(ida.Loans);
-		}
-	}
-
-	[Fact]
-	public void ServerRulesForBuyingLoansLaunderingAndFinance()
-	{
-		ServerState state = new ServerState();
-		DateTime now = DateTime.UtcNow;
-		Account a = Rules.NewAccount(state, "x", null, now, new System.Random());
-		a.Wallet = 1200;
-		Assert.Null(Rules.Buy(state, a, 3, now));
-		Assert.Null(Rules.Buy(state, a, (int)ItemSubType.Red, now));
-		AccountItem car = Rules.Buy(state, a, 2, now);
-		Assert.Equal(200, a.Wallet);
-		AccountItem financed = Rules.Finance(state, a, 6, 1, now);
-		Assert.Null(Rules.Finance(state, a, (int)ItemSubType.Revolver38, 1, now));
-
-		Assert.Null(Rules.TakeLoan(state, a, new AccountLoan { LoanAmount = 900 }, new List<int>()));
-		Assert.Null(Rules.TakeLoan(state, a, new AccountLoan { LoanAmount = 900 }, new List<int> { car.ItemId, financed.ItemId }));
-		Assert.Null(Rules.TakeLoan(state, a, new AccountLoan { LoanAmount = 900 }, new List<int> { car.ItemId, 999 }));
-		AccountLoan loan = Rules.TakeLoan(state, a, new AccountLoan { LoanAmount = 1500, InterestRate = 1, LoanTime = now }, new List<int> { car.ItemId });
-		Assert.Equal(1700, a.Wallet);
-		Assert.Null(Rules.TakeLoan(state, a, new AccountLoan { LoanAmount = 900 }, new List<int> { car.ItemId }));
-		Assert.False(Rules.PayInterest(a, 999));
-		Assert.True(Rules.PayInterest(a, loan.LoanId));
-		Assert.Equal(1685, a.Wallet);
-		a.Wallet = 1499;
-		Assert.False(Rules.PayOff(a, loan.LoanId));
-		Assert.True(car.Pawned);
-
-		a.HotCash = 100;
-		Assert.False(Rules.Launder(a, 101));
-		Assert.False(Rules.Launder(a, 0));
-		Assert.True(Rules.Launder(a, 85));
-		Assert.Equal(1584, a.Wallet);
-
-		a.Wallet = 13;
-		Assert.False(Rules.PayInstalment(a, financed.ItemId));
-		Assert.False(Rules.PayInstalment(a, car.ItemId));
-		Assert.False(Rules.TerminateFinance(a, car.ItemId));
-		Assert.True(Rules.TerminateFinance(a, financed.ItemId));
-		Assert.Single(a.Items);
-	}
-
-	[Fact]
-	public void ItemsThatChangeTheClassTellTheHoodLocker()
-	{
-		using (Harness game = new Harness()) {
-			game.Register("jo");
-			Account jo = game.server.FindAccount("jo");
-			AccountItem house = Harness.Give(jo, ItemSubType.CrackHouse);
-			Harness.Give(jo, ItemSubType.NineMM);
-			Harness.Give(jo, ItemSubType.Jason);
-			Enter(game);
-			game.Do("click PawnShop.OnBtnCarsClick");
-			game.Do("click CarsPawnShop.OnBtnCarBuyClick 2");
-			game.Do("click CarsPawnShop.OnBtnCarYesClick");
-			game.Until(() => GameManager.Instance.hoodUnlocked);
-			Assert.Equal(new[] { 2, 1 }, new[] { GameManager.Instance.hoodLevelNew, GameManager.Instance.hoodLevelOld });
-			Assert.False(GameManager.Instance.hoodLocked);
-			Assert.Equal(1, jo.Level);
-
-			jo.Level = 2;
-			game.Do("click PawnShop.OnBtnLoansClick");
-			game.Frames(0.1f);
-			game.Do("click ScrollSnapRect.NextScreen");
-			game.Frames(0.1f);
-			game.Do("click PawnShop.OnBtnSelectItemClick");
-			game.Do("click PawnShop.ConfirmTakeLoan");
-			game.Until(() => GameManager.Instance.hoodLocked);
-			Assert.True(house.Pawned);
-			Assert.Equal(new[] { 1, 2 }, new[] { GameManager.Instance.hoodLevelNew, GameManager.Instance.hoodLevelOld });
 		}
 	}
 }

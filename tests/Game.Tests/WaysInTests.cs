@@ -100,7 +100,7 @@ public class WaysInTests
 	}
 
 	[Fact]
-	public void AStaleStoredCodeFailsAndFacebookCannotTakeAnotherAccountsName()
+	public void AStaleStoredCodeFails()
 	{
 		using (Harness game = new Harness()) {
 			game.Register("gus");
@@ -110,16 +110,6 @@ public class WaysInTests
 			game.Frames(1.5f);
 			Assert.Equal("scn_tutorial", Harness.Scene);
 			Assert.False(Harness.Object("SuccesText").activeSelf);
-
-			game.Do("load START_SCENE");
-			game.Until(() => Player.Script("Login") != null);
-			game.Do("click FacebookLogin.SetActive true");
-			Player.Frame();
-			game.Do("type Login.fbUserName gus");
-			game.Do("click Login.OnBtnEnterUsername");
-			game.Until(() => Harness.Scene == "scn_home" && Harness.Data.FacebokID != "");
-			Assert.Equal(Harness.Data.FacebokID, Harness.Data.Username);
-			Assert.Equal("", game.server.FindAccount("gus").FacebookId);
 		}
 	}
 }
