@@ -238,11 +238,15 @@ public class HomeTests
 			Account quinn = game.server.FindAccount("quinn");
 			game.Do("click HomeScreen.AddCash");
 			game.Until(() => quinn.HotCash == 1000);
-			game.Do("click HomeScreen.AddCP");
-			game.Until(() => quinn.Items.Count == 1);
-			int colour = quinn.Items[0].ItemSubtype;
 			GameManager gm = GameManager.Instance;
-			game.Until(() => colour == (int)ItemSubType.Red || new[] { gm.bluePieces, gm.yellowPieces, gm.pinkPieces, gm.blackPieces }[colour - (int)ItemSubType.Blue] == 1);
+			gm.bluePieces = gm.yellowPieces = gm.pinkPieces = gm.blackPieces = -1;	// until the reply sets them
+			game.Do("click HomeScreen.AddCP");
+			game.Until(() => gm.bluePieces != -1);
+			int colour = Assert.Single(quinn.Items).ItemSubtype;
+			int[] pieces = { 0, 0, 0, 0 };
+			if (colour != (int)ItemSubType.Red)	// the client keeps no count of red
+				pieces[colour - (int)ItemSubType.Blue] = 1;
+			Assert.Equal(pieces, new[] { gm.bluePieces, gm.yellowPieces, gm.pinkPieces, gm.blackPieces });
 
 			bool shown = Home.LinkDevicePanel.activeSelf;
 			game.Do("click HomeScreen.OnLinkBtn");
