@@ -102,7 +102,6 @@ public class AccountMessage
 public class BowResult
 {
 	public int BowId;
-	public int Tickets;
 	public List<List<int>> Won = new List<List<int>> { new List<int> (), new List<int> (), new List<int> (), new List<int> (), new List<int> () };
 }
 

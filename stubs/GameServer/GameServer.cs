@@ -68,13 +68,6 @@ public partial class GameServer
 		}
 	}
 
-	public Account FindAccount (int playerId)
-	{
-		lock (stateLock) {
-			return state.Accounts.Find (a => a.PlayerId == playerId);
-		}
-	}
-
 	private void AcceptConnections ()
 	{
 		while (true) {
@@ -91,11 +84,6 @@ public partial class GameServer
 	// One client: reads its frames in order and sends each reply back on the same socket.
 	private async Task Serve (HttpListenerContext context)
 	{
-		if (!context.Request.IsWebSocketRequest) {
-			context.Response.StatusCode = 400;
-			context.Response.Close ();
-			return;
-		}
 		GameConnection conn = new GameConnection ();
 		WebSocket ws = null;
 		try {
@@ -167,11 +155,11 @@ public partial class GameServer
 			req = JsonNode.Parse (data) as JsonObject;
 		} catch (JsonException) {
 		}
-		string type = req == null ? "(not a JSON object)" : Str (req, "type", "");
+		if (req == null)
+			return null;
+		string type = Str (req, "type", "");
 		lock (stateLock) {
 			Console.WriteLine (type + " " + (conn.Account == null ? "-" : conn.Account.Username));
-			if (req == null)
-				return null;
 			DateTime now = Now ();
 			if (type == "CLIENT_CHECK") {
 				// answered with the client's next request: websocket-sharp on .NET throws (BeginInvoke) when a message comes

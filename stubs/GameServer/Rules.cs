@@ -113,7 +113,6 @@ public static partial class Rules
 				continue;
 			BowResult result = new BowResult ();
 			result.BowId = bowId;
-			result.Tickets = a.BowTickets;
 			for (int t = 0; t < a.BowTickets; t++) {
 				int ball = random.Next (TotalBalls);
 				foreach (BowPrize p in Prizes) {

@@ -314,22 +314,19 @@ namespace UnityEngine
 	{
 	}
 
-	// no sound here: a source keeps the clip it was last given to play, and whether it plays
+	// no sound here: a source keeps the clip it was last given to play
 	public class AudioSource : Behaviour
 	{
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public AudioClip clip { get; set; }
-		public bool isPlaying { get; private set; }
 
 		public void Play()
 		{
-			isPlaying = true;
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
 		}
 	}
 

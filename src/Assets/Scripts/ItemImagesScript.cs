@@ -9,7 +9,6 @@ public class ItemImagesScript : MonoBehaviour {
 	public Sprite[] houseSprites;
 	public Sprite[] gunSprites;
 	public Sprite[] maskSprites;
-	public Sprite[] colorPieceSprites;
 	public Sprite moneySprite;
 
 	void Awake()
@@ -28,9 +27,6 @@ public class ItemImagesScript : MonoBehaviour {
 			return gunSprites[item - (int)ItemSubType.Revolver38];
 		case ItemType.Mask:
 			return maskSprites[item - (int)ItemSubType.Jason];
-		}
-		if (item >= (int)ItemSubType.Red && item <= (int)ItemSubType.Black) {
-			return colorPieceSprites[item - (int)ItemSubType.Red];
 		}
 		return moneySprite;
 	}
