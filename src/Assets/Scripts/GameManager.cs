@@ -7,8 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using SimpleJSON;
 
-// The persistent manager every scene reaches: it holds the server connection, the event manager,
-// the game's prices and the player's data, and lives across scene loads.
 public class GameManager : MonoBehaviour {
 
 	public static GameManager Instance;

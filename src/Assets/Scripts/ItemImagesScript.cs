@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The picture of each item subtype; money prizes share one.
 public class ItemImagesScript : MonoBehaviour {
 
 	public static ItemImagesScript _instance;

@@ -1,8 +1,5 @@
 using System;
 
-// The data the server sends for inventory items, loans, messages, scratch-off tickets and Balls of Wealth prizes.
-// InventoryItem, Loan, ScratchoffsItem and Prize are filled field by field without new: exactly these fields.
-
 public struct InventoryItem {
 	public int itemID;
 	public ItemType type;

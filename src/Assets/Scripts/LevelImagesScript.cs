@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The class label (1 to 5) shown behind an item; other items (colour pieces, money) get levelSprites[0].
 public class LevelImagesScript : MonoBehaviour {
 
 	public static LevelImagesScript _instance;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-// The player's data as the server last sent it (GameManager.playerData); the inventory is also kept split by kind.
 public class PlayerData {
 
 	public int PlayerID;
@@ -23,18 +22,42 @@ public class PlayerData {
 	public bool IsInside;
 	public int XP;
 	public int HotCash;
-	public bool Pawn1IsOpen, Pawn2IsOpen, Pawn3IsOpen, Pawn4IsOpen, Pawn5IsOpen;
-	public int Pawn1TrustMeter, Pawn2TrustMeter, Pawn3TrustMeter, Pawn4TrustMeter, Pawn5TrustMeter;
-	public DateTime Pawn1OpenTime, Pawn2OpenTime, Pawn3OpenTime, Pawn4OpenTime, Pawn5OpenTime;
+	public bool Pawn1IsOpen;
+	public bool Pawn2IsOpen;
+	public bool Pawn3IsOpen;
+	public bool Pawn4IsOpen;
+	public bool Pawn5IsOpen;
+	public int Pawn1TrustMeter;
+	public int Pawn2TrustMeter;
+	public int Pawn3TrustMeter;
+	public int Pawn4TrustMeter;
+	public int Pawn5TrustMeter;
+	public DateTime Pawn1OpenTime;
+	public DateTime Pawn2OpenTime;
+	public DateTime Pawn3OpenTime;
+	public DateTime Pawn4OpenTime;
+	public DateTime Pawn5OpenTime;
 	public DateTime AccuracyTime;
 	public int AccuracyTrainingMinutes;
 	public DateTime HotcashTime;
 	public int LoanCount;
-	public int Pawn1LaunderCount, Pawn2LaunderCount, Pawn3LaunderCount, Pawn4LaunderCount, Pawn5LaunderCount;
+	public int Pawn1LaunderCount;
+	public int Pawn2LaunderCount;
+	public int Pawn3LaunderCount;
+	public int Pawn4LaunderCount;
+	public int Pawn5LaunderCount;
 	public int AtmLevel;
 	public DateTime AtmLevelTime;
-	public DateTime Pawn1LaunderTime, Pawn2LaunderTime, Pawn3LaunderTime, Pawn4LaunderTime, Pawn5LaunderTime;
-	public int Pawn1BribeVideo, Pawn2BribeVideo, Pawn3BribeVideo, Pawn4BribeVideo, Pawn5BribeVideo;
+	public DateTime Pawn1LaunderTime;
+	public DateTime Pawn2LaunderTime;
+	public DateTime Pawn3LaunderTime;
+	public DateTime Pawn4LaunderTime;
+	public DateTime Pawn5LaunderTime;
+	public int Pawn1BribeVideo;
+	public int Pawn2BribeVideo;
+	public int Pawn3BribeVideo;
+	public int Pawn4BribeVideo;
+	public int Pawn5BribeVideo;
 	public bool ColorPieceAdded;
 	public DateTime ServerTime;
 

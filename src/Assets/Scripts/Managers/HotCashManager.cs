@@ -3,9 +3,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The hot cash's burn timer, kept across scenes (on the GameManager object): the seconds left before the
-// hot cash burns, asked with BURN_TIME each time the player's data comes, counted down each second on the
-// hot cash shown (the object tagged HotCash), which burns at 0. The map and the pawn shop show it.
 public class HotCashManager : MonoBehaviour {
 
 	public static HotCashManager _instance;
@@ -44,7 +41,8 @@ public class HotCashManager : MonoBehaviour {
 				burnTime--;
 				GameObject hotCash = GameObject.FindGameObjectWithTag("HotCash");
 				TimeSpan delta = TimeSpan.FromSeconds(burnTime);
-				hotCash.transform.GetChild(3).GetComponent<Text>().text = (delta.Hours > 0 ? delta.Hours + "h" : "") + (delta.Minutes > 0 ? delta.Minutes + "m" : "") + (delta.Seconds > 0 ? delta.Seconds + "s" : "");
+				hotCash.transform.GetChild(3).GetComponent<Text>().text = (delta.Hours > 0 ? delta.Hours + "h" : "") +
+					(delta.Minutes > 0 ? delta.Minutes + "m" : "") + (delta.Seconds > 0 ? delta.Seconds + "s" : "");
 				if (burnTime == 0) {
 					DestroyExistingHotCash();
 				}

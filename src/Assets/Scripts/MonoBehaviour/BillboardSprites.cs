@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The billboard's pictures: by class, the next car, house and gun to buy with their banners, and each hood's welcome.
 public class BillboardSprites : MonoBehaviour {
 
 	public static BillboardSprites instance;

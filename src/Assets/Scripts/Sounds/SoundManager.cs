@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Plays the game's music and sound effects; the settings switch the sources' volumes.
 public class SoundManager : MonoBehaviour {
 
 	public static SoundManager instance;
