@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -78,7 +79,8 @@ public static class Player
 			((InputField)Field(target[0])).text = target.Length > 1 ? target[1] : "";
 			break;
 		case "show":
-			Console.Write(Show(rest.Contains('.') ? Holder(Field(rest)) : Object(rest), ""));
+			GameObject shown = rest.Contains('.') ? Holder(Field(rest)) : Object(rest);
+			Console.Write(shown == null ? rest + " missing\n" : Show(shown, ""));
 			break;
 		case "wait":
 			Run(float.Parse(rest, CultureInfo.InvariantCulture));
@@ -155,10 +157,12 @@ public static class Player
 		return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 	}
 
-	// presses the Button on that object; a Toggle there flips
+	// presses the Button on that object, after its pointer-down handlers as a touch does; a Toggle there flips
 	static void Press(string name)
 	{
 		GameObject go = Object(name);
+		foreach (IPointerDownHandler handler in go.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == go).OfType<IPointerDownHandler>())
+			handler.OnPointerDown(new PointerEventData());
 		Toggle toggle = Held<Toggle>(go);
 		if (toggle != null) {
 			toggle.isOn = !toggle.isOn;

@@ -17,6 +17,7 @@ public static class Scenes
 		public Type script;
 		public bool active;
 		public string[] fields;
+		public Vector3 position;
 	}
 
 	static Entry Active(string name, Type script, params string[] fields)
@@ -27,6 +28,14 @@ public static class Scenes
 	static Entry Inactive(string name, Type script, params string[] fields)
 	{
 		return new Entry { name = name, script = script, active = false, fields = fields };
+	}
+
+	// a place the car drives to, on the ground at (x, z): "1" to "5" the pawn shops, "6" to "10" the hoods
+	static Entry Location(int id, float x, float z)
+	{
+		Entry e = Active(id.ToString(), null);
+		e.position = new Vector3(x, 0, z);
+		return e;
 	}
 
 	// the persistent object, made once at the start and kept across scene loads (GameManager.Awake keeps it)
@@ -74,14 +83,37 @@ public static class Scenes
 			Inactive("MessagesMenu", null, "HomeScreen.messagesMenu"),
 			Inactive("SettingsMenu", null, "HomeScreen.settingsMenu"),
 			Inactive("GiftCardsMenu", typeof(GiftCardsMenu), "HomeScreen.giftCardsMenu"),
+			// each store's card scroller, its pages the $25, $50 and $100 cards
+			Active("GiftCardsMenu/ScrollCardsApple", null, "GiftCardsMenu.scroolCardsApple"),
+			Active("GiftCardsMenu/ScrollCardsApple/ScrollSnap", typeof(ScrollSnapRect)),
+			Active("GiftCardsMenu/ScrollCardsApple/ScrollSnap/ContentCardsApple", null),
+			Active("GiftCardsMenu/ScrollCardsGoogle", null, "GiftCardsMenu.scrollCardsGoogle"),
+			Active("GiftCardsMenu/ScrollCardsGoogle/ScrollSnap", typeof(ScrollSnapRect)),
+			Active("GiftCardsMenu/ScrollCardsGoogle/ScrollSnap/ContentCardsGoogle", null),
+			Active("GiftCardsMenu/ScrollCardsAmazon", null, "GiftCardsMenu.scrollCardsAmazon"),
+			Active("GiftCardsMenu/ScrollCardsAmazon/ScrollSnap", typeof(ScrollSnapRect)),
+			Active("GiftCardsMenu/ScrollCardsAmazon/ScrollSnap/ContentCardsAmazon", null),
 			Inactive("BowMessage", null, "HomeScreen.bowMessage"),
 			Inactive("FinanceMessage", null, "HomeScreen.financeMessage"),
-		} },
+			Active("MessagesButton", typeof(ButtonSounds)),
+		}.Concat(Cells("GiftCardsMenu/ScrollCardsApple/ScrollSnap/ContentCardsApple/Card", 3, null))
+		.Concat(Cells("GiftCardsMenu/ScrollCardsGoogle/ScrollSnap/ContentCardsGoogle/Card", 3, null))
+		.Concat(Cells("GiftCardsMenu/ScrollCardsAmazon/ScrollSnap/ContentCardsAmazon/Card", 3, null)).ToArray() },
 		{ "TestScene", new[] {
 			Active("TestScene", typeof(TestScene)),
 		} },
 		{ "scn_map", new[] {
 			Active("Player", null),
+			Location(1, 4, 0),
+			Location(2, 8, 0),
+			Location(3, 0, 8),
+			Location(4, -4, 0),
+			Location(5, -8, 0),
+			Location(6, 0, -4),
+			Location(7, 0, 4),
+			Location(8, 0, -8),
+			Location(9, 12, 0),
+			Location(10, 0, 12),
 			Active("SceneManager", typeof(Map)),
 			Active("MapCanvas", typeof(MapCanvasScript)),
 			Inactive("DriveHerePanel", null, "MapCanvasScript.driveHerePanel"),
@@ -122,11 +154,19 @@ public static class Scenes
 			Inactive("LoansPayOff", null, "PawnShop.LoansPayOff"),
 			Active("LoansPayOff/ScrollSnap", typeof(ScrollSnapRect), "PawnShop.scrollSnapLoansPay"),
 			Active("LoansPayOff/ScrollSnap/ContentOutstandingLoans", null, "PawnShop.contentOutstandingLoans"),
+			// the loan panel's bottom: child 0 the interest due, child 1 the pay-off
+			Inactive("LoanPayOffDisplay", null, "PawnShop.loanPayOffDispaly"),
+			Inactive("LoanPayOffDisplay/LoanPaymentDue", null, "PawnShop.loanPaymentDue"),
+			Inactive("LoanPayOffDisplay/LoanPayOff", null, "PawnShop.loanPayOff"),
 			Inactive("PayFinanceButton", null, "PawnShop.payFinanceButton"),
 			Inactive("PayFinancePanel", null, "PawnShop.payFinancePanel"),
 			Inactive("TerminateFinancePanel", null, "PawnShop.terminateFinancePanel"),
 			Active("Wallet", null),
 			Active("Wallet/WalletAmount", null),
+			// the speech bubbles, and the press beside them that hides them
+			Active("BubbleTommy", null, "PawnShop.bubbleTommy"),
+			Active("BubbleNephew", null, "PawnShop.bubbleNephew"),
+			Active("ClearBubblesButton", typeof(ClearBubblesButton)),
 		} },
 		{ "scn_gas_station", new[] {
 			Active("SceneManager", typeof(GasStation)),
@@ -148,16 +188,20 @@ public static class Scenes
 			Active("WonItemPanel/Prize", null),
 			Active("WonItemPanel/Prize/PrizeImage#ItemWon", null),
 			Active("HotCash#HotCash", null),
-			// the ticket being played; its cells' covers tell ScratchOffTickets, above them, when scratched
+			// the ticket being played
 			Inactive("ScratchOffs/TicketScratchPanel", null, "ScratchOffTickets.ticketHorizontalPanelBuy", "ScratchOffTickets.TicketBuyPanel", "GasStation.TicketHorizontalBuy"),
-			Active("ScratchOffs/TicketScratchPanel/ScratchPlane", null),
-			Active("ScratchOffs/TicketScratchPanel/ScratchPlane/WinningPlane", null),
-			Active("ScratchOffs/TicketScratchPanel/ScratchPlane/YourPlane", null),
-			Active("ScratchOffs/TicketScratchPanel/NumberPanel", null),
-			Active("ScratchOffs/TicketScratchPanel/NumberPanel/WinningNumbers", null),
-			Active("ScratchOffs/TicketScratchPanel/NumberPanel/YourNumbers", null),
-		}.Concat(Cells("ScratchOffs/TicketScratchPanel/ScratchPlane/WinningPlane/W", 5, typeof(RemoveTexture)))
-		.Concat(Cells("ScratchOffs/TicketScratchPanel/ScratchPlane/YourPlane/Y", 16, typeof(RemoveTexture))).ToArray() },
+			// the tickets' prefab, an asset under an inactive holder: each ticket made from it has its own scratch area
+			// and numbers; its cells' covers tell ScratchOffTickets, above the ticket played, when scratched
+			Inactive("TicketPrefabs", null),
+			Active("TicketPrefabs/Ticket", null, "ScratchOffTickets.ticketPrefabs"),
+			Active("TicketPrefabs/Ticket/ScratchPlane", null),
+			Active("TicketPrefabs/Ticket/ScratchPlane/WinningPlane", null),
+			Active("TicketPrefabs/Ticket/ScratchPlane/YourPlane", null),
+			Active("TicketPrefabs/Ticket/NumberPanel", null),
+			Active("TicketPrefabs/Ticket/NumberPanel/WinningNumbers", null),
+			Active("TicketPrefabs/Ticket/NumberPanel/YourNumbers", null),
+		}.Concat(Cells("TicketPrefabs/Ticket/ScratchPlane/WinningPlane/W", 5, typeof(RemoveTexture)))
+		.Concat(Cells("TicketPrefabs/Ticket/ScratchPlane/YourPlane/Y", 16, typeof(RemoveTexture))).ToArray() },
 	};
 
 	// cells named prefix1, prefix2..., each holding that script
@@ -181,6 +225,7 @@ public static class Scenes
 			go.SetActive(false);
 			if (slash > 0)
 				go.transform.SetParent(made[entries.First(p => p.name == e.name.Substring(0, slash))].transform);
+			go.transform.position = e.position;
 			if (e.script != null)
 				go.AddComponent(e.script);
 			made[e] = go;
@@ -192,6 +237,8 @@ public static class Scenes
 				System.Reflection.FieldInfo f = holder.GetType().GetField(parts[1]);
 				if (f.FieldType == typeof(GameObject))
 					f.SetValue(holder, made[e]);
+				else if (f.FieldType == typeof(GameObject[]))	// one prefab for each element (ticket ids run to 20)
+					f.SetValue(holder, Enumerable.Repeat(made[e], 20).ToArray());
 				else
 					f.SetValue(holder, made[e].GetComponentsInChildren<Component>(true).First(c => f.FieldType.IsInstanceOfType(c)));
 			}

@@ -28,7 +28,6 @@ public partial class Account
 	public int LoanCount;
 	public int AtmLevel;
 	public DateTime AtmLevelTime;
-	public bool ColorPieceAdded;
 
 	// pawn shops 1..5 are at index 0..4
 	public bool[] PawnIsOpen = new bool[5];

@@ -374,7 +374,7 @@ public partial class GameServer
 	}
 
 	// SET_DATA: every field Server.SetData sends; a field missing keeps its value. The username is the
-	// account's key and is not changed.
+	// account's key and is not changed; the level is the class rule's (ApplyMessageRules), not the client's.
 	private static void SetData (Account a, JsonObject req)
 	{
 		a.Country = Str (req, "country", a.Country);
@@ -382,7 +382,6 @@ public partial class GameServer
 		a.Email = Str (req, "email", a.Email);
 		a.Wallet = Int (req, "wallet", a.Wallet);
 		a.Bank = Int (req, "bank_amount", a.Bank);
-		a.Level = Int (req, "level", a.Level);
 		a.LocationName = Str (req, "location_name", a.LocationName);
 		a.LocationId = Int (req, "locationid", a.LocationId);
 		a.MaskId = Int (req, "maskid", a.MaskId);
@@ -394,7 +393,6 @@ public partial class GameServer
 		a.LoanCount = Int (req, "loan_count", a.LoanCount);
 		a.AtmLevel = Int (req, "atm_level", a.AtmLevel);
 		a.AtmLevelTime = Date (req, "atm_level_time", a.AtmLevelTime);
-		a.ColorPieceAdded = Bool (req, "color_piece_added", a.ColorPieceAdded);
 		for (int i = 0; i < 5; i++) {
 			string pawn = "pawn" + (i + 1);
 			a.PawnIsOpen [i] = Bool (req, pawn + "_isopen", a.PawnIsOpen [i]);

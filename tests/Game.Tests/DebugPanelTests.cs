@@ -33,7 +33,7 @@ public class DebugPanelTests
 					{ "OnBtnDeleteLoan", "DELETE LOAN ERROR" }, { "BtnSetMapData", "OnSetMapDataok" },
 					{ "OnBtnSetTestdata", "SET_DATA_OK" }, { "OnBtnGetData", "Test scene getadataok" }, { "OnBtnGetInventory", "Inventory: " },
 					{ "OnBtnDeleteInventoryItem", "DELETE OK" }, { "OnBtnDeleteInventoryItem", "DELETE ERROR" }, { "OnBtnGetLoans", "GET LOANS OK" },
-					{ "BtnGetPlayersAtLocation", "10000001 player1 5" }, { "BtnGetTime", "GET TIME refresh" }, { "BtnBuyBOW", "BUY BOW OK" },
+					{ "BtnGetPlayersAtLocation", "10000001 player1 1" }, { "BtnGetTime", "GET TIME refresh" }, { "BtnBuyBOW", "BUY BOW OK" },
 					{ "BtngetMapData", "GET_MAPDATA_OK" }, { "BtnCheckBOW", "OnCheckBOWERROR" }, { "BtnCheckMessages", "OnCheckMessagesOk" },
 					{ "BtnGetBOWPrizes", "OnGetBOWPrizesOk" }, { "BtnSetMessageAsRead", "SetMessageAsReadError" }
 				};

@@ -22,7 +22,6 @@ public class GasStationTests
 		game.Do("click HomeScreen.OnBtnMapClick");
 		game.Until(() => Player.Script("Map") != null);
 		game.Frames(0.2f);
-		GameObject.Find("7").transform.position = new Vector3(0, 0, 4);
 		foreach (string click in new[] { "Map.ChooseLocation 7", "MapCanvasScript.TakeCarToPosition", "Map.Drive" })
 			game.Do("click " + click);
 		game.Until(() => a.IsInside && a.LocationId == 7 && Avail().Contains("/"));
@@ -160,15 +159,15 @@ public class GasStationTests
 	public void BuyingGasRaisesFuelAndLowersTheWallet()
 	{
 		using (Harness game = new Harness()) {
-			Account a = Enter(game, "gus", x => x.Fuel = 5);
+			Account a = Enter(game, "gus");
+			Assert.Equal(19, a.Fuel);	// the trip here burnt one of the new tank's 20
 			game.Do("click BuyGasPanel.SetActive true");
-			for (int i = 0; i < 3; i++)
-				game.Do("click BuyGasGasStation.OnBtnPlusClick");
-			Assert.Equal("6", ((BuyGasGasStation)Player.Script("BuyGasGasStation")).moneyDisplayText.text);
+			game.Do("click BuyGasGasStation.OnBtnPlusClick");
+			Assert.Equal("2", ((BuyGasGasStation)Player.Script("BuyGasGasStation")).moneyDisplayText.text);
 			game.Do("click BuyGasGasStation.OnBtnBuyGasClick");
-			game.Until(() => a.Fuel == 8);
-			Assert.Equal(9994, a.Wallet);
-			Assert.Equal("9,994", Harness.Text("WalletAmount"));
+			game.Until(() => a.Fuel == 20);
+			Assert.Equal(9998, a.Wallet);
+			Assert.Equal("9,998", Harness.Text("WalletAmount"));
 			Assert.False(Harness.Object("BuyGasPanel").activeSelf);
 		}
 	}
@@ -189,7 +188,8 @@ public class GasStationTests
 			Transform numbers = Harness.Object("WinningNumbers").transform;
 			Assert.All(Enumerable.Range(0, 3), i => Assert.NotEqual("", numbers.GetChild(i).GetComponent<Text>().text));
 
-			foreach (string cell in Enumerable.Range(1, 5).Select(i => "W" + i).Concat(Enumerable.Range(1, 16).Select(i => "Y" + i)))
+			string[] cells = Enumerable.Range(1, 5).Select(i => "W" + i).Concat(Enumerable.Range(1, 16).Select(i => "Y" + i)).ToArray();
+			foreach (string cell in cells)
 				game.Do("press " + cell);
 			Assert.False(Harness.Object("ScratchPlane").activeSelf);
 			string result = Text("TicketScratchPanel", "BuyTicketText");
@@ -202,6 +202,16 @@ public class GasStationTests
 			Assert.Equal(won == 0 && a.Items.Count == 0 ? "Better Luck next time!" : "You Won", result);
 			Assert.Equal(won > 0 ? GameManager.Instance.FormatKNumber(won) : a.Items.Count > 0 ? "Car" : "", prize);
 			Assert.Equal(GameManager.Instance.FormatKNumber(a.Wallet), Harness.Text("WalletAmount"));
+
+			// a second ticket in the same visit has a scratch area of its own, scratched by hand as the first
+			game.Do("press ticketDisplayPrefabs5(Clone)");
+			game.Do("click ScratchOffTickets.OnTicketBuyBtn");
+			game.Do("click ScratchOffTickets.OnBtnYesTicketClick");
+			game.Until(() => Avail() == "2 / 4");
+			Assert.True(Harness.Object("ScratchPlane").activeSelf);
+			foreach (string cell in cells)
+				game.Do("press " + cell);
+			Assert.False(Harness.Object("ScratchPlane").activeSelf);
 		}
 	}
 
@@ -243,7 +253,7 @@ public class GasStationTests
 	public void FuelAndTicketsStopAtWhatTheTankAndTheWalletHold()
 	{
 		using (Harness game = new Harness()) {
-			Account a = Enter(game, "fay", x => { x.Fuel = 18; x.Wallet = 100; });
+			Account a = Enter(game, "fay", x => { x.Fuel = 19; x.Wallet = 100; });
 			game.Do("click BuyGasPanel.SetActive true");
 			for (int i = 0; i < 4; i++)
 				game.Do("click BuyGasGasStation.OnBtnPlusClick");

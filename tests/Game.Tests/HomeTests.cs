@@ -160,6 +160,9 @@ public class HomeTests
 		using (Harness game = new Harness()) {
 			game.Register("max");
 			SoundManager sound = SoundManager.instance;
+			sound.efxSource.clip = null;
+			game.Do("press MessagesButton");	// a touch on a home button plays one of its sounds (ButtonSounds)
+			Assert.Contains(sound.efxSource.clip, new[] { sound.buttonPress1, sound.buttonPress2, sound.buttonPress3 });
 			game.Do("click HomeScreen.OnBtnSettingsClick");
 			game.Do("press musicToggle");
 			game.Do("click HomeScreen.OnToggleMusic");
@@ -188,6 +191,14 @@ public class HomeTests
 			Assert.Equal("0", PlayerPrefs.GetString("rememberMe"));
 			Assert.False(GameManager.Instance.RemberMe);
 			game.LogIn("ned", "pw");
+
+			Account ned = game.server.FindAccount("ned");
+			ned.MapEndId = 7;
+			game.Do("click Server.GetMapData");
+			game.Until(() => Harness.Data.MapEndId == 7);
+			game.Do("click HomeScreen.OnBtnLogOutClick");
+			game.LogIn("ola", "pw");
+			game.Until(() => Harness.Data.MapEndId == 0);	// the next account's map has its own trip, not ned's
 		}
 	}
 

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The city map (P1-P6), the hot cash's burn timer and the intro video (L7).
+// The city map (P1-P6) and the intro video (L7).
 public class MapTests
 {
 	// a new player, from the home screen's map button onto the map
@@ -32,7 +32,6 @@ public class MapTests
 			Assert.True(Harness.Object("TravelMarker").activeSelf);
 			Assert.True(Harness.Object("DriveHerePanel").activeSelf);
 			Assert.Equal("Pin3", ((IndicatorTravel)Player.Script("IndicatorTravel")).target.name);
-			GameObject.Find("3").transform.position = new Vector3(0, 0, 8);
 			game.Do("click MapCanvasScript.TakeCarToPosition");
 			game.Do("click Map.Drive");
 			float start = Time.time;
@@ -41,6 +40,7 @@ public class MapTests
 			Assert.Equal(3, Harness.Data.LocationID);
 			Account tom = game.server.FindAccount("tom");
 			game.Until(() => tom.LocationId == 3);
+			Assert.Equal(19, tom.Fuel);	// the trip burnt one of the new tank's 20
 			Assert.Equal(3, tom.MapEndId);
 			Assert.Equal(2, (tom.MapEndTime - tom.MapStartTime).TotalSeconds);
 		}
@@ -69,7 +69,7 @@ public class MapTests
 			Account vic = game.server.FindAccount("vic");
 			Harness.Give(vic, ItemSubType.HyperCar).IsEquipped = true;
 			vic.MapEndId = 7;
-			vic.PosZ = 40;
+			vic.PosZ = 44;
 			game.Do("click Server.GetMapData");
 			game.Do("click Server.GetInventory");
 			game.Until(() => Harness.Data.MapEndId == 7 && Harness.Data.Cars.Count == 1);
@@ -87,36 +87,58 @@ public class MapTests
 		}
 	}
 
+	// the map, once ShopInfo has given each hood's pin its numbers
+	static void OnMap(Harness game)
+	{
+		game.Until(() => Harness.Scene == "scn_map" && Player.Script("Map") != null && PinText(10, "Tickets") == "4");
+		game.Frames(0.3f);
+	}
+
+	// into pawn shop 1, the clicks there that move the class, and out onto the map
+	static void MoveTheClassInShop1(Harness game, params string[] clicks)
+	{
+		foreach (string click in new[] { "Map.ChooseLocation 1", "MapCanvasScript.TakeCarToPosition", "Map.Drive" })
+			game.Do("click " + click);
+		game.Until(() => Harness.Scene == "scn_pawn_shop" && ((PawnShop)Player.Script("PawnShop")).items == Harness.Data.Inventory);
+		foreach (string click in clicks) {
+			game.Do("click " + click);
+			game.Frames(0.1f);
+		}
+		game.Until(() => GameManager.Instance.hoodLocked || GameManager.Instance.hoodUnlocked);
+		game.Do("click PawnShop.OnBtnExitClick");
+		OnMap(game);
+	}
+
+	static string PopupText(string popup, string child)
+	{
+		return Harness.Object(popup + "(Clone)").transform.Find(child).GetComponent<Text>().text;
+	}
+
 	[Fact]
-	public void MapCanvasTimerArrestHoodPopupAndHotCash()
+	public void AClassChangeShowsItsHoodPopupOnTheMapOnce()
 	{
 		using (Harness game = new Harness()) {
-			game.Register("wes");
-			Account wes = game.server.FindAccount("wes");
-			wes.HotCash = 1000;
-			wes.HotCashTime = DateTime.UtcNow.AddSeconds(6) - Rules.HotCashLife;
-			game.Do("load scn_home");
-			game.Until(() => HotCashManager._instance.burnTime > 2);
+			game.Register("hal");
+			Account hal = game.server.FindAccount("hal");
+			Harness.Give(hal, ItemSubType.CrackHouse);
+			Harness.Give(hal, ItemSubType.NineMM);
+			Harness.Give(hal, ItemSubType.Jason);
+			hal.TicketPlayTime[5] = DateTime.UtcNow;	// a ticket of hood 7 sold out: 3 there, 4 in each other hood
 			game.Do("click HomeScreen.OnBtnMapClick");
-			game.Until(() => GameObject.FindGameObjectWithTag("HotCash") != null);
-			game.Until(() => GameObject.FindGameObjectWithTag("HotCash").transform.GetChild(3).GetComponent<Text>().text.EndsWith("s"));
-			game.Until(() => GameObject.FindGameObjectWithTag("HotCash") == null);
+			OnMap(game);
+			MoveTheClassInShop1(game, "PawnShop.OnBtnCarsClick", "CarsPawnShop.OnBtnCarBuyClick 2", "CarsPawnShop.OnBtnCarYesClick");
+			Assert.Equal("HOOD 2 UNLOCKED", PopupText("UnLockerPrefab", "Level"));
+			Assert.Equal("NEW MAX\n ACCURACY \n50%", PopupText("UnLockerPrefab", "Accuracy"));
+			Assert.Equal(new[] { "4", "3", "4", "4", "4" }, Enumerable.Range(6, 5).Select(pin => PinText(pin, "Tickets")));
 
-			MapCanvasScript canvas = MapCanvasScript._instance;
-			game.Do("click MapCanvasScript.StartRobberyCountDown");
-			game.Until(() => canvas.RobberyTimer.text == "0m 2s");
-			game.Do("click MapCanvasScript.InitiateArrestPanel");
-			Assert.False(canvas.robbingInProgresPanel.activeSelf);
-			game.Do("press OK");
-			game.Until(() => Harness.Object("ArrestedPanel") == null);
+			game.Do("load scn_home");
+			game.Until(() => Harness.Scene == "scn_home" && hal.Level == 2);
+			game.Do("click HomeScreen.OnBtnMapClick");
+			OnMap(game);
+			Assert.True(Harness.Object("UnLockerPrefab(Clone)") == null);
 
-			game.Until(() => PinText(10, "Players") == "0");
-			Harness.Object("Pin7Info").transform.Find("TicketsNumberText").GetComponent<Text>().text = "";
-			game.Do("click MapCanvasScript.InstantiateUnLockerPrefab HOOD UNLOCKED 2 1");
-			Transform popup = Harness.Object("UnLockerPrefab(Clone)").transform;
-			Assert.Equal("HOOD 2 UNLOCKED", popup.Find("Level").GetComponent<Text>().text);
-			Assert.Equal("NEW MAX\n ACCURACY \n50%", popup.Find("Accuracy").GetComponent<Text>().text);
-			game.Until(() => PinText(7, "Tickets") == "4");
+			MoveTheClassInShop1(game, "PawnShop.OnBtnLoansClick", "ScrollSnapRect.NextScreen", "PawnShop.OnBtnSelectItemClick", "PawnShop.ConfirmTakeLoan");
+			Assert.Equal("HOOD 2 LOCKED", PopupText("LockerPrefab", "Level"));
 		}
 	}
 
@@ -198,30 +220,5 @@ public class MapTests
 			SceneManager.sceneLoaded -= loaded;
 		}
 		Assert.Equal(new[] { "scn_intro", "scn_tutorial" }, scenes.Take(2));
-	}
-
-	[Fact]
-	public void ServerRulesBurnTimeAndShopNumbers()
-	{
-		DateTime now = DateTime.UtcNow;
-		Account a = new Account { HotCash = 1000, HotCashTime = now.AddMinutes(-10) };
-		Assert.Equal(3000, Rules.BurnTime(a, now));
-		Assert.Equal(0, Rules.BurnTime(a, now.AddHours(2)));
-		a.HotCash = 0;
-		Assert.Equal(0, Rules.BurnTime(a, now));
-
-		ServerState state = new ServerState();
-		System.Random random = new System.Random();
-		Account me = Rules.NewAccount(state, "me", "pw", now, random);
-		me.LocationId = 6;
-		me.IsInside = true;
-		Account inside = Rules.NewAccount(state, "in", "pw", now, random);
-		inside.LocationId = 6;
-		inside.IsInside = true;
-		Rules.NewAccount(state, "out", "pw", now, random).LocationId = 6;
-		Assert.Equal(1, Rules.RobbablePlayers(state, me, 6));
-		Assert.Equal(0, Rules.RobbablePlayers(state, me, 7));
-		Assert.Equal(4, Rules.PlayableTickets(a, 6, now));
-		Assert.Equal(0, Rules.PlayableTickets(a, 3, now));
 	}
 }

@@ -193,7 +193,9 @@ public class MenuTests
 				for (int n = 0; n < onCard[c]; n++)
 					Harness.Give(gina, ItemSubType.Red + c).GiftCardId = 500;
 			AccountItem red = Harness.Give(gina, ItemSubType.Red);
-			Arrive(game, 25);
+			AccountItem blue = Harness.Give(gina, ItemSubType.Blue);
+			AccountItem pink = Harness.Give(gina, ItemSubType.Pink);
+			Arrive(game, 27);
 			game.Do("click HomeScreen.OnBtnGiftCardsClick");
 			GiftCardsMenu menu = Menu<GiftCardsMenu>();
 			Text percent = menu.googleCardBig.transform.Find("Card").Find("PercentText").GetComponent<Text>();
@@ -208,7 +210,20 @@ public class MenuTests
 			game.Do("click GiftCardsMenu.OnBtnRedeemClick");
 			Assert.True(menu.redeemedCardScreen.activeSelf);
 			game.Until(() => gina.GiftCards.Count == 0);
-			Assert.Empty(gina.Items);
+			Assert.Equal(new[] { blue, pink }, gina.Items);
+
+			// the other stores and tiers: a piece on Apple's $25 card, then one on Amazon's $50 card (its second page)
+			foreach (string pick in new[] { "GiftCardsMenu.OnBtnAppleClick", "GiftCardsMenu.OnBtnAmazonClick ScrollSnapRect.NextScreen" }) {
+				AccountItem piece = gina.Items.Find(i => i.GiftCardId == 0);
+				foreach (string click in pick.Split(' ')) {
+					game.Do("click " + click);
+					game.Frames(0.1f);
+				}
+				game.Do("press " + piece.ItemId);
+				game.Do("click GiftCardsMenu.OnBtnSpendColorPieceClick");
+				game.Until(() => piece.GiftCardId != 0 && Harness.Data.giftCardsList.Any(c => c.cardId == piece.GiftCardId));
+			}
+			Assert.Equal(new[] { 23, 35 }, gina.Items.Select(i => gina.GiftCards.Find(c => c.CardId == i.GiftCardId).Subtype));
 		}
 	}
 

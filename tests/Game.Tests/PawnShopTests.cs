@@ -148,16 +148,16 @@ public class PawnShopTests
 	}
 
 	[Fact]
-	public void PayingALoanOffGivesItsItemsBack()
+	public void PayingALoanOffOnALaterVisitGivesItsItemsBack()
 	{
 		using (Harness game = new Harness()) {
 			game.Register("dot");
 			Account dot = game.server.FindAccount("dot");
 			AccountItem house = Harness.Give(dot, ItemSubType.CrackHouse);
-			GiveLoan(dot, house);
+			GiveLoan(dot, house).LoanTime = DateTime.UtcNow.AddHours(23);	// its interest paid on an earlier visit
 			Enter(game);
 			game.Do("click PawnShop.OnBtnLoansClick");
-			game.Until(() => Harness.Text("ButtonPaymentDueText") == "30");
+			game.Until(() => Harness.Text("ButtonPayOffText") == "3,000");
 			game.Do("click PawnShop.OnBtnPayOffLoanClick");
 			Assert.Equal("3,000", Shop.bubbleTommyPayOffLoan.transform.Find("DuePaymentLoanButton").Find("MoneyAmount").GetComponent<Text>().text);
 			game.Do("click PawnShop.OnBtnPayOffLoanConfirmClick");
@@ -280,6 +280,9 @@ public class PawnShopTests
 		using (Harness game = new Harness()) {
 			game.Register("hal");
 			Enter(game);
+			Assert.True(Shop.bubbleTommy.activeSelf);
+			game.Do("click ClearBubblesButton.OnClearBubblesClick");	// a press beside the bubbles hides them
+			Assert.False(Shop.bubbleTommy.activeSelf);
 			game.Do("click PawnShop.OnBtnExitClick");
 			game.Until(() => Harness.Scene == "scn_map");
 		}

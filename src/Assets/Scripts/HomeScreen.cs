@@ -929,6 +929,7 @@ public class HomeScreen: MonoBehaviour {
 	public void OnBtnLogOutClick() {
 		PlayerPrefs.SetInt ("rememberMe", 0);
 		GameManager.Instance.RemberMe = false;
+		GameManager.Instance.initCheck = false;
 		GameManager.Instance.server.Close ();
 		Application.LoadLevel ("START_SCENE");
 	}

@@ -2,10 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.AI;
 
-// The scene script of scn_map, on the object "SceneManager". A pin's button chooses a location (1-5 pawn
-// shops, 6-10 hoods), the "Drive here" button drives the car ("Player") there at the equipped car's speed,
-// and on arrival the player enters it. The trip is kept on the server (SET_MAPDATA), so a trip under way
-// goes on when the map loads again; after a "Go pay" the map drives to that shop by itself.
 public class Map : MonoBehaviour {
 
 	// the location chosen: the object named by its id, "1" to "10" (its pin is "Pin" + that name)
@@ -15,6 +11,7 @@ public class Map : MonoBehaviour {
 
 	NavMeshAgent agent;
 	bool driving;
+	int shopInfoReplies;
 
 	void Awake()
 	{
@@ -27,6 +24,7 @@ public class Map : MonoBehaviour {
 		// the billboard's draw countdown, and the hot cash on the map
 		GameManager.Instance.server.GetBowPrizes();
 		MapCanvasScript._instance.InitiateHotCash();
+		GameManager.Instance.mainEventManager.GetShopInfoOk += OnGetShopInfoOk;
 		if (GameManager.Instance.goPay) {
 			GameManager.Instance.goPay = false;
 			ChooseLocation(GameManager.Instance.AutoDriveLocation);
@@ -41,14 +39,33 @@ public class Map : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy()
+	{
+		GameManager.Instance.mainEventManager.GetShopInfoOk -= OnGetShopInfoOk;
+	}
+
 	void Update()
 	{
 		if (driving && agent.remainingDistance == 0f) {
 			driving = false;
 			GameManager.Instance.playerData.LocationID = int.Parse(target.name);
+			GameManager.Instance.playerData.Fuel--;
 			GameManager.Instance.server.SetData();
 			Application.LoadLevel(GameManager.Instance.playerData.LocationID <= 5 ? "scn_pawn_shop" : "scn_gas_station");
 		}
+	}
+
+	// after a class change, the hood popup once ShopInfo has the five hoods' numbers, so that its own request comes after theirs
+	void OnGetShopInfoOk(object sender, EventArgs e)
+	{
+		GameManager game = GameManager.Instance;
+		if (++shopInfoReplies != 5)
+			return;
+		if (game.hoodUnlocked)
+			MapCanvasScript._instance.InstantiateUnLockerPrefab("HOOD UNLOCKED", "UNLOCKED", game.hoodLevelNew, game.hoodLevelOld);
+		else if (game.hoodLocked)
+			MapCanvasScript._instance.InstantiateLockerPrefab("HOOD LOCKED", "LOCKED", game.hoodLevelNew, game.hoodLevelOld);
+		game.hoodLocked = game.hoodUnlocked = false;
 	}
 
 	public void ChooseLocation(int location)

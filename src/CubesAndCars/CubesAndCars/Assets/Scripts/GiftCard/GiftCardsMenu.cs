@@ -288,9 +288,11 @@ public class GiftCardsMenu : MonoBehaviour
     {
 
         stop = false;
+        scroolCardsApple.SetActive(false);
         scrollCardsGoogle.SetActive(true);
         scrollCardsAmazon.SetActive(false);
         scrollSnap = scrollCardsGoogle.transform.Find("ScrollSnap").GetComponent<ScrollSnapRect>();
+        appleCardBig.SetActive(false);
         googleCardBig.SetActive(true);
         amazonCardBig.SetActive(false);
 
@@ -313,9 +315,11 @@ public class GiftCardsMenu : MonoBehaviour
     {
         stop = false;
         scroolCardsApple.SetActive(true);
+        scrollCardsGoogle.SetActive(false);
         scrollCardsAmazon.SetActive(false);
         scrollSnap = scroolCardsApple.transform.Find("ScrollSnap").GetComponent<ScrollSnapRect>();
         appleCardBig.SetActive(true);
+        googleCardBig.SetActive(false);
         amazonCardBig.SetActive(false);
 
         GameObject cards = GameObject.Find("ContentCardsApple").gameObject;
