@@ -97,9 +97,7 @@ public class MapTests
 	// into pawn shop 1, the clicks there that move the class, and out onto the map
 	static void MoveTheClassInShop1(Harness game, params string[] clicks)
 	{
-		foreach (string click in new[] { "Map.ChooseLocation 1", "MapCanvasScript.TakeCarToPosition", "Map.Drive" })
-			game.Do("click " + click);
-		game.Until(() => Harness.Scene == "scn_pawn_shop" && ((PawnShop)Player.Script("PawnShop")).items == Harness.Data.Inventory);
+		PawnShopTests.Enter(game);
 		foreach (string click in clicks) {
 			game.Do("click " + click);
 			game.Frames(0.1f);
@@ -124,8 +122,6 @@ public class MapTests
 			Harness.Give(hal, ItemSubType.NineMM);
 			Harness.Give(hal, ItemSubType.Jason);
 			hal.TicketPlayTime[5] = DateTime.UtcNow;	// a ticket of hood 7 sold out: 3 there, 4 in each other hood
-			game.Do("click HomeScreen.OnBtnMapClick");
-			OnMap(game);
 			MoveTheClassInShop1(game, "PawnShop.OnBtnCarsClick", "CarsPawnShop.OnBtnCarBuyClick 2", "CarsPawnShop.OnBtnCarYesClick");
 			Assert.Equal("HOOD 2 UNLOCKED", PopupText("UnLockerPrefab", "Level"));
 			Assert.Equal("NEW MAX\n ACCURACY \n50%", PopupText("UnLockerPrefab", "Accuracy"));

@@ -17,7 +17,7 @@ public class PawnShopTests
 	}
 
 	// from the map into pawn shop 1 (or another), once its inventory has come and Tommy has greeted
-	static void Enter(Harness game, int shop = 1)
+	internal static void Enter(Harness game, int shop = 1)
 	{
 		game.Do("load scn_map");
 		game.Until(() => Player.Script("Map") != null);
