@@ -79,8 +79,8 @@ public static class Player
 			((InputField)Field(target[0])).text = target.Length > 1 ? target[1] : "";
 			break;
 		case "show":
-			GameObject shown = rest.Contains('.') ? Holder(Field(rest)) : Object(rest);
-			Console.Write(shown == null ? rest + " missing\n" : Show(shown, ""));
+			GameObject shown = rest.Contains('.') ? Holder(Field(rest)) : Object(rest, false);
+			Console.Write(shown is null ? rest + " missing\n" : Show(shown, ""));
 			break;
 		case "wait":
 			Run(float.Parse(rest, CultureInfo.InvariantCulture));
@@ -104,10 +104,10 @@ public static class Player
 		return all.FirstOrDefault(s => s.isActiveAndEnabled) ?? all.FirstOrDefault();
 	}
 
-	// an object by its name, also an inactive one, else what GameObject.Find gives
-	public static GameObject Object(string name)
+	// an object by its name, also an inactive one, else what GameObject.Find gives (null where it would make a placeholder, unless make)
+	public static GameObject Object(string name, bool make = true)
 	{
-		return Engine.All().FirstOrDefault(go => go.name == name) ?? GameObject.Find(name);
+		return Engine.All().FirstOrDefault(go => go.name == name) ?? (make ? GameObject.Find(name) : Engine.Lookup(name));
 	}
 
 	static object Field(string scriptField)
@@ -183,7 +183,7 @@ public static class Player
 	// the component the object itself holds, without adding one as GetComponent does
 	static T Held<T>(GameObject go) where T : Component
 	{
-		return go.GetComponentsInChildren<T>(true).FirstOrDefault(c => c.gameObject == go);
+		return go.GetComponentsInChildren<T>(true).FirstOrDefault(c => ReferenceEquals(c.gameObject, go));
 	}
 
 	// the object and its children, one a line: name, active or not, and its text, input or sprite (a toggle's state, a sound's volume)

@@ -157,6 +157,13 @@ namespace UnityEngine
 			return Searchable().Where(match);
 		}
 
+		// what GameObject.Find(name) gives without making a placeholder: an active object, else the placeholder already made by that name, else null
+		public static GameObject Lookup(string name)
+		{
+			GameObject go;
+			return Find(g => g.name == name) ?? (placeholders.TryGetValue("name:" + name, out go) && !go.destroyed ? go : null);
+		}
+
 		// a blank object kept under that key, for a lookup that found nothing real
 		internal static GameObject Placeholder(string key, string name, string tag = null)
 		{

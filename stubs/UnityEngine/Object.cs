@@ -164,7 +164,7 @@ namespace UnityEngine
 
 		public static GameObject Find(string name)
 		{
-			return Engine.Find(go => go.name == name) ?? Engine.Placeholder("name:" + name, name);
+			return Engine.Lookup(name) ?? Engine.Placeholder("name:" + name, name);
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)

@@ -50,6 +50,17 @@ public class Harness : IDisposable
 		Assert.True(Player.Execute(command));
 	}
 
+	// what the Player's show prints
+	public string Show(string name)
+	{
+		StringWriter output = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(output);
+		Do("show " + name);
+		Console.SetOut(console);
+		return output.ToString();
+	}
+
 	public void Until(Func<bool> seen, float seconds = 20f)
 	{
 		DateTime end = DateTime.UtcNow.AddSeconds(seconds);

@@ -122,8 +122,10 @@ public class HomeTests
 			game.Frames(0.3f);
 			game.Do("click HomeScreen.OnBtnBankClick");
 			game.Until(() => Harness.Text("CostPerDay") == "336");
-			Assert.Equal("2,500", Harness.Text("Savings"));
+			Assert.Contains("Savings active text \"2,500\"", game.Show("Savings"));	// the Player's show finds what the code found by name
 			Assert.Equal("10K", Harness.Text("Wallet"));
+			for (int i = 0; i < 2; i++)
+				Assert.Contains("NoSuchName missing", game.Show("NoSuchName"));	// and makes nothing
 			Assert.Equal("1/4", Home.precentageToNextLevel.text);
 			Assert.True(Home.classCard1.activeSelf);
 			Assert.Equal(Home.noItemSprite, GameObject.Find("House2").GetComponent<Image>().sprite);
