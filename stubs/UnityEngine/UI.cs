@@ -15,6 +15,11 @@ namespace UnityEngine.Events
 			listeners.Add(call);
 		}
 
+		public void RemoveAllListeners()
+		{
+			listeners.Clear();
+		}
+
 		public void Invoke()
 		{
 			foreach (UnityAction call in listeners.ToArray())
