@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Text;
 using Facebook.Unity;
 using UnityEngine;
+using WebSocketSharp;
 using Xunit;
 
 // L3-L6: a stored login, Facebook, linking a device, and a lost connection.
@@ -96,6 +99,23 @@ public class WaysInTests
 				back.Stop();
 				File.Delete(file);
 			}
+		}
+	}
+
+	[Fact]
+	public void AReplyTheClientCantReadIsDroppedAndTheNextAreHandled()
+	{
+		using (Harness game = new Harness()) {
+			game.Register("hank");
+			// a map reply with an empty date, handed over as websocket-sharp hands over a frame
+			Type args = typeof(MessageEventArgs);
+			object text = Enum.ToObject(args.Assembly.GetType("WebSocketSharp.Opcode"), 1);
+			byte[] data = Encoding.UTF8.GetBytes("{\"type\":\"GET_MAPDATA_OK\",\"start_time\":\"\"}");
+			GameManager.Instance.server.OnMessage(null, (MessageEventArgs)Activator.CreateInstance(args, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { text, data }, null));
+			game.Frames(0.1f);
+			Harness.Data.WalletAmount = 0;
+			game.Do("click Server.GetData");
+			game.Until(() => Harness.Data.WalletAmount == 10000, 5f);
 		}
 	}
 

@@ -116,15 +116,18 @@ public class Server : MonoBehaviour
 
 		lock (thisLock) {
 			if (isMesssageReceived) {
-				foreach (var assignJsonmsg in messageList) {
+				JSONNode[] messages = messageList.ToArray ();
+				messageList.Clear ();
+				isMesssageReceived = false;
+				foreach (var assignJsonmsg in messages) {
 					if (assignJsonmsg ["type"].Value == "CLIENT_CHECK_OK") {
 						GameManager.Instance.mainEventManager.OnClientCheckOK (this, new JsonEventArg (assignJsonmsg));
 					}
 
-					if (assignJsonmsg ["type"].Value == "CLIENT_CHECK_ERROR") {
+					else if (assignJsonmsg ["type"].Value == "CLIENT_CHECK_ERROR") {
 						GameManager.Instance.mainEventManager.OnClientCheckError (this, new JsonEventArg (assignJsonmsg));
 					}
-					if (assignJsonmsg ["type"].Value == "LOGIN_OK") {
+					else if (assignJsonmsg ["type"].Value == "LOGIN_OK") {
 						GameManager.Instance.mainEventManager.OnLoginOK (this, new JsonEventArg (assignJsonmsg));
 					} else if (assignJsonmsg ["type"].Value == "LOGIN_ERROR") {
 						GameManager.Instance.mainEventManager.OnLoginERROR (this, new JsonEventArg (assignJsonmsg));
@@ -386,10 +389,6 @@ public class Server : MonoBehaviour
 						Debug.Log("MESAGE PARSE ERROR: " + assignJsonmsg.ToString());
 					}
 				}
-
-
-				messageList.Clear ();
-				isMesssageReceived = false;
 
 
 			}
