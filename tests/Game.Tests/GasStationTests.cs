@@ -43,6 +43,17 @@ public class GasStationTests
 		return t.GetComponent<Text>().text;
 	}
 
+	// what a command prints
+	static string Printed(Harness game, string command)
+	{
+		StringWriter output = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(output);
+		game.Do(command);
+		Console.SetOut(console);
+		return output.ToString();
+	}
+
 	// a second Player on the same server, in the debug panel (TestScene), which logs in as player1 and robs player 10000002
 	class SecondPlayer : IDisposable
 	{
@@ -127,6 +138,8 @@ public class GasStationTests
 		using (Harness game = new Harness()) {
 			Account a = Enter(game, "ann");
 			game.Do("click GasStation.OnBtnAtmClick");
+			game.Do("press Deposit");
+			Assert.DoesNotContain("Exception", Printed(game, "press Enter"));	// nothing typed yet: nothing to do
 			foreach (string press in new[] { "Deposit", "1", "0", "0", "0", "Enter" })
 				game.Do("press " + press);
 			Assert.Equal("40", Harness.Text("ATMFeeAmount"));
@@ -152,6 +165,11 @@ public class GasStationTests
 			game.Do("press Close");
 			game.Frames(0.1f);
 			Assert.True(GameObject.Find("ATM") == null);
+
+			// the station goes on after the ATM: a car passes by, or a customer comes in, within 30 s
+			SoundManager.instance.efxSource2.clip = null;
+			Time.timeScale = 20f;
+			game.Until(() => SoundManager.instance.efxSource2.clip != null, 5f);
 		}
 	}
 
@@ -212,6 +230,17 @@ public class GasStationTests
 			foreach (string cell in cells)
 				game.Do("press " + cell);
 			Assert.False(Harness.Object("ScratchPlane").activeSelf);
+
+			// a third one closed unscratched is scratched as it closes
+			game.Do("click ScratchOffTickets.OnBtnResultClick");
+			game.Frames(0.1f);
+			game.Do("press ticketDisplayPrefabs6(Clone)");
+			game.Do("click ScratchOffTickets.OnTicketBuyBtn");
+			game.Do("click ScratchOffTickets.OnBtnYesTicketClick");
+			game.Until(() => Avail() == "1 / 4");
+			game.Do("click ScratchOffTickets.OnBtnNoTicketClick");
+			Assert.False(Harness.Object("TicketScratchPanel").activeSelf);
+			Assert.Contains(Text("TicketScratchPanel", "BuyTicketText"), new[] { "Better Luck next time!", "You Won", "You Won " });
 		}
 	}
 
@@ -219,13 +248,18 @@ public class GasStationTests
 	public void ASoldOutTicketCountsDownAndRestocks()
 	{
 		using (Harness game = new Harness()) {
-			Account a = Enter(game, "tom", x => x.TicketPlayTime[5] = DateTime.UtcNow - Rules.RestockTime + TimeSpan.FromSeconds(8));
-			Assert.Equal("3 / 4", Avail());
+			Account a = Enter(game, "tom", x => { x.TicketPlayTime[5] = DateTime.UtcNow - Rules.RestockTime + TimeSpan.FromSeconds(8); x.TicketPlayTime[6] = DateTime.UtcNow; });
+			Assert.Equal("2 / 4", Avail());
 			game.Do("press ticketDisplayPrefabs4(Clone)");
 			Transform countdown = Harness.Object("TicketPanel").transform.Find("Text").GetChild(0).GetChild(0);
 			Assert.Matches("^[1-8]s$", countdown.GetComponent<Text>().text);
-			game.Until(() => Avail() == "4 / 4", 10f);
+			// another sold-out ticket looked at meanwhile: the first countdown still restocks its own ticket
+			game.Do("click ScratchOffTickets.OnBtnNoTicketClick");
+			game.Frames(0.1f);
+			game.Do("press ticketDisplayPrefabs5(Clone)");
+			game.Until(() => Avail() == "3 / 4", 10f);
 			Assert.False(a.TicketPlayTime.ContainsKey(5));
+			Assert.True(a.TicketPlayTime.ContainsKey(6));
 		}
 	}
 

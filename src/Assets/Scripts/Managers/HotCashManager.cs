@@ -41,8 +41,9 @@ public class HotCashManager : MonoBehaviour {
 				burnTime--;
 				GameObject hotCash = GameObject.FindGameObjectWithTag("HotCash");
 				TimeSpan delta = TimeSpan.FromSeconds(burnTime);
-				hotCash.transform.GetChild(3).GetComponent<Text>().text = (delta.Hours > 0 ? delta.Hours + "h" : "") +
-					(delta.Minutes > 0 ? delta.Minutes + "m" : "") + (delta.Seconds > 0 ? delta.Seconds + "s" : "");
+				if (hotCash != null)
+					hotCash.transform.GetChild(3).GetComponent<Text>().text = (delta.Hours > 0 ? delta.Hours + "h" : "") +
+						(delta.Minutes > 0 ? delta.Minutes + "m" : "") + (delta.Seconds > 0 ? delta.Seconds + "s" : "");
 				if (burnTime == 0) {
 					DestroyExistingHotCash();
 				}

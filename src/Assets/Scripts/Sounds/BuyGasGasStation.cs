@@ -7,7 +7,7 @@ public class BuyGasGasStation : MonoBehaviour {
     public Text moneyDisplayText;
     public GameObject[] darkenItems;
     // Use this for initialization
-    void Start ()
+    void OnEnable ()
     {//Setup variables
         gasAmountToBuy = 0;
         gasAmountDisplayText.text = gasAmountToBuy.ToString();
@@ -20,7 +20,7 @@ public class BuyGasGasStation : MonoBehaviour {
 	}
     public void OnBtnPlusClick()
     {
-        if (GameManager.Instance.playerData.Fuel + gasAmountToBuy < 20 && GameManager.Instance.playerData.WalletAmount > gasAmountToBuy * GameManager.Instance.gameData.FuelPrice)
+        if (GameManager.Instance.playerData.Fuel + gasAmountToBuy < 20 && GameManager.Instance.playerData.WalletAmount >= (gasAmountToBuy + 1) * GameManager.Instance.gameData.FuelPrice)
         {
             gasAmountToBuy++;
             gasAmountDisplayText.text = gasAmountToBuy.ToString();

@@ -453,6 +453,7 @@ public class GasStation : MonoBehaviour
         print("///// inside OnRobberLeft");
         SoundManager.instance.PlaySingle(robberyFinishSound);
         robberInProggres = false;
+        StopCoroutine("RandomRobber");
         StartCoroutine("RandomRobber");
         JsonEventArg arg = (JsonEventArg)e;
         Debug.Log(arg.json.ToString());
@@ -655,6 +656,7 @@ public class GasStation : MonoBehaviour
         }
 
         robberInProggres = false;
+        StopCoroutine("RandomRobber");
         StartCoroutine("RandomRobber");
         JsonEventArg arg = (JsonEventArg)e;
         Debug.Log(arg.json.ToString());
@@ -689,7 +691,10 @@ public class GasStation : MonoBehaviour
             StartCoroutine("BulletsWin");
             infoPanelOkButton.SetActive(false);
         }
-        infoPanelOkButton.SetActive(true);
+        else
+        {
+            infoPanelOkButton.SetActive(true);
+        }
     }
 
     IEnumerator BulletsWin()
@@ -703,6 +708,7 @@ public class GasStation : MonoBehaviour
         bulleltWin3.SetActive(true);
         yield return new WaitForSeconds(0.2f);
         blinkingRed.SetActive(false);
+        infoPanelOkButton.SetActive(true);
     }
 
     IEnumerator BulletsLoss()
@@ -716,6 +722,7 @@ public class GasStation : MonoBehaviour
         bulleltLoss3.SetActive(true);
         yield return new WaitForSeconds(0.2f);
         blinkingRed.SetActive(false);
+        infoPanelOkButton.SetActive(true);
     }
 
     public void OnGetData(System.Object sender, System.EventArgs e)
@@ -876,7 +883,7 @@ public class GasStation : MonoBehaviour
             GameObject atm = GameObject.Find("ATM");
             if (isWithdrawing)
             {
-                if (enteredAmount != null)
+                if (!string.IsNullOrEmpty(enteredAmount))
                 {
                     int amount = 0;
                     int atmFeeAmount = 0;
@@ -902,7 +909,7 @@ public class GasStation : MonoBehaviour
             }
             else if (isDepositing)
             {
-                if (enteredAmount != null)
+                if (!string.IsNullOrEmpty(enteredAmount))
                 {
                     int amount = 0;
                     int atmFeeAmount = 0;
@@ -938,7 +945,7 @@ public class GasStation : MonoBehaviour
             GameObject atm = GameObject.Find("ATM");
             if (isWithdrawing)
             {
-                if (enteredAmount != null)
+                if (!string.IsNullOrEmpty(enteredAmount))
                 {
                     int amount = 0;
                     int atmFeeAmount = 0;
@@ -948,7 +955,7 @@ public class GasStation : MonoBehaviour
             }
             else if (isDepositing)
             {
-                if (enteredAmount != null)
+                if (!string.IsNullOrEmpty(enteredAmount))
                 {
                     int amount = 0;
                     int atmFeeAmount = 0;
@@ -991,6 +998,7 @@ public class GasStation : MonoBehaviour
         atm.transform.GetChild(11).transform.GetChild(1).Find("ATMFeeText").GetComponent<Text>().text = "(" + CalculateAtmFee(GameManager.Instance.playerData.LocationID) * 100 + "%)";
         atm.transform.GetChild(12).gameObject.SetActive(false);
         atm.transform.GetChild(13).gameObject.SetActive(false);
+        atm.transform.GetChild(11).transform.GetChild(2).GetComponent<Button>().onClick.RemoveAllListeners();
         atm.transform.GetChild(11).transform.GetChild(2).GetComponent<Button>().onClick.AddListener(delegate { WatchATMVideo(); });
     }
 
@@ -1040,7 +1048,7 @@ public class GasStation : MonoBehaviour
                 atmFeeAmount = Mathf.FloorToInt(float.Parse(enteredAmount) * atmFee);
                 GameManager.Instance.playerData.WalletAmount += moneyAmount - atmFeeAmount;
                 Debug.Log("NEW AMOUNTS :" + GameManager.Instance.playerData.BankAmount + " " + GameManager.Instance.playerData.WalletAmount);
-                StopAllCoroutines();
+                StopCoroutine("BlinkingLine");
                 GameManager.Instance.UpdateWalletDisplay();
                 enteredAmount = null;
                 GameManager.Instance.playerData.AtmLevelTime = DateTime.UtcNow;
@@ -1053,7 +1061,7 @@ public class GasStation : MonoBehaviour
             else
             {
                 SoundManager.instance.PlaySingle(atmErrorSound);
-                StopAllCoroutines();
+                StopCoroutine("BlinkingLine");
             }
 
             atm.transform.GetChild(11).gameObject.SetActive(false);
@@ -1063,7 +1071,7 @@ public class GasStation : MonoBehaviour
         else
         {
             SoundManager.instance.PlaySingle(atmErrorSound);
-            StopAllCoroutines();
+            StopCoroutine("BlinkingLine");
         }
         isWithdrawing = false;
         isDepositing = false;
@@ -1085,7 +1093,7 @@ public class GasStation : MonoBehaviour
                 GameManager.Instance.playerData.BankAmount += moneyAmount - atmFeeAmount;
                 GameManager.Instance.playerData.WalletAmount -= moneyAmount;
                 Debug.Log("NEW AMOUNTS :" + GameManager.Instance.playerData.BankAmount + " " + GameManager.Instance.playerData.WalletAmount);
-                StopAllCoroutines();
+                StopCoroutine("BlinkingLine");
                 GameManager.Instance.UpdateWalletDisplay();
                 enteredAmount = null;
                 GameManager.Instance.playerData.AtmLevelTime = DateTime.UtcNow;
@@ -1098,7 +1106,7 @@ public class GasStation : MonoBehaviour
             else
             {
                 SoundManager.instance.PlaySingle(atmErrorSound);
-                StopAllCoroutines();
+                StopCoroutine("BlinkingLine");
             }
             atm.transform.GetChild(11).gameObject.SetActive(false);
             atm.transform.GetChild(14).gameObject.SetActive(true);
@@ -1107,7 +1115,7 @@ public class GasStation : MonoBehaviour
         else
         {
             SoundManager.instance.PlaySingle(atmErrorSound);
-            StopAllCoroutines();
+            StopCoroutine("BlinkingLine");
         }
 
         isWithdrawing = false;

@@ -461,7 +461,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -493,7 +493,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -525,7 +525,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -559,7 +559,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -591,7 +591,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -623,7 +623,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -655,7 +655,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -687,7 +687,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -719,7 +719,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -750,7 +750,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -782,7 +782,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -814,7 +814,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -846,7 +846,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -878,7 +878,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -910,7 +910,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -942,7 +942,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -974,7 +974,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -1006,7 +1006,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -1038,7 +1038,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -1070,7 +1070,7 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (GameObject pickup in pickups) {
 					Destroy (pickup);
 				}
-				GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
+				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
 				ticketIsBought = false;
 				ticketHorizontalPanel.transform.FindChild ("Text").gameObject.SetActive (false);
@@ -1272,7 +1272,7 @@ public class ScratchOffTickets : MonoBehaviour
 	}
 	public void OnBtnNoTicketClick ()
 	{
-		if (ticketIsBought && !GameObject.Find("SoldOutImage").activeInHierarchy) {
+		if (ticketIsBought && GameObject.Find("SoldOutImage") == null) {
 			print ("calling on btn autoclick");
 			OnBtnAutoClick ();
 		}
