@@ -186,6 +186,11 @@ namespace UnityEngine
 			t = Math.Clamp(t, 0f, 1f);
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 		}
+
+		public static float Distance(Vector3 a, Vector3 b)
+		{
+			return (float)Math.Sqrt((b.x - a.x) * (b.x - a.x) + (b.y - a.y) * (b.y - a.y) + (b.z - a.z) * (b.z - a.z));
+		}
 	}
 
 	public struct Vector4

@@ -65,6 +65,12 @@ namespace UnityEngine.AI
 			}
 		}
 
+		// the straight line needs no path to be worked out
+		public bool pathPending
+		{
+			get { return false; }
+		}
+
 		public float remainingDistance
 		{
 			get

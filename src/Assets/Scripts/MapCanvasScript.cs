@@ -126,9 +126,9 @@ public class MapCanvasScript : MonoBehaviour
 		switch (GameManager.Instance.playerData.LocationID)
 		{
 		case 6: destination= GameObject.Find("Pin6").transform;return destination;
-		case 7: destination= GameObject.Find("Pin6").transform;return destination;
-		case 8: destination= GameObject.Find("Pin6").transform;return destination;
-		case 9: destination= GameObject.Find("Pin6").transform;return destination;
+		case 7: destination= GameObject.Find("Pin7").transform;return destination;
+		case 8: destination= GameObject.Find("Pin8").transform;return destination;
+		case 9: destination= GameObject.Find("Pin9").transform;return destination;
 		case 10: break;
 		}
 		return destination;

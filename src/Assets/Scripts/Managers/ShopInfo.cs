@@ -45,5 +45,9 @@ public class ShopInfo : MonoBehaviour {
 	public void OnGetShopInfoError(object sender, EventArgs e) {
 		JsonEventArg jsonEventArgs = (JsonEventArg) e;
 		Debug.Log ("OnGetShopInfoError: " + jsonEventArgs.json.ToString ());
+		counter += 1;
+		if (counter <= 10) {
+			GameManager.Instance.server.GetShopInfo (counter);
+		}
 	}
 }

@@ -46,7 +46,7 @@ public class Map : MonoBehaviour {
 
 	void Update()
 	{
-		if (driving && agent.remainingDistance == 0f) {
+		if (driving && !agent.pathPending && agent.remainingDistance == 0f) {
 			driving = false;
 			GameManager.Instance.playerData.LocationID = int.Parse(target.name);
 			GameManager.Instance.playerData.Fuel--;
@@ -85,7 +85,7 @@ public class Map : MonoBehaviour {
 		data.MapPos = agent.transform.position;
 		Go();
 		data.MapStartTime = DateTime.UtcNow - GameManager.Instance.timeDiffNow;
-		data.MapEndTime = data.MapStartTime.AddSeconds(agent.remainingDistance / agent.speed);
+		data.MapEndTime = data.MapStartTime.AddSeconds(Vector3.Distance(data.MapPos, target.position) / agent.speed);
 		GameManager.Instance.server.SetMapData();
 	}
 
