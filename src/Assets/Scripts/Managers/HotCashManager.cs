@@ -22,6 +22,12 @@ public class HotCashManager : MonoBehaviour {
 		StartCoroutine(BurnTimer());
 	}
 
+	void OnDestroy()
+	{
+		GameManager.Instance.mainEventManager.GetDataOk -= OnGetDataOk;
+		GameManager.Instance.mainEventManager.BurnTimeOk -= OnGetBurnTime;
+	}
+
 	void OnGetDataOk(object sender, EventArgs e)
 	{
 		GameManager.Instance.server.GetBurnTime();
