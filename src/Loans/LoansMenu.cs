@@ -567,6 +567,7 @@ public class LoansMenu : MonoBehaviour
 
         clone.transform.name = loan.loanID.ToString();
         clone.transform.tag = "loanContainer";
+        clone.transform.GetChild(0).GetComponent<Image>().color = Color.red;
 
         clone.transform.Find("LoanAmount").Find("LoanAmountText").GetComponent<Text>().text = loan.loanAmount.ToString();
 
@@ -707,7 +708,7 @@ public class LoansMenu : MonoBehaviour
             }
 
             //always  reset scroll snap to most recen instantiate number
-            GameObject.FindGameObjectWithTag("loanContainer").transform.GetChild(4).
+            clone.transform.GetChild(4).
                                 GetComponent<ScrollRect>().verticalNormalizedPosition = 1;
         }
 
@@ -715,10 +716,11 @@ public class LoansMenu : MonoBehaviour
 
 
         //Write loan payment due based on sooner debt for ! action window screen start
+        var timeLeft = new TimeSpan(24, 0, 0) - timePassed;
         if (timePassed.Hours < 24)
         {
             PaymentDue.SetActive(true);
-            PaymentDue.transform.Find("LoseItemTimeText").GetComponent<Text>().text = timePassed.Hours + "h " + timePassed.Minutes + "min " + timePassed.Seconds + "s";
+            PaymentDue.transform.Find("LoseItemTimeText").GetComponent<Text>().text = timeLeft.Hours + "h " + timeLeft.Minutes + "min " + timeLeft.Seconds + "s";
             if(GameManager.Instance.playerData.Level >= pawnshopId)
             {
                 PaymentDue.transform.FindChild("GoPayButton").gameObject.SetActive(true);
@@ -748,6 +750,7 @@ public class LoansMenu : MonoBehaviour
 
         clone.transform.name = loan.loanID.ToString();
         clone.transform.tag = "loanContainer";
+        clone.transform.GetChild(0).GetComponent<Image>().color = Color.green;
 
         clone.transform.Find("LoanAmount").Find("LoanAmountText").GetComponent<Text>().text = loan.loanAmount.ToString();
 

@@ -192,8 +192,8 @@ public class AcurracyMenu : MonoBehaviour {
 
 	public void OnBtnMinusClick() {
 		if (accuracyBuying > 0) {
-			accuracyBuying--;
 			SubMinutes (1);
+			accuracyBuying--;
 			midDisplayText.text = accuracyBuying.ToString ();
 		}
 	}
@@ -210,8 +210,9 @@ public class AcurracyMenu : MonoBehaviour {
 		if (accuracyBuying + GameManager.Instance.playerData.Accuracy < accuracyMax) {
 			accuracyTrainingMinutes = 0;
 			accuracyCost = 0;
-			accuracyBuying = accuracyMax - (int)GameManager.Instance.playerData.Accuracy;
-			AddMinutes (accuracyBuying);
+			accuracyBuying = 0;
+			while (accuracyBuying + GameManager.Instance.playerData.Accuracy < accuracyMax)
+				OnBtnPlusClick ();
 			midDisplayText.text = accuracyBuying.ToString ();
 		}
 	}

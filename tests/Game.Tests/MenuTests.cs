@@ -143,6 +143,7 @@ public class MenuTests
 			LoansMenu menu = Menu<LoansMenu>();
 			game.Until(() => menu.contentOutstandingLoans.transform.childCount == 2);
 			Assert.Equal(new[] { "500", "700" }, menu.contentOutstandingLoans.transform.Cast<Transform>().Select(c => c.Find("LoanAmount").Find("LoanAmountText").GetComponent<Text>().text));
+			Assert.All(menu.contentOutstandingLoans.transform.Cast<Transform>(), c => Assert.Equal(Color.red, c.GetChild(0).GetComponent<Image>().color));	// interest due
 			game.Until(() => Harness.Text("LoseItemTimeText").StartsWith("22h 59m "));
 			Assert.Equal("hoodDisplaySprites2", menu.hoodDisplay.sprite.name);
 
@@ -200,6 +201,8 @@ public class MenuTests
 			GiftCardsMenu menu = Menu<GiftCardsMenu>();
 			Text percent = menu.googleCardBig.transform.Find("Card").Find("PercentText").GetComponent<Text>();
 			game.Until(() => percent.text == "96%" && Harness.Object(red.ItemId.ToString()) != null);
+			game.Do("click GiftCardsMenu.OnBtnRedeemClick");	// not full yet: the server refuses, and the redeemed screen goes
+			game.Until(() => !menu.redeemedCardScreen.activeSelf);
 
 			game.Do("press " + red.ItemId);
 			Assert.True(menu.applyColorPieceScreen.activeSelf);
@@ -224,6 +227,40 @@ public class MenuTests
 				game.Until(() => piece.GiftCardId != 0 && Harness.Data.giftCardsList.Any(c => c.cardId == piece.GiftCardId));
 			}
 			Assert.Equal(new[] { 23, 35 }, gina.Items.Select(i => gina.GiftCards.Find(c => c.CardId == i.GiftCardId).Subtype));
+
+			// left on Amazon's $50 card and opened again: the cards come back on Google's $25 card (redeemed above, so
+			// empty) with its own numbers, not Amazon's, and the next piece goes on it
+			game.Do("click GiftCardsMenu.OnBtnAmazonClick");
+			game.Frames(0.1f);
+			menu.gameObject.SetActive(false);	// its back button
+			percent.text = "";
+			game.Do("click HomeScreen.OnBtnGiftCardsClick");
+			game.Until(() => percent.text != "");
+			Assert.Equal("0%", percent.text);
+			Assert.Equal(33, menu.currentGiftCardSubtype);
+		}
+	}
+
+	[Fact]
+	public void EachAccuracyPointCostsTheRateOfItsOwnClass()
+	{
+		using (Harness game = new Harness()) {
+			game.Register("cal");
+			Account cal = game.server.FindAccount("cal");
+			cal.Level = 2;
+			cal.Accuracy = 38;
+			Arrive(game, 0);
+			game.Until(() => Harness.Data.Level == 2);
+			game.Do("click HomeScreen.OnBtnAccuracyClick");
+			AcurracyMenu menu = Menu<AcurracyMenu>();
+			for (int i = 0; i < 3; i++)
+				game.Do("click AcurracyMenu.OnBtnPlusClick");
+			Assert.Equal("4", menu.payAmount.text);	// 39 and 40 at 1 each, 41 at 2
+			game.Do("click AcurracyMenu.OnBtnMinusClick");
+			Assert.Equal("2", menu.payAmount.text);
+			game.Do("click AcurracyMenu.OnBtnMaxClick");
+			Assert.Equal("12", menu.midDisplayText.text);
+			Assert.Equal("22", menu.payAmount.text);	// 2 at 1, then 10 at 2
 		}
 	}
 

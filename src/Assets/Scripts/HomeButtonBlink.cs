@@ -20,7 +20,7 @@ public class HomeButtonBlink : MonoBehaviour
 			image.color = image.color * (Color)new Vector4 (1.0f, 1.0f, 1.0f, 0.0f);
 			yield return new WaitForSeconds (1);
 			Image image2 = this.gameObject.GetComponent<Image> ();
-			image2.color = new Vector4 (0xFF, 0xFF, 0xFF, 0xFF);
+			image2.color = new Color (image2.color.r, image2.color.g, image2.color.b, 1.0f);
 			yield return new WaitForSeconds (1);
 		}
 	}

@@ -171,6 +171,7 @@ public class HomeScreen: MonoBehaviour {
 		GameManager.Instance.mainEventManager.GetBankData -= OnGetBankDataOk;
 		GameManager.Instance.mainEventManager.AddCoinOK -= OnAddCoin;
 		GameManager.Instance.mainEventManager.GetColorPiece -= OnGetColorPiece;
+		GameManager.Instance.mainEventManager.CheckBOWOk -= OnCheckBOWOk;
 	}
 
 	void Update() {
@@ -184,10 +185,10 @@ public class HomeScreen: MonoBehaviour {
 		}
 		else {
 			if (DateTime.UtcNow.Minute < 10) {
-				timeDisplay.text = DateTime.UtcNow.Hour.ToString() + ":0" + DateTime.UtcNow.Minute.ToString();
+				timeDisplay.text = "12:0" + DateTime.UtcNow.Minute.ToString();
 			}
 			else {
-				timeDisplay.text = DateTime.UtcNow.Hour.ToString() + ":" + DateTime.UtcNow.Minute.ToString();
+				timeDisplay.text = "12:" + DateTime.UtcNow.Minute.ToString();
 			}				
 		}
 	}
@@ -654,6 +655,7 @@ public class HomeScreen: MonoBehaviour {
 			Debug.Log ("Messages clicked and bow id fetched: " + GameManager.Instance.bowId);
 			Debug.Log ("Calling check bow: ");
 			GameManager.Instance.server.CheckBOW (GameManager.Instance.bowId);
+			GameManager.Instance.mainEventManager.CheckBOWOk -= OnCheckBOWOk;
 			GameManager.Instance.mainEventManager.CheckBOWOk += OnCheckBOWOk;
 		} 
 		else if (m.messageType == GlobalMessageType.FinanceMsg) {
@@ -675,7 +677,7 @@ public class HomeScreen: MonoBehaviour {
 		} else if (m.messageType == GlobalMessageType.ItemTaken) {
 			print ("inside type == itemtaken");
 		}
-		if ((DateTime.UtcNow - m.messageTime).Days > 0) {
+		if ((DateTime.UtcNow - m.messageTime).Days >= 0) {
 			if ((DateTime.UtcNow - m.messageTime).Days == 1) {
 				GameObject.Find ("MessageTime").GetComponent<Text> ().text = string.Format ("{0}d {1}h {2}mn ago", (DateTime.UtcNow - m.messageTime).Days, (DateTime.UtcNow - m.messageTime).Hours, (DateTime.UtcNow - m.messageTime).Minutes);
 			} 
@@ -686,7 +688,7 @@ public class HomeScreen: MonoBehaviour {
 	}
 
 	public void OnCheckBOWOk(object sender, System.EventArgs e) {
-		if (Application.loadedLevelName != "scn_ballsOfWealth" && GameObject.Find ("BowMessage").activeInHierarchy) {
+		if (Application.loadedLevelName != "scn_ballsOfWealth" && GameObject.Find ("BowMessage") != null) {
 			WonItems.Clear ();
 			JsonEventArg je = (JsonEventArg)e;
 			Debug.Log ("OnCheckBOWOk: " + je.json.ToString ());
@@ -814,6 +816,8 @@ public class HomeScreen: MonoBehaviour {
 				panel2.transform.FindChild ("BowPrizeItem").GetChild (2).GetComponent<Image> ().sprite = moneyLevelImage;
 				if (wonItem == 50) {
 					panel2.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = "10";
+				} else {
+					panel2.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = wonItem.ToString ();
 				}
 			} else {
 				panel2.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = itemType1.ToString ();

@@ -268,7 +268,7 @@ public class GiftCardsMenu : MonoBehaviour
         Transform card13 = cards.transform.GetChild(2).transform;
         CheckCard(card13, cardG3, 3);
 
-
+        currentGiftCardSubtype = googleCards[scrollSnap._currentPage];
         var cardG = GameManager.Instance.playerData.giftCardsList.Where(i => i.item_subtype_id == currentGiftCardSubtype).FirstOrDefault();
 
         CheckCard(googleCardBig.transform, cardG, (scrollSnap._currentPage+1));
@@ -905,5 +905,6 @@ public class GiftCardsMenu : MonoBehaviour
     {
         JsonEventArg js = (JsonEventArg)e;
         Debug.Log("OnRedeemCardError: " + js.json.ToString());
+        redeemedCardScreen.SetActive(false);
     }
 }
