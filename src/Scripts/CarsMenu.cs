@@ -169,14 +169,14 @@ public class CarsMenu : MonoBehaviour
            
         }
 		scrollCars.SetActive(true);
-		carInfo.SetActive(true);
+		carInfo.SetActive(GameManager.Instance.playerData.Cars.Count() > 0);
 
 	}
 
 	void OnEnable ()
     {
 		equipped.SetActive(true);
-		carInfo.SetActive(true);
+		carInfo.SetActive(GameManager.Instance.playerData.Cars.Count() > 0);
 		ScrollFunction();
     }
 

@@ -816,8 +816,6 @@ public class HomeScreen: MonoBehaviour {
 				panel2.transform.FindChild ("BowPrizeItem").GetChild (2).GetComponent<Image> ().sprite = moneyLevelImage;
 				if (wonItem == 50) {
 					panel2.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = "10";
-				} else {
-					panel2.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = wonItem.ToString ();
 				}
 			} else {
 				panel2.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = itemType1.ToString ();
