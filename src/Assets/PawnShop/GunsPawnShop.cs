@@ -247,7 +247,9 @@ public class GunsPawnShop : MonoBehaviour
             }
             else
             {
+                pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnTerminateFinanceClick(12); });
+                pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnPayFinanceClick(12); });
 
                 pawnShop.financedText.SetActive(false);
@@ -268,7 +270,9 @@ public class GunsPawnShop : MonoBehaviour
             }
             else
             {
+                pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnTerminateFinanceClick(13); });
+                pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnPayFinanceClick(13); });
 
                 pawnShop.financedText.SetActive(false);
@@ -289,7 +293,9 @@ public class GunsPawnShop : MonoBehaviour
             }
             else
             {
+                pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnTerminateFinanceClick(14); });
+                pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnPayFinanceClick(14); });
 
                 pawnShop.financedText.SetActive(false);
@@ -378,6 +384,7 @@ public class GunsPawnShop : MonoBehaviour
     void FinancedSetup(int itemType)
     {
         print("inside FinancedSetup gun");
+        StopAllCoroutines();
         pawnShop.financedText.SetActive(true);
         pawnShop.terminateFinanceButton.SetActive(true);
 
@@ -403,10 +410,12 @@ public class GunsPawnShop : MonoBehaviour
             StartCoroutine(CountDownText(itemType));
         }
 
+        pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
         pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnPayFinanceClick(itemType); });
         pawnShop.payFinanceButton.transform.Find("Button").transform.Find("Text").GetComponent<Text>().text = string.Empty + GameManager.Instance.FormatKNumber(GameManager.Instance.playerData.Guns.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeHourlyRate); // hourly cost
         StartCoroutine(GameManager.Instance.Countdown(itemType));
 
+        pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
         pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnTerminateFinanceClick(itemType); });
     }
 

@@ -273,7 +273,9 @@ public class CarsPawnShop : MonoBehaviour
             }
             else
             {
+                pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnTerminateFinanceClick(2); });
+                pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnPayFinanceClick(2); });
                 pawnShop.financedText.SetActive(false);
                 pawnShop.terminateFinanceButton.SetActive(false);
@@ -294,7 +296,9 @@ public class CarsPawnShop : MonoBehaviour
             }
             else
             {
+                pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnTerminateFinanceClick(3); });
+                pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnPayFinanceClick(3); });
                 pawnShop.financedText.SetActive(false);
                 pawnShop.terminateFinanceButton.SetActive(false);
@@ -316,7 +320,9 @@ public class CarsPawnShop : MonoBehaviour
             }
             else
             {
+                pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnTerminateFinanceClick(4); });
+                pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnPayFinanceClick(4); });
                 pawnShop.financedText.SetActive(false);
                 pawnShop.terminateFinanceButton.SetActive(false);
@@ -339,7 +345,9 @@ public class CarsPawnShop : MonoBehaviour
             }
             else
             {
+                pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnTerminateFinanceClick(5); });
+                pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnPayFinanceClick(5); });
                 pawnShop.financedText.SetActive(false);
                 pawnShop.terminateFinanceButton.SetActive(false);
@@ -448,6 +456,7 @@ public class CarsPawnShop : MonoBehaviour
     void FinancedSetup(int itemType)
     {
         print("inside FinancedSetup car");
+        StopAllCoroutines();
         pawnShop.financedText.SetActive(true);
         pawnShop.terminateFinanceButton.SetActive(true);
         // Get the day of financing - today
@@ -479,12 +488,14 @@ public class CarsPawnShop : MonoBehaviour
        
         //  pay finance button
      
+        pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
         pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnPayFinanceClick(itemType); });
         pawnShop.payFinanceButton.transform.Find("Button").transform.Find("Text").GetComponent<Text>().text = ""+ GameManager.Instance.FormatKNumber(cars.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeHourlyRate);
         StartCoroutine(GameManager.Instance.Countdown(itemType));
 
         //termination of contract button
 
+        pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
         pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => { pawnShop.OnBtnTerminateFinanceClick(itemType); });
     }
 

@@ -250,7 +250,9 @@ public class MasksPawnShop : MonoBehaviour
             }
             else
             {
+                pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => pawnShop.OnBtnTerminateFinanceClick(15));
+                pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => pawnShop.OnBtnPayFinanceClick(15));
 
                 pawnShop.financedText.SetActive(false);
@@ -272,7 +274,9 @@ public class MasksPawnShop : MonoBehaviour
             }
             else
             {
+                pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => pawnShop.OnBtnTerminateFinanceClick(16));
+                pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => pawnShop.OnBtnPayFinanceClick(16));
 
                 pawnShop.financedText.SetActive(false);
@@ -294,7 +298,9 @@ public class MasksPawnShop : MonoBehaviour
             }
             else
             {
+                pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => pawnShop.OnBtnTerminateFinanceClick(17));
+                pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => pawnShop.OnBtnPayFinanceClick(17));
 
                 pawnShop.financedText.SetActive(false);
@@ -389,6 +395,7 @@ public class MasksPawnShop : MonoBehaviour
     private void FinancedSetup(int itemType)
     {
         print("inside FinancedSetup gun");
+        StopAllCoroutines();
         pawnShop.financedText.SetActive(true);
         pawnShop.terminateFinanceButton.SetActive(true);
 
@@ -415,10 +422,12 @@ public class MasksPawnShop : MonoBehaviour
             StartCoroutine(CountDownText(itemType));
         }
 
+        pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
         pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button>().onClick.AddListener(() => pawnShop.OnBtnPayFinanceClick(itemType));
         pawnShop.payFinanceButton.transform.Find("Button").transform.Find("Text").GetComponent<Text>().text = string.Empty + GameManager.Instance.FormatKNumber(GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeHourlyRate);
         StartCoroutine(GameManager.Instance.Countdown(itemType));
 
+        pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.RemoveAllListeners();
         pawnShop.terminateFinanceButton.GetComponent<Button>().onClick.AddListener(() => pawnShop.OnBtnTerminateFinanceClick(itemType));
     }
 

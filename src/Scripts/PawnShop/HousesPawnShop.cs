@@ -250,10 +250,12 @@ public class HousesPawnShop : MonoBehaviour {
 			if (houses.Where(i => i.subType == ItemSubType.CrackHouse && i.isFinanced == true).Count() > 0) {
 				FinancedSetup(6);
 			} else {
+				pawnShop.terminateFinanceButton.GetComponent<Button> ().onClick.RemoveAllListeners ();
 				pawnShop.terminateFinanceButton.GetComponent<Button> ().onClick.AddListener (() => {
 					pawnShop.OnBtnTerminateFinanceClick (6);
 				});
 
+				pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button> ().onClick.RemoveAllListeners ();
 				pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button> ().onClick.AddListener (() => {
 					pawnShop.OnBtnPayFinanceClick(6);
 				});
@@ -271,10 +273,12 @@ public class HousesPawnShop : MonoBehaviour {
 			if (houses.Where(i => i.subType == ItemSubType.RegularHouse && i.isFinanced == true).Count() > 0) {
 				FinancedSetup(7);
 			} else {
+				pawnShop.terminateFinanceButton.GetComponent<Button> ().onClick.RemoveAllListeners ();
 				pawnShop.terminateFinanceButton.GetComponent<Button> ().onClick.AddListener (() => {
 					pawnShop.OnBtnTerminateFinanceClick (7);
 				});
 
+				pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button> ().onClick.RemoveAllListeners ();
 				pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button> ().onClick.AddListener (() => {
 					pawnShop.OnBtnPayFinanceClick(7);
 				});
@@ -292,10 +296,12 @@ public class HousesPawnShop : MonoBehaviour {
 			if (houses.Where(i => i.subType == ItemSubType.LargeHouse && i.isFinanced == true).Count() > 0) {
 				FinancedSetup(8);
 			} else {
+				pawnShop.terminateFinanceButton.GetComponent<Button> ().onClick.RemoveAllListeners ();
 				pawnShop.terminateFinanceButton.GetComponent<Button> ().onClick.AddListener (() => {
 					pawnShop.OnBtnTerminateFinanceClick (8);
 				});
 
+				pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button> ().onClick.RemoveAllListeners ();
 				pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button> ().onClick.AddListener (() => {
 					pawnShop.OnBtnPayFinanceClick(8);
 				});
@@ -313,10 +319,12 @@ public class HousesPawnShop : MonoBehaviour {
 			if (houses.Where(i => i.subType == ItemSubType.Mansion && i.isFinanced == true).Count() > 0) {
 				FinancedSetup(9);
 			} else {
+				pawnShop.terminateFinanceButton.GetComponent<Button> ().onClick.RemoveAllListeners ();
 				pawnShop.terminateFinanceButton.GetComponent<Button> ().onClick.AddListener (() => {
 					pawnShop.OnBtnTerminateFinanceClick (9);
 				});
 
+				pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button> ().onClick.RemoveAllListeners ();
 				pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button> ().onClick.AddListener (() => {
 					pawnShop.OnBtnPayFinanceClick(9);
 				});
@@ -334,10 +342,12 @@ public class HousesPawnShop : MonoBehaviour {
 			if (houses.Where(i => i.subType == ItemSubType.Estate && i.isFinanced == true).Count() > 0) {
 				FinancedSetup(10);
 			} else {
+				pawnShop.terminateFinanceButton.GetComponent<Button> ().onClick.RemoveAllListeners ();
 				pawnShop.terminateFinanceButton.GetComponent<Button> ().onClick.AddListener (() => {
 					pawnShop.OnBtnTerminateFinanceClick (10);
 				});
 
+				pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button> ().onClick.RemoveAllListeners ();
 				pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button> ().onClick.AddListener (() => {
 					pawnShop.OnBtnPayFinanceClick(10);
 				});
@@ -432,6 +442,7 @@ public class HousesPawnShop : MonoBehaviour {
 
 	void FinancedSetup(int itemType){
 		print ("inside FinancedSetup house");
+		StopAllCoroutines ();
 		pawnShop.financedText.SetActive(true);
 		pawnShop.terminateFinanceButton.SetActive(true);
 
@@ -455,12 +466,14 @@ public class HousesPawnShop : MonoBehaviour {
 			StartCoroutine (CountDownText (itemType));
 		}
 
+		pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button> ().onClick.RemoveAllListeners ();
 		pawnShop.payFinanceButton.transform.Find("Button").GetComponent<Button> ().onClick.AddListener (() => {
 			pawnShop.OnBtnPayFinanceClick(itemType);
 		});
 		pawnShop.payFinanceButton.transform.Find("Button").transform.Find("Text").GetComponent<Text>().text = string.Empty+GameManager.Instance.FormatKNumber(houses.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeHourlyRate);
 		StartCoroutine(GameManager.Instance.Countdown(itemType));
 
+		pawnShop.terminateFinanceButton.GetComponent<Button> ().onClick.RemoveAllListeners ();
 		pawnShop.terminateFinanceButton.GetComponent<Button> ().onClick.AddListener (() => {
 			pawnShop.OnBtnTerminateFinanceClick(itemType);
 		});
