@@ -951,7 +951,7 @@ public class PawnShop : MonoBehaviour
             }
             if (launderTime.TotalMinutes / 2 >= 2)
             {
-                GameManager.Instance.playerData.Pawn1LaunderCount = GameManager.Instance.playerData.Pawn1LaunderCount - 2;
+                GameManager.Instance.playerData.Pawn1LaunderCount = Math.Max(0, GameManager.Instance.playerData.Pawn1LaunderCount - 2);
             }
             if (launderTime.TotalMinutes / 2 >= 3)
             {
@@ -967,7 +967,7 @@ public class PawnShop : MonoBehaviour
             }
             if (launderTime.TotalMinutes / 2 >= 2)
             {
-                GameManager.Instance.playerData.Pawn2LaunderCount = GameManager.Instance.playerData.Pawn2LaunderCount - 2;
+                GameManager.Instance.playerData.Pawn2LaunderCount = Math.Max(0, GameManager.Instance.playerData.Pawn2LaunderCount - 2);
             }
             if (launderTime.TotalMinutes / 2 >= 3)
             {
@@ -983,7 +983,7 @@ public class PawnShop : MonoBehaviour
             }
             if (launderTime.TotalMinutes / 2 >= 2)
             {
-                GameManager.Instance.playerData.Pawn3LaunderCount = GameManager.Instance.playerData.Pawn3LaunderCount - 2;
+                GameManager.Instance.playerData.Pawn3LaunderCount = Math.Max(0, GameManager.Instance.playerData.Pawn3LaunderCount - 2);
             }
             if (launderTime.TotalMinutes / 2 >= 3)
             {
@@ -999,7 +999,7 @@ public class PawnShop : MonoBehaviour
             }
             if (launderTime.TotalMinutes / 2 >= 2)
             {
-                GameManager.Instance.playerData.Pawn4LaunderCount = GameManager.Instance.playerData.Pawn4LaunderCount - 2;
+                GameManager.Instance.playerData.Pawn4LaunderCount = Math.Max(0, GameManager.Instance.playerData.Pawn4LaunderCount - 2);
             }
             if (launderTime.TotalMinutes / 2 >= 3)
             {
@@ -1015,7 +1015,7 @@ public class PawnShop : MonoBehaviour
             }
             if (launderTime.TotalMinutes / 2 >= 2)
             {
-                GameManager.Instance.playerData.Pawn5LaunderCount = GameManager.Instance.playerData.Pawn5LaunderCount - 2;
+                GameManager.Instance.playerData.Pawn5LaunderCount = Math.Max(0, GameManager.Instance.playerData.Pawn5LaunderCount - 2);
             }
             if (launderTime.TotalMinutes / 2 >= 3)
             {
@@ -1296,6 +1296,7 @@ public class PawnShop : MonoBehaviour
         clone.transform.localPosition = new Vector3(0, 0, 0);
         clone.transform.name = loan.loanID.ToString();
         clone.transform.tag = "loanContainer";
+        clone.transform.GetChild(0).GetComponent<Image>().color = Color.green;
 
         clone.transform.Find("LoanAmount").Find("LoanAmountText").GetComponent<Text>().text = loan.loanAmount.ToString();
 
@@ -1401,6 +1402,7 @@ public class PawnShop : MonoBehaviour
         clone.transform.localPosition = new Vector3(0, 0, 0);
         clone.transform.name = loan.loanID.ToString();
         clone.transform.tag = "loanContainer";
+        clone.transform.GetChild(0).GetComponent<Image>().color = Color.red;
 
         clone.transform.Find("LoanAmount").Find("LoanAmountText").GetComponent<Text>().text = loan.loanAmount.ToString();
 
@@ -1415,7 +1417,7 @@ public class PawnShop : MonoBehaviour
 
                 GameObject[] loanCloneParent = GameObject.FindGameObjectsWithTag("loanContainer");
 
-                Transform content = GameObject.Find(item.loanID.ToString()).transform.GetChild(4).GetChild(0).GetChild(0);
+                Transform content = clone.transform.GetChild(4).GetChild(0).GetChild(0);
                 content.GetComponent<RectTransform>().offsetMax += new Vector2(0, 88);
 
                 print("Instantiate itemToPawnPrefab inside loanContainer");
@@ -1953,7 +1955,7 @@ public class PawnShop : MonoBehaviour
 
         
         
-        if (GameManager.Instance.playerData.WalletAmount > (loan.loanAmount * loan.interestRate / 100))
+        if (GameManager.Instance.playerData.WalletAmount >= (loan.loanAmount * loan.interestRate / 100))
         {
             ClearBottomPanel();
             ClearMidPannel();
@@ -2586,7 +2588,7 @@ public class PawnShop : MonoBehaviour
         ClearBottomPanel();
         List<Loan> loans = GameManager.Instance.playerData.Loans;
         Loan loanDue = loans.Where(i => i.loanID == loanToRepay).First();
-        if (GameManager.Instance.playerData.WalletAmount > loanDue.loanAmount)
+        if (GameManager.Instance.playerData.WalletAmount >= loanDue.loanAmount)
         {
             loanAmountToRepay = loanDue.loanAmount;
             GameManager.Instance.server.DeleteLoan(loanToRepay);
