@@ -235,6 +235,20 @@ public class PawnShopTests
 			Assert.Equal(10850, fay.Wallet);
 			Assert.Equal("10.9K", Harness.Text("WalletAmount"));
 			Assert.Equal(1, fay.PawnLaunderCount[0]);
+
+			// five minutes later that launder no longer counts: the lowest fee again
+			fay.HotCash = 1000;
+			fay.PawnLaunderTime[0] = DateTime.UtcNow.AddMinutes(-5);
+			Reload(game, () => Harness.Data.HotCash == 1000);
+			Enter(game);
+			game.Do("click PawnShop.OnBtnLaunderClick");
+			game.Do("click PawnShop.OnClickLaunder");
+			game.Do("click PawnShop.OnLaunderMaxVal");
+			game.Do("click PawnShop.OnDoneBtnClick");
+			game.Do("click PawnShop.OnBtnLaunderYesClick");
+			game.Until(() => fay.HotCash == 0 && Tommy == "Pleasure doing business with you.");
+			Assert.Equal(11700, fay.Wallet);
+			Assert.Equal(1, fay.PawnLaunderCount[0]);
 		}
 	}
 
@@ -271,6 +285,52 @@ public class PawnShopTests
 			game.Until(() => Harness.Data.Cars.Count == 0 && Tommy == "Pleasure doing business \n with you.");
 			Assert.Empty(gus.Items);
 			Assert.False(Shop.financedText.activeSelf);
+		}
+	}
+
+	// the inventory requests made by one press of the terminate button
+	static int TerminatePress(Harness game)
+	{
+		int asked = 0;
+		EventHandler count = (sender, e) => asked++;
+		GameManager.Instance.mainEventManager.GetInventoryOk += count;
+		game.Do("press terminateFinanceButton");
+		game.Frames(0.5f);
+		GameManager.Instance.mainEventManager.GetInventoryOk -= count;
+		return asked;
+	}
+
+	[Fact]
+	public void OnePressOfTerminateActsOnceHoweverOftenTheItemWasShown()
+	{
+		using (Harness game = new Harness()) {
+			game.Register("jo");
+			Account jo = game.server.FindAccount("jo");
+			jo.PawnIsOpen[0] = true;
+			jo.PawnOpenTime[0] = DateTime.UtcNow;
+			Reload(game, () => Harness.Data.Pawn1IsOpen);
+			Enter(game);
+			string[][] kinds = {
+				new[] { "PawnShop.OnBtnCarsClick", "CarsPawnShop.OnBtnCarSelectClick", "2" },
+				new[] { "PawnShop.OnBtnHousesClick ButtonHouses", "HousesPawnShop.OnBtnHouseSelectClick", "6" },
+				new[] { "MasksPawnShop.OnBtnMasksClick", "MasksPawnShop.OnBtnMaskSelectClick", "15" },
+				new[] { "GunsPawnShop.OnBtnGunsClick", "GunsPawnShop.OnBtnGunSelectClick", "12" },
+			};
+			// each kind of item of shop 1 is selected twice, financed, then selected twice more: a press still acts once
+			foreach (string[] kind in kinds) {
+				game.Do("click " + kind[0]);
+				game.Do("click " + kind[1]);
+				game.Do("click " + kind[1]);
+				game.Do("click PawnShop.OnBtnFinanceClick " + kind[2]);
+				game.Do("click Finance.OnBtnCommitFinanceClick");
+				game.Until(() => Harness.Data.Inventory.Any(i => (int)i.subType == int.Parse(kind[2]) && i.isFinanced) && Shop.terminateFinanceButton.activeSelf);
+				game.Frames(0.5f);
+				Assert.Equal(1, TerminatePress(game));
+				game.Do("click " + kind[1]);
+				game.Do("click " + kind[1]);
+				Assert.Equal(1, TerminatePress(game));
+				Assert.Equal(int.Parse(kind[2]), Finance.itemType);
+			}
 		}
 	}
 
