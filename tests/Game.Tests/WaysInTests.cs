@@ -107,12 +107,14 @@ public class WaysInTests
 	{
 		using (Harness game = new Harness()) {
 			game.Register("hank");
-			// a map reply with an empty date, handed over as websocket-sharp hands over a frame
+			// a map reply with an empty date, then a colour piece reply, both in one frame's queue, handed over as
+			// websocket-sharp hands over a message
 			Type args = typeof(MessageEventArgs);
 			object text = Enum.ToObject(args.Assembly.GetType("WebSocketSharp.Opcode"), 1);
-			byte[] data = Encoding.UTF8.GetBytes("{\"type\":\"GET_MAPDATA_OK\",\"start_time\":\"\"}");
-			GameManager.Instance.server.OnMessage(null, (MessageEventArgs)Activator.CreateInstance(args, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { text, data }, null));
-			game.Frames(0.1f);
+			foreach (string reply in new[] { "{\"type\":\"GET_MAPDATA_OK\",\"start_time\":\"\"}", "{\"type\":\"GET_COLORPIECE_OK\",\"blue\":2}" })
+				GameManager.Instance.server.OnMessage(null, (MessageEventArgs)Activator.CreateInstance(args, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { text, Encoding.UTF8.GetBytes(reply) }, null));
+			game.Until(() => GameManager.Instance.bluePieces == 2, 5f);
+			// the map reply is not handled again: the next replies still come through
 			Harness.Data.WalletAmount = 0;
 			game.Do("click Server.GetData");
 			game.Until(() => Harness.Data.WalletAmount == 10000, 5f);

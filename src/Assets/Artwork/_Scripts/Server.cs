@@ -116,10 +116,8 @@ public class Server : MonoBehaviour
 
 		lock (thisLock) {
 			if (isMesssageReceived) {
-				JSONNode[] messages = messageList.ToArray ();
-				messageList.Clear ();
-				isMesssageReceived = false;
-				foreach (var assignJsonmsg in messages) {
+				foreach (var assignJsonmsg in messageList.ToArray ()) {
+					messageList.RemoveAt (0);
 					if (assignJsonmsg ["type"].Value == "CLIENT_CHECK_OK") {
 						GameManager.Instance.mainEventManager.OnClientCheckOK (this, new JsonEventArg (assignJsonmsg));
 					}
@@ -389,6 +387,10 @@ public class Server : MonoBehaviour
 						Debug.Log("MESAGE PARSE ERROR: " + assignJsonmsg.ToString());
 					}
 				}
+
+
+				messageList.Clear ();
+				isMesssageReceived = false;
 
 
 			}
