@@ -73,12 +73,7 @@ namespace UnityEngine.AI
 
 		public float remainingDistance
 		{
-			get
-			{
-				Vector3 p = transform.position;
-				Vector3 d = destination;
-				return (float)Math.Sqrt((d.x - p.x) * (d.x - p.x) + (d.y - p.y) * (d.y - p.y) + (d.z - p.z) * (d.z - p.z));
-			}
+			get { return Vector3.Distance(transform.position, destination); }
 		}
 
 		public void Stop()

@@ -43,17 +43,6 @@ public class GasStationTests
 		return t.GetComponent<Text>().text;
 	}
 
-	// what a command prints
-	static string Printed(Harness game, string command)
-	{
-		StringWriter output = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(output);
-		game.Do(command);
-		Console.SetOut(console);
-		return output.ToString();
-	}
-
 	// a second Player on the same server, in the debug panel (TestScene), which logs in as player1 and robs player 10000002
 	class SecondPlayer : IDisposable
 	{
@@ -139,7 +128,7 @@ public class GasStationTests
 			Account a = Enter(game, "ann");
 			game.Do("click GasStation.OnBtnAtmClick");
 			game.Do("press Deposit");
-			Assert.DoesNotContain("Exception", Printed(game, "press Enter"));	// nothing typed yet: nothing to do
+			Assert.DoesNotContain("Exception", game.Printed("press Enter"));	// nothing typed yet: nothing to do
 			foreach (string press in new[] { "Deposit", "1", "0", "0", "0", "Enter" })
 				game.Do("press " + press);
 			Assert.Equal("40", Harness.Text("ATMFeeAmount"));

@@ -53,10 +53,16 @@ public class Harness : IDisposable
 	// what the Player's show prints
 	public string Show(string name)
 	{
+		return Printed("show " + name);
+	}
+
+	// what a command prints
+	public string Printed(string command)
+	{
 		StringWriter output = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut(output);
-		Do("show " + name);
+		Do(command);
 		Console.SetOut(console);
 		return output.ToString();
 	}
