@@ -14,7 +14,7 @@ public class Server : MonoBehaviour
 	public int ProtocolVersion = 1;
 	private WebSocket ws;
 	public bool SwitchToLocal;
-	private bool isMesssageReceived;
+	private bool isMessageReceived;
 	private bool connectionLost;
 
 	private List<JSONNode> messageList;
@@ -92,7 +92,7 @@ public class Server : MonoBehaviour
 		JSONNode json = JSON.Parse (e.Data.ToString ());
 		lock (thisLock) {
 			messageList.Add (json);
-			isMesssageReceived = true;
+			isMessageReceived = true;
 			foreach (var item in messageList) {
 				Debug.Log ("---unity jdoe OnMessage() " + item.ToString ());
 			}
@@ -115,7 +115,7 @@ public class Server : MonoBehaviour
 
 
 		lock (thisLock) {
-			if (isMesssageReceived) {
+			if (isMessageReceived) {
 				foreach (var assignJsonmsg in messageList.ToArray ()) {
 					messageList.RemoveAt (0);
 					if (assignJsonmsg ["type"].Value == "CLIENT_CHECK_OK") {
@@ -390,7 +390,7 @@ public class Server : MonoBehaviour
 
 
 				messageList.Clear ();
-				isMesssageReceived = false;
+				isMessageReceived = false;
 
 
 			}
