@@ -335,10 +335,10 @@ public class GasStation : MonoBehaviour
         robbedPan.transform.Find("RightPanel").GetChild(0).FindChild("RobberAccuracyText").GetComponent<Text>().text = (string)arg.json["robber_accuracy"] + "%";
         beingRobbedPanelText.text = "You are being robbed by\n" + (string)arg.json["robber_name"];
 
-        int margin = arg.json["robber_maskid"].AsInt;
-        if (margin > 0)
+        int maskId = arg.json["robber_maskid"].AsInt;
+        if (maskId > 0)
         {
-            robbedPan.transform.Find("Robber").Find("Mask").GetChild(margin - 14).gameObject.SetActive(true);
+            robbedPan.transform.Find("Robber").Find("Mask").GetChild(maskId - 14).gameObject.SetActive(true);
         }
         else
         {
@@ -422,10 +422,10 @@ public class GasStation : MonoBehaviour
         robbedPan.transform.Find("RightPanel").GetChild(0).FindChild("RobberAccuracyText").GetComponent<Text>().text = (string)arg.json["robber_accuracy"] + "%";
         beingRobbedPanelText.text = "You are being robbed by\n" + (string)arg.json["robber_name"];
 
-        int margin = arg.json["robber_maskid"].AsInt;
-        if (margin > 0)
+        int maskId = arg.json["robber_maskid"].AsInt;
+        if (maskId > 0)
         {
-            robbedPan.transform.Find("Robber").Find("Mask").GetChild(margin - 14).gameObject.SetActive(true);
+            robbedPan.transform.Find("Robber").Find("Mask").GetChild(maskId - 14).gameObject.SetActive(true);
         }
         else
         {
