@@ -504,8 +504,8 @@ public class GasStation : MonoBehaviour
         AudioClip clip = null;
 
         string vs = "Gun subtype: ";
-        InventoryItem temp = (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped)).FirstOrDefault();
-        Debug.Log(vs + temp.subType.ToString());
+        InventoryItem equippedGun = (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped)).FirstOrDefault();
+        Debug.Log(vs + equippedGun.subType.ToString());
         if (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped).FirstOrDefault().subType == ItemSubType.Revolver38)
         {
             clip = revolverShot;
@@ -556,8 +556,8 @@ public class GasStation : MonoBehaviour
         SoundManager.instance.PlaySingle(robberyFinishSound);
 
         string vs = "Gun subtype: ";
-        InventoryItem temp = (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped)).FirstOrDefault();
-        Debug.Log(vs + temp.subType.ToString());
+        InventoryItem equippedGun = (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped)).FirstOrDefault();
+        Debug.Log(vs + equippedGun.subType.ToString());
         AudioClip clip = null;
         if (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped).FirstOrDefault().subType == ItemSubType.Revolver38)
         {
