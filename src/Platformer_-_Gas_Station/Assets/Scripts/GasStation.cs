@@ -503,9 +503,8 @@ public class GasStation : MonoBehaviour
 
         AudioClip clip = null;
 
-        string vs = "Gun subtype: ";
         InventoryItem equippedGun = (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped)).FirstOrDefault();
-        Debug.Log(vs + equippedGun.subType.ToString());
+        Debug.Log("Gun subtype: " + equippedGun.subType.ToString());
         if (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped).FirstOrDefault().subType == ItemSubType.Revolver38)
         {
             clip = revolverShot;
@@ -555,9 +554,8 @@ public class GasStation : MonoBehaviour
 
         SoundManager.instance.PlaySingle(robberyFinishSound);
 
-        string vs = "Gun subtype: ";
         InventoryItem equippedGun = (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped)).FirstOrDefault();
-        Debug.Log(vs + equippedGun.subType.ToString());
+        Debug.Log("Gun subtype: " + equippedGun.subType.ToString());
         AudioClip clip = null;
         if (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped).FirstOrDefault().subType == ItemSubType.Revolver38)
         {
