@@ -247,14 +247,14 @@ public class GasStation : MonoBehaviour
         GameManager.Instance.server.SetData();
     }
 
-    float CalculateAtmFee(int atmLevel)
+    float CalculateAtmFee(int locationId)
     {
         
 
-      print("atm level : "+atmLevel);
+      print("atm level : "+locationId);
         float fee=0;
 
-        switch (atmLevel )
+        switch (locationId )
         {
             case 6:
                 fee=0.05f;
