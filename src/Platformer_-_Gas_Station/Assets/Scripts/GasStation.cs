@@ -842,19 +842,19 @@ public class GasStation : MonoBehaviour
         if (isWithdrawing || isDepositing)
         {
             SoundManager.instance.PlaySingle(atmButtonSound);
-            string temp = enteredAmount + digit;
+            string newAmount = enteredAmount + digit;
             if (isWithdrawing)
             {
-                if (int.Parse(temp) <= GameManager.Instance.playerData.BankAmount)
+                if (int.Parse(newAmount) <= GameManager.Instance.playerData.BankAmount)
                 {
-                    enteredAmount = temp;
+                    enteredAmount = newAmount;
                 }
             }
             else if (isDepositing)
             {
-                if (int.Parse(temp) <= GameManager.Instance.playerData.WalletAmount)
+                if (int.Parse(newAmount) <= GameManager.Instance.playerData.WalletAmount)
                 {
-                    enteredAmount = temp;
+                    enteredAmount = newAmount;
                 }
             }
             GameObject.Find("ATMEnteredAmount").GetComponent<Text>().text = enteredAmount;
