@@ -1230,14 +1230,14 @@ public class GasStation : MonoBehaviour
                 Debug.Log(randomNumber);
                 winningNumbers[i] = randomNumber;
             }
-            int randomHowManyInsert = UnityEngine.Random.Range(0, maxTicketNumbers);
+            int randomIndex = UnityEngine.Random.Range(0, maxTicketNumbers);
             for (int i = 0; i < maxYourNumbers; i++)
             {
-                while (yourNumbers.Contains(winningNumbers[randomHowManyInsert]))
+                while (yourNumbers.Contains(winningNumbers[randomIndex]))
                 {
-                    randomHowManyInsert = UnityEngine.Random.Range(0, maxTicketNumbers);
+                    randomIndex = UnityEngine.Random.Range(0, maxTicketNumbers);
                 }
-                winningNumbers[randomHowManyInsert] = yourNumbers[i];
+                winningNumbers[randomIndex] = yourNumbers[i];
             }
 
             for (int i = 0; i < maxTicketNumbers; i++)
