@@ -60,7 +60,7 @@ public class ScratchOffTickets : MonoBehaviour
 	{
 		public int ticketId;
 		public bool isPlayable;
-		public DateTime timaPlayed;
+		public DateTime timePlayed;
 		public int timeLeft;
 	}
 	List<Ticket> tickets = new List<Ticket>();
@@ -1384,7 +1384,7 @@ public class ScratchOffTickets : MonoBehaviour
 			Ticket ticket;
 			ticket.ticketId = jsonEventArg.json ["tickets"] [i] ["ticketid"].AsInt;
 			ticket.isPlayable = jsonEventArg.json ["tickets"] [i] ["isPlayable"].AsBool;
-			ticket.timaPlayed =DateTime.Parse ((string)jsonEventArg.json ["tickets"] [i] ["playtime"]);
+			ticket.timePlayed =DateTime.Parse ((string)jsonEventArg.json ["tickets"] [i] ["playtime"]);
 			ticket.timeLeft = jsonEventArg.json ["tickets"] [i] ["timeLeft"].AsInt;
 			print ("time left from json : " + ticket.timeLeft);
 			tickets.Add (ticket);
