@@ -1415,10 +1415,10 @@ public class ScratchOffTickets : MonoBehaviour
 
 			} else {
 				int ticketIdToPlay = tickets [i].ticketId;
-				int mainTime = tickets [i].timeLeft;
+				int timeLeft = tickets [i].timeLeft;
 
 				ticketDisplayPanel.GetComponent<Button> ().onClick.AddListener (() => {
-					OnBtnTicketSoldOutClick (ticketIdToPlay,mainTime);
+					OnBtnTicketSoldOutClick (ticketIdToPlay,timeLeft);
 				});
 				availableTicketCounter--;
 			}
