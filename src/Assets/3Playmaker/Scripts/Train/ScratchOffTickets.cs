@@ -1329,21 +1329,21 @@ public class ScratchOffTickets : MonoBehaviour
 		}
 		for (int i = 0; i < maxYourNumbers; i++) {
 
-			int y = UnityEngine.Random.Range (1, 31);
-			while (yourNumbers.Contains (y)) {
-				y = UnityEngine.Random.Range (1, 31);
+			int randomNo = UnityEngine.Random.Range (1, 31);
+			while (yourNumbers.Contains (randomNo)) {
+				randomNo = UnityEngine.Random.Range (1, 31);
 			}
-			yourNumbers [i] = y;
+			yourNumbers [i] = randomNo;
 			GameObject.Find ("WinningNumbers").transform.GetChild (i).GetComponent<Text> ().text = yourNumbers [i].ToString ();
 
 		}
 		if (winningTicket == false) {
 			for (int i = 0; i < maxTicketNumbers; i++) {
-				int x = UnityEngine.Random.Range (1, 31);
-				while (yourNumbers.Contains (x) || winningNumbers.Contains (x)) {
-					x = UnityEngine.Random.Range (1, 31);
+				int randomNo = UnityEngine.Random.Range (1, 31);
+				while (yourNumbers.Contains (randomNo) || winningNumbers.Contains (randomNo)) {
+					randomNo = UnityEngine.Random.Range (1, 31);
 				}
-				winningNumbers [i] = x;
+				winningNumbers [i] = randomNo;
 				GameObject.Find ("YourNumbers").transform.GetChild (i).GetComponent<Text> ().text = winningNumbers [i].ToString ();
 
 			}
