@@ -1361,7 +1361,7 @@ public class ScratchOffTickets : MonoBehaviour
 			int randomIndex = UnityEngine.Random.Range (0, maxTicketNumbers);
 			for (int j = 0; j < winnings; j++) {
 				while (yourNumbers.Contains (winningNumbers [randomIndex])) {
-					randomIndex = UnityEngine.Random.Range (0, 16);
+					randomIndex = UnityEngine.Random.Range (0, maxTicketNumbers);
 				}
 				winningNumbers[randomIndex] = yourNumbers [j];
 			}
