@@ -456,10 +456,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -488,10 +488,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -520,10 +520,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -554,10 +554,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -586,10 +586,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -618,10 +618,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -650,10 +650,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -682,10 +682,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -714,10 +714,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -745,10 +745,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -777,10 +777,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -809,10 +809,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -841,10 +841,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -873,10 +873,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -905,10 +905,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -937,10 +937,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -969,10 +969,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -1001,10 +1001,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -1033,10 +1033,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -1065,10 +1065,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -1648,10 +1648,10 @@ public class ScratchOffTickets : MonoBehaviour
 			foreach (Transform child in ticketsContent.transform) {
 				Destroy (child.gameObject);
 			}
-			GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+			GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-			foreach (GameObject pickup in pickups) {
-				Destroy (pickup);
+			foreach (GameObject ticketObject in ticketObjects) {
+				Destroy (ticketObject);
 			}
 			GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
 			ticketHorizontalPanel.SetActive (false);
