@@ -40,7 +40,7 @@ public class GasStation : MonoBehaviour
 
     public GameObject infoPanel;
     public Text infoPanelText;
-    GameObject infoPanelOkButton;
+    GameObject robberyEndPanelOkButton;
 
     public Text timerText;
     string robberName = string.Empty;
@@ -152,7 +152,7 @@ public class GasStation : MonoBehaviour
         yourNumbers = new int[5];
         winningNumbers = new int[30];
         StartCoroutine("RandomRobber");
-        infoPanelOkButton = robberyEndPanel.transform.Find("OK").gameObject;
+        robberyEndPanelOkButton = robberyEndPanel.transform.Find("OK").gameObject;
 
         shopSign.GetComponent<Image>().sprite = shopSignSprites[GameManager.Instance.playerData.LocationID - 6];
 
@@ -681,17 +681,17 @@ public class GasStation : MonoBehaviour
         {
             Debug.Log("Loss");
             StartCoroutine("BulletsLoss");
-            infoPanelOkButton.SetActive(false);
+            robberyEndPanelOkButton.SetActive(false);
         }
         else if (arg.json["code"].AsInt == 2)
         {
             Debug.Log("Won");
             StartCoroutine("BulletsWin");
-            infoPanelOkButton.SetActive(false);
+            robberyEndPanelOkButton.SetActive(false);
         }
         else
         {
-            infoPanelOkButton.SetActive(true);
+            robberyEndPanelOkButton.SetActive(true);
         }
     }
 
@@ -706,7 +706,7 @@ public class GasStation : MonoBehaviour
         bulleltWin3.SetActive(true);
         yield return new WaitForSeconds(0.2f);
         blinkingRed.SetActive(false);
-        infoPanelOkButton.SetActive(true);
+        robberyEndPanelOkButton.SetActive(true);
     }
 
     IEnumerator BulletsLoss()
@@ -720,7 +720,7 @@ public class GasStation : MonoBehaviour
         bulleltLoss3.SetActive(true);
         yield return new WaitForSeconds(0.2f);
         blinkingRed.SetActive(false);
-        infoPanelOkButton.SetActive(true);
+        robberyEndPanelOkButton.SetActive(true);
     }
 
     public void OnGetData(System.Object sender, System.EventArgs e)
