@@ -382,10 +382,10 @@ public class GasStation : MonoBehaviour
 
         if (TicketHorizontalBuy.activeInHierarchy)
         {
-            GameObject[] go = GameObject.FindGameObjectsWithTag("Ticket");
-            foreach(GameObject obj in go)
+            GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag("Ticket");
+            foreach(GameObject ticketObject in ticketObjects)
             {
-                Destroy(obj);
+                Destroy(ticketObject);
             }
             TicketHorizontalBuy.SetActive(false);
         }
