@@ -40,7 +40,7 @@ public class GasStation : MonoBehaviour
 
     public GameObject infoPanel;
     public Text infoPanelText;
-    GameObject infoPanelOkButton;
+    GameObject robberyEndPanelOkButton;
 
     public Text timerText;
     string robberName = string.Empty;
@@ -152,7 +152,7 @@ public class GasStation : MonoBehaviour
         yourNumbers = new int[5];
         winningNumbers = new int[30];
         StartCoroutine("RandomRobber");
-        infoPanelOkButton = robberyEndPanel.transform.Find("OK").gameObject;
+        robberyEndPanelOkButton = robberyEndPanel.transform.Find("OK").gameObject;
 
         shopSign.GetComponent<Image>().sprite = shopSignSprites[GameManager.Instance.playerData.LocationID - 6];
 
@@ -247,14 +247,14 @@ public class GasStation : MonoBehaviour
         GameManager.Instance.server.SetData();
     }
 
-    float CalculateAtmFee(int atmLevel)
+    float CalculateAtmFee(int locationId)
     {
         
 
-      print("atm level : "+atmLevel);
+      print("atm level : "+locationId);
         float fee=0;
 
-        switch (atmLevel )
+        switch (locationId )
         {
             case 6:
                 fee=0.05f;
@@ -335,10 +335,10 @@ public class GasStation : MonoBehaviour
         robbedPan.transform.Find("RightPanel").GetChild(0).FindChild("RobberAccuracyText").GetComponent<Text>().text = (string)arg.json["robber_accuracy"] + "%";
         beingRobbedPanelText.text = "You are being robbed by\n" + (string)arg.json["robber_name"];
 
-        int margin = arg.json["robber_maskid"].AsInt;
-        if (margin > 0)
+        int maskId = arg.json["robber_maskid"].AsInt;
+        if (maskId > 0)
         {
-            robbedPan.transform.Find("Robber").Find("Mask").GetChild(margin - 14).gameObject.SetActive(true);
+            robbedPan.transform.Find("Robber").Find("Mask").GetChild(maskId - 14).gameObject.SetActive(true);
         }
         else
         {
@@ -382,10 +382,10 @@ public class GasStation : MonoBehaviour
 
         if (TicketHorizontalBuy.activeInHierarchy)
         {
-            GameObject[] go = GameObject.FindGameObjectsWithTag("Ticket");
-            foreach(GameObject obj in go)
+            GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag("Ticket");
+            foreach(GameObject ticketObject in ticketObjects)
             {
-                Destroy(obj);
+                Destroy(ticketObject);
             }
             TicketHorizontalBuy.SetActive(false);
         }
@@ -422,10 +422,10 @@ public class GasStation : MonoBehaviour
         robbedPan.transform.Find("RightPanel").GetChild(0).FindChild("RobberAccuracyText").GetComponent<Text>().text = (string)arg.json["robber_accuracy"] + "%";
         beingRobbedPanelText.text = "You are being robbed by\n" + (string)arg.json["robber_name"];
 
-        int margin = arg.json["robber_maskid"].AsInt;
-        if (margin > 0)
+        int maskId = arg.json["robber_maskid"].AsInt;
+        if (maskId > 0)
         {
-            robbedPan.transform.Find("Robber").Find("Mask").GetChild(margin - 14).gameObject.SetActive(true);
+            robbedPan.transform.Find("Robber").Find("Mask").GetChild(maskId - 14).gameObject.SetActive(true);
         }
         else
         {
@@ -503,9 +503,8 @@ public class GasStation : MonoBehaviour
 
         AudioClip clip = null;
 
-        string vs = "Gun subtype: ";
-        InventoryItem temp = (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped)).FirstOrDefault();
-        Debug.Log(vs + temp.subType.ToString());
+        InventoryItem equippedGun = (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped)).FirstOrDefault();
+        Debug.Log("Gun subtype: " + equippedGun.subType.ToString());
         if (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped).FirstOrDefault().subType == ItemSubType.Revolver38)
         {
             clip = revolverShot;
@@ -555,9 +554,8 @@ public class GasStation : MonoBehaviour
 
         SoundManager.instance.PlaySingle(robberyFinishSound);
 
-        string vs = "Gun subtype: ";
-        InventoryItem temp = (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped)).FirstOrDefault();
-        Debug.Log(vs + temp.subType.ToString());
+        InventoryItem equippedGun = (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped)).FirstOrDefault();
+        Debug.Log("Gun subtype: " + equippedGun.subType.ToString());
         AudioClip clip = null;
         if (GameManager.Instance.playerData.Guns.Where(i => i.isEquipped).FirstOrDefault().subType == ItemSubType.Revolver38)
         {
@@ -683,17 +681,17 @@ public class GasStation : MonoBehaviour
         {
             Debug.Log("Loss");
             StartCoroutine("BulletsLoss");
-            infoPanelOkButton.SetActive(false);
+            robberyEndPanelOkButton.SetActive(false);
         }
         else if (arg.json["code"].AsInt == 2)
         {
             Debug.Log("Won");
             StartCoroutine("BulletsWin");
-            infoPanelOkButton.SetActive(false);
+            robberyEndPanelOkButton.SetActive(false);
         }
         else
         {
-            infoPanelOkButton.SetActive(true);
+            robberyEndPanelOkButton.SetActive(true);
         }
     }
 
@@ -708,7 +706,7 @@ public class GasStation : MonoBehaviour
         bulleltWin3.SetActive(true);
         yield return new WaitForSeconds(0.2f);
         blinkingRed.SetActive(false);
-        infoPanelOkButton.SetActive(true);
+        robberyEndPanelOkButton.SetActive(true);
     }
 
     IEnumerator BulletsLoss()
@@ -722,7 +720,7 @@ public class GasStation : MonoBehaviour
         bulleltLoss3.SetActive(true);
         yield return new WaitForSeconds(0.2f);
         blinkingRed.SetActive(false);
-        infoPanelOkButton.SetActive(true);
+        robberyEndPanelOkButton.SetActive(true);
     }
 
     public void OnGetData(System.Object sender, System.EventArgs e)
@@ -844,19 +842,19 @@ public class GasStation : MonoBehaviour
         if (isWithdrawing || isDepositing)
         {
             SoundManager.instance.PlaySingle(atmButtonSound);
-            string temp = enteredAmount + digit;
+            string newAmount = enteredAmount + digit;
             if (isWithdrawing)
             {
-                if (int.Parse(temp) <= GameManager.Instance.playerData.BankAmount)
+                if (int.Parse(newAmount) <= GameManager.Instance.playerData.BankAmount)
                 {
-                    enteredAmount = temp;
+                    enteredAmount = newAmount;
                 }
             }
             else if (isDepositing)
             {
-                if (int.Parse(temp) <= GameManager.Instance.playerData.WalletAmount)
+                if (int.Parse(newAmount) <= GameManager.Instance.playerData.WalletAmount)
                 {
-                    enteredAmount = temp;
+                    enteredAmount = newAmount;
                 }
             }
             GameObject.Find("ATMEnteredAmount").GetComponent<Text>().text = enteredAmount;
@@ -1232,14 +1230,14 @@ public class GasStation : MonoBehaviour
                 Debug.Log(randomNumber);
                 winningNumbers[i] = randomNumber;
             }
-            int randomHowManyInsert = UnityEngine.Random.Range(0, maxTicketNumbers);
+            int randomIndex = UnityEngine.Random.Range(0, maxTicketNumbers);
             for (int i = 0; i < maxYourNumbers; i++)
             {
-                while (yourNumbers.Contains(winningNumbers[randomHowManyInsert]))
+                while (yourNumbers.Contains(winningNumbers[randomIndex]))
                 {
-                    randomHowManyInsert = UnityEngine.Random.Range(0, maxTicketNumbers);
+                    randomIndex = UnityEngine.Random.Range(0, maxTicketNumbers);
                 }
-                winningNumbers[randomHowManyInsert] = yourNumbers[i];
+                winningNumbers[randomIndex] = yourNumbers[i];
             }
 
             for (int i = 0; i < maxTicketNumbers; i++)

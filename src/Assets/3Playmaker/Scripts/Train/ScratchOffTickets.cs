@@ -60,7 +60,7 @@ public class ScratchOffTickets : MonoBehaviour
 	{
 		public int ticketId;
 		public bool isPlayable;
-		public DateTime timaPlayed;
+		public DateTime timePlayed;
 		public int timeLeft;
 	}
 	List<Ticket> tickets = new List<Ticket>();
@@ -456,10 +456,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -488,10 +488,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -520,10 +520,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -554,10 +554,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -586,10 +586,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -618,10 +618,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -650,10 +650,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -682,10 +682,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -714,10 +714,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -745,10 +745,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -777,10 +777,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -809,10 +809,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -841,10 +841,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -873,10 +873,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -905,10 +905,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -937,10 +937,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -969,10 +969,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -1001,10 +1001,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -1033,10 +1033,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -1065,10 +1065,10 @@ public class ScratchOffTickets : MonoBehaviour
 				foreach (Transform child in ticketsContent.transform) {
 					Destroy (child.gameObject);
 				}
-				GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+				GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-				foreach (GameObject pickup in pickups) {
-					Destroy (pickup);
+				foreach (GameObject ticketObject in ticketObjects) {
+					Destroy (ticketObject);
 				}
 				GameManager.Instance.server.ReplenishTicket (ticketId, GameManager.Instance.playerData.LocationID.ToString ());
 				ticketHorizontalPanel.SetActive (false);
@@ -1329,21 +1329,21 @@ public class ScratchOffTickets : MonoBehaviour
 		}
 		for (int i = 0; i < maxYourNumbers; i++) {
 
-			int y = UnityEngine.Random.Range (1, 31);
-			while (yourNumbers.Contains (y)) {
-				y = UnityEngine.Random.Range (1, 31);
+			int randomNo = UnityEngine.Random.Range (1, 31);
+			while (yourNumbers.Contains (randomNo)) {
+				randomNo = UnityEngine.Random.Range (1, 31);
 			}
-			yourNumbers [i] = y;
+			yourNumbers [i] = randomNo;
 			GameObject.Find ("WinningNumbers").transform.GetChild (i).GetComponent<Text> ().text = yourNumbers [i].ToString ();
 
 		}
 		if (winningTicket == false) {
 			for (int i = 0; i < maxTicketNumbers; i++) {
-				int x = UnityEngine.Random.Range (1, 31);
-				while (yourNumbers.Contains (x) || winningNumbers.Contains (x)) {
-					x = UnityEngine.Random.Range (1, 31);
+				int randomNo = UnityEngine.Random.Range (1, 31);
+				while (yourNumbers.Contains (randomNo) || winningNumbers.Contains (randomNo)) {
+					randomNo = UnityEngine.Random.Range (1, 31);
 				}
-				winningNumbers [i] = x;
+				winningNumbers [i] = randomNo;
 				GameObject.Find ("YourNumbers").transform.GetChild (i).GetComponent<Text> ().text = winningNumbers [i].ToString ();
 
 			}
@@ -1361,7 +1361,7 @@ public class ScratchOffTickets : MonoBehaviour
 			int randomIndex = UnityEngine.Random.Range (0, maxTicketNumbers);
 			for (int j = 0; j < winnings; j++) {
 				while (yourNumbers.Contains (winningNumbers [randomIndex])) {
-					randomIndex = UnityEngine.Random.Range (0, 16);
+					randomIndex = UnityEngine.Random.Range (0, maxTicketNumbers);
 				}
 				winningNumbers[randomIndex] = yourNumbers [j];
 			}
@@ -1384,7 +1384,7 @@ public class ScratchOffTickets : MonoBehaviour
 			Ticket ticket;
 			ticket.ticketId = jsonEventArg.json ["tickets"] [i] ["ticketid"].AsInt;
 			ticket.isPlayable = jsonEventArg.json ["tickets"] [i] ["isPlayable"].AsBool;
-			ticket.timaPlayed =DateTime.Parse ((string)jsonEventArg.json ["tickets"] [i] ["playtime"]);
+			ticket.timePlayed =DateTime.Parse ((string)jsonEventArg.json ["tickets"] [i] ["playtime"]);
 			ticket.timeLeft = jsonEventArg.json ["tickets"] [i] ["timeLeft"].AsInt;
 			print ("time left from json : " + ticket.timeLeft);
 			tickets.Add (ticket);
@@ -1415,10 +1415,10 @@ public class ScratchOffTickets : MonoBehaviour
 
 			} else {
 				int ticketIdToPlay = tickets [i].ticketId;
-				int mainTime = tickets [i].timeLeft;
+				int timeLeft = tickets [i].timeLeft;
 
 				ticketDisplayPanel.GetComponent<Button> ().onClick.AddListener (() => {
-					OnBtnTicketSoldOutClick (ticketIdToPlay,mainTime);
+					OnBtnTicketSoldOutClick (ticketIdToPlay,timeLeft);
 				});
 				availableTicketCounter--;
 			}
@@ -1648,10 +1648,10 @@ public class ScratchOffTickets : MonoBehaviour
 			foreach (Transform child in ticketsContent.transform) {
 				Destroy (child.gameObject);
 			}
-			GameObject[] pickups = GameObject.FindGameObjectsWithTag ("Ticket");
+			GameObject[] ticketObjects = GameObject.FindGameObjectsWithTag ("Ticket");
 
-			foreach (GameObject pickup in pickups) {
-				Destroy (pickup);
+			foreach (GameObject ticketObject in ticketObjects) {
+				Destroy (ticketObject);
 			}
 			GameManager.Instance.server.ReplenishTicket (clickedTicket, GameManager.Instance.playerData.LocationID.ToString ());
 			ticketHorizontalPanel.SetActive (false);
