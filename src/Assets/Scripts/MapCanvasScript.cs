@@ -114,7 +114,7 @@ public class MapCanvasScript : MonoBehaviour
 	public void CloseArrestedPanel(GameObject go)
 	{	Destroy (go);
 		GameObject[] policecars = GameObject.FindGameObjectsWithTag ("PoliceCar");
-		foreach (GameObject go2 in policecars) {Destroy (go2);}
+		foreach (GameObject policeCar in policecars) {Destroy (policeCar);}
 	}
     public void TakeCarToPosition()
     {
