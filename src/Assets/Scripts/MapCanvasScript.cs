@@ -25,7 +25,7 @@ public class MapCanvasScript : MonoBehaviour
 	Transform destination;
 	public GameObject LockerPrefab;
 	public GameObject UnLockerPrefab;
-	int pinCounter;
+	int unlockedLocationId;
 
 	public Sprite class1;
 	public Sprite class2;
@@ -152,7 +152,7 @@ public class MapCanvasScript : MonoBehaviour
 	public void InstantiateUnLockerPrefab(string heading,string msg,int levelNew,int levelOld)
 	{print ("Instantiate UnLocker prefab");	
 		GameManager.Instance.server.GetShopInfo(levelNew+5);    // send the GET_SHOPINFO to get numbers
-		pinCounter = levelNew+5;
+		unlockedLocationId = levelNew+5;
 		GameObject locker = Instantiate (UnLockerPrefab);    // locker is a panel but locker naming is better to read
 		locker.transform.SetParent(myCanvas.transform);
 		locker.transform.localPosition = new Vector2(0,0);
@@ -198,9 +198,9 @@ public class MapCanvasScript : MonoBehaviour
 	
 	public void OnGetShopInfoOk(object sender, System.EventArgs e)
 	{var args = (JsonEventArg)e;
-		if(GameObject.Find("Pin"+pinCounter+"Info"))
-		{GameObject.Find("Pin"+pinCounter+"Info").transform.Find("TicketsNumberText").GetComponent<Text>().text = args.json["playable_tickets"].ToString();
-			GameObject.Find("Pin"+pinCounter+"Info").transform.Find("PlayersNumberText").GetComponent<Text>().text = args.json["robbable_players"].ToString();
+		if(GameObject.Find("Pin"+unlockedLocationId+"Info"))
+		{GameObject.Find("Pin"+unlockedLocationId+"Info").transform.Find("TicketsNumberText").GetComponent<Text>().text = args.json["playable_tickets"].ToString();
+			GameObject.Find("Pin"+unlockedLocationId+"Info").transform.Find("PlayersNumberText").GetComponent<Text>().text = args.json["robbable_players"].ToString();
         }
 	}
 
