@@ -389,11 +389,11 @@ public class GunsPawnShop : MonoBehaviour
         pawnShop.terminateFinanceButton.SetActive(true);
 
         TimeSpan passedTime = DateTime.UtcNow - GameManager.Instance.playerData.Guns.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeTime;
-        TimeSpan timetime = GameManager.Instance.playerData.Guns.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+        TimeSpan dueTime = GameManager.Instance.playerData.Guns.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
 
-        int hour = timetime.Hours;
-        if (timetime.Days > 0)
-            hour += (timetime.Days * 24);
+        int hour = dueTime.Hours;
+        if (dueTime.Days > 0)
+            hour += (dueTime.Days * 24);
 
         if (hour < 24)
         {

@@ -463,15 +463,15 @@ public class CarsPawnShop : MonoBehaviour
         TimeSpan itemTime = DateTime.UtcNow - cars.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeTime;
 
         // Get hours left to pay
-        TimeSpan timeSpan = cars.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+        TimeSpan dueTime = cars.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
 
 
-        int intervalhour = timeSpan.Hours;
-        if (timeSpan.Days > 0)
+        int hour = dueTime.Hours;
+        if (dueTime.Days > 0)
         {
-            intervalhour += timeSpan.Days * 24;
+            hour += dueTime.Days * 24;
         }
-        if (intervalhour < 24)
+        if (hour < 24)
         {
             print("inside if of FinancedSetup house < 24");
             pawnShop.terminateFinanceButtonGray.SetActive(true);

@@ -400,10 +400,10 @@ public class MasksPawnShop : MonoBehaviour
         pawnShop.terminateFinanceButton.SetActive(true);
 
         TimeSpan passedTime = DateTime.UtcNow - GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeTime;
-        TimeSpan financeTime = GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+        TimeSpan dueTime = GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
 
-        int hour = financeTime.Hours;
-        if (financeTime.Days > 0) hour += financeTime.Days * 24;
+        int hour = dueTime.Hours;
+        if (dueTime.Days > 0) hour += dueTime.Days * 24;
         if (hour < 24)
         {
             print("inside if of FinancedSetup gun < 24");
