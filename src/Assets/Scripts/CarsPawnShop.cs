@@ -506,14 +506,14 @@ public class CarsPawnShop : MonoBehaviour
         while (loseItemTimeText.activeSelf)
         {
             // Get hours left to pay
-            TimeSpan passedTime = cars.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
-            int hour = passedTime.Hours;
-            if (passedTime.Days > 0)
+            TimeSpan dueTime = cars.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+            int hour = dueTime.Hours;
+            if (dueTime.Days > 0)
             {
-                hour += passedTime.Days * 24;
+                hour += dueTime.Days * 24;
             }
 
-            loseItemTimeText.GetComponent<Text>().text = hour + "h " + passedTime.Minutes + "min " + passedTime.Seconds + "s";
+            loseItemTimeText.GetComponent<Text>().text = hour + "h " + dueTime.Minutes + "min " + dueTime.Seconds + "s";
              yield return new WaitForSeconds(1);
         }
     }

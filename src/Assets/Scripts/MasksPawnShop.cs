@@ -438,11 +438,11 @@ public class MasksPawnShop : MonoBehaviour
 
         while (loseItemTimeText.activeSelf)
         {
-            TimeSpan passedTime = GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+            TimeSpan dueTime = GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
 
-            int hour = passedTime.Hours;
-            if (passedTime.Days > 0) hour += passedTime.Days * 24;
-            loseItemTimeText.GetComponent<Text>().text = hour + "h " + passedTime.Minutes + "min " + passedTime.Seconds + "s";
+            int hour = dueTime.Hours;
+            if (dueTime.Days > 0) hour += dueTime.Days * 24;
+            loseItemTimeText.GetComponent<Text>().text = hour + "h " + dueTime.Minutes + "min " + dueTime.Seconds + "s";
             yield return new WaitForSeconds(1f);
         }
     }

@@ -486,14 +486,14 @@ public class HousesPawnShop : MonoBehaviour {
 		loseItemTimeText.SetActive (true);
 
 		while (loseItemTimeText.activeSelf) {
-			TimeSpan passedTime = houses.Where (i => (int)i.subType == itemType && i.isFinanced == true).First ().financeDueTime - DateTime.UtcNow;
-			int hour = passedTime.Hours;
+			TimeSpan dueTime = houses.Where (i => (int)i.subType == itemType && i.isFinanced == true).First ().financeDueTime - DateTime.UtcNow;
+			int hour = dueTime.Hours;
 
-			if (passedTime.Days > 0) {
-				hour += passedTime.Days * 24;
+			if (dueTime.Days > 0) {
+				hour += dueTime.Days * 24;
 			}
 
-			loseItemTimeText.GetComponent<Text> ().text = hour + "h " + passedTime.Minutes + "min " + passedTime.Seconds + "s";
+			loseItemTimeText.GetComponent<Text> ().text = hour + "h " + dueTime.Minutes + "min " + dueTime.Seconds + "s";
 
 			yield return new WaitForSeconds (1);
 		}
