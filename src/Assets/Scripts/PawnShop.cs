@@ -486,10 +486,10 @@ public class PawnShop : MonoBehaviour
 
     private void TrustMeterIndicator()
     {
-        TimeSpan timeElapsed;
+        TimeSpan timeLeft;
         if (GameManager.Instance.playerData.LocationID == 1)
         {
-            timeElapsed = DateTime.Parse((GameManager.Instance.playerData.Pawn1OpenTime + pawnShop1OpenTime).ToString()).Subtract(DateTime.UtcNow);
+            timeLeft = DateTime.Parse((GameManager.Instance.playerData.Pawn1OpenTime + pawnShop1OpenTime).ToString()).Subtract(DateTime.UtcNow);
             print("Pawn1Status " + GameManager.Instance.playerData.Pawn1IsOpen);
             if (GameManager.Instance.playerData.Pawn1IsOpen)
             {
@@ -510,7 +510,7 @@ public class PawnShop : MonoBehaviour
                 else
                 {
                     Text closingTimeObj = closingTimeText;
-                    string timeString = timeElapsed.Minutes + "m " + timeElapsed.Seconds + "s";
+                    string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
                     closingTimeObj.text = timeString;
                 }
@@ -527,7 +527,7 @@ public class PawnShop : MonoBehaviour
         }
         else if (GameManager.Instance.playerData.LocationID == 2)
         {
-            timeElapsed = DateTime.Parse((GameManager.Instance.playerData.Pawn2OpenTime + pawnShop2OpenTime).ToString()).Subtract(DateTime.UtcNow);
+            timeLeft = DateTime.Parse((GameManager.Instance.playerData.Pawn2OpenTime + pawnShop2OpenTime).ToString()).Subtract(DateTime.UtcNow);
 
             print("Pawn2Status " + GameManager.Instance.playerData.Pawn2IsOpen);
             if (GameManager.Instance.playerData.Pawn2IsOpen)
@@ -546,7 +546,7 @@ public class PawnShop : MonoBehaviour
                 else
                 {
                     Text closingTimeObj = closingTimeText;
-                    string timeString = timeElapsed.Minutes + "m " + timeElapsed.Seconds + "s";
+                    string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
                     closingTimeObj.text = timeString;
                 }
@@ -563,7 +563,7 @@ public class PawnShop : MonoBehaviour
         }
         else if (GameManager.Instance.playerData.LocationID == 3)
         {
-            timeElapsed = DateTime.Parse((GameManager.Instance.playerData.Pawn3OpenTime + pawnShop3OpenTime).ToString()).Subtract(DateTime.UtcNow);
+            timeLeft = DateTime.Parse((GameManager.Instance.playerData.Pawn3OpenTime + pawnShop3OpenTime).ToString()).Subtract(DateTime.UtcNow);
             print("Pawn3Status " + GameManager.Instance.playerData.Pawn3IsOpen);
             if (GameManager.Instance.playerData.Pawn3IsOpen)
             {
@@ -582,7 +582,7 @@ public class PawnShop : MonoBehaviour
                 else
                 {
                     Text closingTimeObj = closingTimeText;
-                    string timeString = timeElapsed.Minutes + "m " + timeElapsed.Seconds + "s";
+                    string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
                     closingTimeObj.text = timeString;
                 }
@@ -599,7 +599,7 @@ public class PawnShop : MonoBehaviour
         }
         else if (GameManager.Instance.playerData.LocationID == 4)
         {
-            timeElapsed = DateTime.Parse((GameManager.Instance.playerData.Pawn4OpenTime + pawnShop4OpenTime).ToString()).Subtract(DateTime.UtcNow);
+            timeLeft = DateTime.Parse((GameManager.Instance.playerData.Pawn4OpenTime + pawnShop4OpenTime).ToString()).Subtract(DateTime.UtcNow);
             print("Pawn4Status " + GameManager.Instance.playerData.Pawn4IsOpen);
             if (GameManager.Instance.playerData.Pawn4IsOpen)
             {
@@ -617,7 +617,7 @@ public class PawnShop : MonoBehaviour
                 else
                 {
                     Text closingTimeObj = closingTimeText;
-                    string timeString = timeElapsed.Minutes + "m " + timeElapsed.Seconds + "s";
+                    string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
                     closingTimeObj.text = timeString;
                 }
@@ -634,7 +634,7 @@ public class PawnShop : MonoBehaviour
         }
         else if (GameManager.Instance.playerData.LocationID == 5)
         {
-            timeElapsed = DateTime.Parse((GameManager.Instance.playerData.Pawn5OpenTime + pawnShop5OpenTime).ToString()).Subtract(DateTime.UtcNow);
+            timeLeft = DateTime.Parse((GameManager.Instance.playerData.Pawn5OpenTime + pawnShop5OpenTime).ToString()).Subtract(DateTime.UtcNow);
             print("Pawn5Status " + GameManager.Instance.playerData.Pawn5IsOpen);
             if (GameManager.Instance.playerData.Pawn5IsOpen)
             {
@@ -653,7 +653,7 @@ public class PawnShop : MonoBehaviour
                 else
                 {
                     Text closingTimeObj = closingTimeText;
-                    string timeString = timeElapsed.Minutes + "m " + timeElapsed.Seconds + "s";
+                    string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
                     closingTimeObj.text = timeString;
                 }
