@@ -509,10 +509,9 @@ public class PawnShop : MonoBehaviour
                 }
                 else
                 {
-                    Text closingTimeObj = closingTimeText;
                     string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
-                    closingTimeObj.text = timeString;
+                    closingTimeText.text = timeString;
                 }
                 trustMeter.localScale = new Vector3(GameManager.Instance.playerData.Pawn1TrustMeter / 5.0f, 1, 1);
             }
@@ -545,10 +544,9 @@ public class PawnShop : MonoBehaviour
                 }
                 else
                 {
-                    Text closingTimeObj = closingTimeText;
                     string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
-                    closingTimeObj.text = timeString;
+                    closingTimeText.text = timeString;
                 }
                 trustMeter.localScale = new Vector3(GameManager.Instance.playerData.Pawn2TrustMeter / 10.0f, 1, 1);
             }
@@ -581,10 +579,9 @@ public class PawnShop : MonoBehaviour
                 }
                 else
                 {
-                    Text closingTimeObj = closingTimeText;
                     string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
-                    closingTimeObj.text = timeString;
+                    closingTimeText.text = timeString;
                 }
                 trustMeter.localScale = new Vector3(GameManager.Instance.playerData.Pawn3TrustMeter / 20.0f, 1, 1);
             }
@@ -616,10 +613,9 @@ public class PawnShop : MonoBehaviour
                 }
                 else
                 {
-                    Text closingTimeObj = closingTimeText;
                     string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
-                    closingTimeObj.text = timeString;
+                    closingTimeText.text = timeString;
                 }
                 trustMeter.localScale = new Vector3(GameManager.Instance.playerData.Pawn4TrustMeter / 40.0f, 1, 1);
             }
@@ -652,10 +648,9 @@ public class PawnShop : MonoBehaviour
                 }
                 else
                 {
-                    Text closingTimeObj = closingTimeText;
                     string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
-                    closingTimeObj.text = timeString;
+                    closingTimeText.text = timeString;
                 }
                 trustMeter.localScale = new Vector3(GameManager.Instance.playerData.Pawn5TrustMeter / 50.0f, 1, 1);
             }
