@@ -1112,8 +1112,8 @@ public class PawnShop : MonoBehaviour
         if (buyHouseLevel != 0)
         {
             bubbleTommyText.text = "Congratulations you bought a level " + buyHouseLevel + " house!";
-            List<InventoryItem> houseCount = GameManager.Instance.playerData.Houses;
-            int itemCount = houseCount.Where(i => (int)i.subType == buyHouseLevel && i.pawned == false && i.isFinanced == false).Count();
+            List<InventoryItem> houses = GameManager.Instance.playerData.Houses;
+            int itemCount = houses.Where(i => (int)i.subType == buyHouseLevel && i.pawned == false && i.isFinanced == false).Count();
             if (GameObject.Find("House" + buyHouseLevel + "QTY"))
                 GameObject.Find("House" + buyHouseLevel + "QTY").GetComponent<Text>().text = itemCount + " Owned";
 
@@ -1140,8 +1140,8 @@ public class PawnShop : MonoBehaviour
         if (buyCarLevel != 0)
         {
             bubbleTommyText.text = "Congratulations you bought a level " + buyCarLevel + " car!";
-            List<InventoryItem> carCount = GameManager.Instance.playerData.Cars;
-            int itemCount = carCount.Where(i => (int)i.subType == buyCarLevel && i.pawned == false && i.isFinanced == false).Count();
+            List<InventoryItem> cars = GameManager.Instance.playerData.Cars;
+            int itemCount = cars.Where(i => (int)i.subType == buyCarLevel && i.pawned == false && i.isFinanced == false).Count();
             print("finding game object : " + "Car" + buyCarLevel + "QTY");
             if (GameObject.Find("Car" + buyCarLevel + "QTY"))
                 GameObject.Find("Car" + buyCarLevel + "QTY").GetComponent<Text>().text = itemCount + " Owned";
@@ -1209,38 +1209,38 @@ public class PawnShop : MonoBehaviour
 
     public void CountItems()
     {
-        List<InventoryItem> houseCount = GameManager.Instance.playerData.Houses;
-        house1CounterLoans = houseCount.Where(i => i.subType == ItemSubType.CrackHouse && i.pawned == false && i.isFinanced == false).Count();
-        house2CounterLoans = houseCount.Where(i => i.subType == ItemSubType.RegularHouse && i.pawned == false && i.isFinanced == false).Count();
-        house3CounterLoans = houseCount.Where(i => i.subType == ItemSubType.LargeHouse && i.pawned == false && i.isFinanced == false).Count();
-        house4CounterLoans = houseCount.Where(i => i.subType == ItemSubType.Mansion && i.pawned == false && i.isFinanced == false).Count();
-        house5CounterLoans = houseCount.Where(i => i.subType == ItemSubType.Estate && i.pawned == false && i.isFinanced == false).Count();
+        List<InventoryItem> houses = GameManager.Instance.playerData.Houses;
+        house1CounterLoans = houses.Where(i => i.subType == ItemSubType.CrackHouse && i.pawned == false && i.isFinanced == false).Count();
+        house2CounterLoans = houses.Where(i => i.subType == ItemSubType.RegularHouse && i.pawned == false && i.isFinanced == false).Count();
+        house3CounterLoans = houses.Where(i => i.subType == ItemSubType.LargeHouse && i.pawned == false && i.isFinanced == false).Count();
+        house4CounterLoans = houses.Where(i => i.subType == ItemSubType.Mansion && i.pawned == false && i.isFinanced == false).Count();
+        house5CounterLoans = houses.Where(i => i.subType == ItemSubType.Estate && i.pawned == false && i.isFinanced == false).Count();
         print("hous1: " + house1CounterLoans + " house2 " + house2CounterLoans + "house3: " + house3CounterLoans + " hous4 " + house4CounterLoans + " house5: " + house5CounterLoans);
 
-        List<InventoryItem> carCount = GameManager.Instance.playerData.Cars;
-        car2CounterLoans = carCount.Where(i => i.subType == ItemSubType.RegularSedan && i.pawned == false && i.isFinanced == false).Count();
-        car3CounterLoans = carCount.Where(i => i.subType == ItemSubType.RedFerrari && i.pawned == false && i.isFinanced == false).Count();
-        car4CounterLoans = carCount.Where(i => i.subType == ItemSubType.HyperCar && i.pawned == false && i.isFinanced == false).Count();
-        car5CounterLoans = carCount.Where(i => i.subType == ItemSubType.LuxurySedan && i.pawned == false && i.isFinanced == false).Count();
+        List<InventoryItem> cars = GameManager.Instance.playerData.Cars;
+        car2CounterLoans = cars.Where(i => i.subType == ItemSubType.RegularSedan && i.pawned == false && i.isFinanced == false).Count();
+        car3CounterLoans = cars.Where(i => i.subType == ItemSubType.RedFerrari && i.pawned == false && i.isFinanced == false).Count();
+        car4CounterLoans = cars.Where(i => i.subType == ItemSubType.HyperCar && i.pawned == false && i.isFinanced == false).Count();
+        car5CounterLoans = cars.Where(i => i.subType == ItemSubType.LuxurySedan && i.pawned == false && i.isFinanced == false).Count();
 
-        List<InventoryItem> gunCount = GameManager.Instance.playerData.Guns;
-        gun1CounterLoans = gunCount.Where(i => i.subType == ItemSubType.NineMM && i.pawned == false && i.isFinanced == false).Count();
-        gun2CounterLoans = gunCount.Where(i => i.subType == ItemSubType.SawedOff && i.pawned == false && i.isFinanced == false).Count();
-        gun3CounterLoans = gunCount.Where(i => i.subType == ItemSubType.Tech9 && i.pawned == false && i.isFinanced == false).Count();
+        List<InventoryItem> guns = GameManager.Instance.playerData.Guns;
+        gun1CounterLoans = guns.Where(i => i.subType == ItemSubType.NineMM && i.pawned == false && i.isFinanced == false).Count();
+        gun2CounterLoans = guns.Where(i => i.subType == ItemSubType.SawedOff && i.pawned == false && i.isFinanced == false).Count();
+        gun3CounterLoans = guns.Where(i => i.subType == ItemSubType.Tech9 && i.pawned == false && i.isFinanced == false).Count();
 
-        List<InventoryItem> maskCount = GameManager.Instance.playerData.Masks;
-        mask1CounterLoans = maskCount.Where(i => i.subType == ItemSubType.Jason && i.pawned == false && i.isFinanced == false).Count();
-        mask2CounterLoans = maskCount.Where(i => i.subType == ItemSubType.Batman && i.pawned == false && i.isFinanced == false).Count();
-        mask3CounterLoans = maskCount.Where(i => i.subType == ItemSubType.Minecraft && i.pawned == false && i.isFinanced == false).Count();
+        List<InventoryItem> masks = GameManager.Instance.playerData.Masks;
+        mask1CounterLoans = masks.Where(i => i.subType == ItemSubType.Jason && i.pawned == false && i.isFinanced == false).Count();
+        mask2CounterLoans = masks.Where(i => i.subType == ItemSubType.Batman && i.pawned == false && i.isFinanced == false).Count();
+        mask3CounterLoans = masks.Where(i => i.subType == ItemSubType.Minecraft && i.pawned == false && i.isFinanced == false).Count();
     }
 
     public bool IsCarOwned()
     {
-        List<InventoryItem> carCount = GameManager.Instance.playerData.Cars;
-        car2CounterLoans = carCount.Where(i => i.subType == ItemSubType.RegularSedan && i.pawned == false && i.isFinanced == false).Count();
-        car3CounterLoans = carCount.Where(i => i.subType == ItemSubType.RedFerrari && i.pawned == false && i.isFinanced == false).Count();
-        car4CounterLoans = carCount.Where(i => i.subType == ItemSubType.HyperCar && i.pawned == false && i.isFinanced == false).Count();
-        car5CounterLoans = carCount.Where(i => i.subType == ItemSubType.LuxurySedan && i.pawned == false && i.isFinanced == false).Count();
+        List<InventoryItem> cars = GameManager.Instance.playerData.Cars;
+        car2CounterLoans = cars.Where(i => i.subType == ItemSubType.RegularSedan && i.pawned == false && i.isFinanced == false).Count();
+        car3CounterLoans = cars.Where(i => i.subType == ItemSubType.RedFerrari && i.pawned == false && i.isFinanced == false).Count();
+        car4CounterLoans = cars.Where(i => i.subType == ItemSubType.HyperCar && i.pawned == false && i.isFinanced == false).Count();
+        car5CounterLoans = cars.Where(i => i.subType == ItemSubType.LuxurySedan && i.pawned == false && i.isFinanced == false).Count();
         if (car2CounterLoans > 0 || car3CounterLoans > 0 || car4CounterLoans > 0 || car5CounterLoans > 0)
         {
             return true;
@@ -1250,12 +1250,12 @@ public class PawnShop : MonoBehaviour
 
     public bool IsHouseOwned()
     {
-        List<InventoryItem> houseCount = GameManager.Instance.playerData.Houses;
-        house1CounterLoans = houseCount.Where(i => i.subType == ItemSubType.CrackHouse && i.pawned == false && i.isFinanced == false).Count();
-        house2CounterLoans = houseCount.Where(i => i.subType == ItemSubType.RegularHouse && i.pawned == false && i.isFinanced == false).Count();
-        house3CounterLoans = houseCount.Where(i => i.subType == ItemSubType.LargeHouse && i.pawned == false && i.isFinanced == false).Count();
-        house4CounterLoans = houseCount.Where(i => i.subType == ItemSubType.Mansion && i.pawned == false && i.isFinanced == false).Count();
-        house5CounterLoans = houseCount.Where(i => i.subType == ItemSubType.Estate && i.pawned == false && i.isFinanced == false).Count();
+        List<InventoryItem> houses = GameManager.Instance.playerData.Houses;
+        house1CounterLoans = houses.Where(i => i.subType == ItemSubType.CrackHouse && i.pawned == false && i.isFinanced == false).Count();
+        house2CounterLoans = houses.Where(i => i.subType == ItemSubType.RegularHouse && i.pawned == false && i.isFinanced == false).Count();
+        house3CounterLoans = houses.Where(i => i.subType == ItemSubType.LargeHouse && i.pawned == false && i.isFinanced == false).Count();
+        house4CounterLoans = houses.Where(i => i.subType == ItemSubType.Mansion && i.pawned == false && i.isFinanced == false).Count();
+        house5CounterLoans = houses.Where(i => i.subType == ItemSubType.Estate && i.pawned == false && i.isFinanced == false).Count();
         if (house1CounterLoans > 0 || house2CounterLoans > 0 || house3CounterLoans > 0 || house4CounterLoans > 0 || house5CounterLoans > 0)
         {
             return true;
