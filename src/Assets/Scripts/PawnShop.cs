@@ -1320,8 +1320,7 @@ public class PawnShop : MonoBehaviour
                 childClone.transform.GetChild(3).GetComponent<Text>().text = loan.loanAmount.ToString(); 
 
 
-                int itemOrder = (int)item.subType;
-                int bannerItem = GameManager.Instance.playerData.GetBannerFromSubtype(itemOrder);
+                int bannerItem = GameManager.Instance.playerData.GetBannerFromSubtype((int)item.subType);
                 print(" ˆˆ^ bannerItem number to assign level  " + bannerItem);
                 switch (bannerItem)
                 {
@@ -1347,8 +1346,7 @@ public class PawnShop : MonoBehaviour
                         break;
                 }
 
-                int itemOrder2 = (int)item.subType;
-                int itemFrom = GameManager.Instance.playerData.GetItemFromSubtype(itemOrder2);
+                int itemFrom = GameManager.Instance.playerData.GetItemFromSubtype((int)item.subType);
 
                 float precentage = 0;
                 if (GameManager.Instance.playerData.LocationID == 1)
@@ -1506,8 +1504,7 @@ public class PawnShop : MonoBehaviour
 
 
 
-                int itemOrder = (int)item.subType;
-                int bannerItem = GameManager.Instance.playerData.GetBannerFromSubtype(itemOrder);
+                int bannerItem = GameManager.Instance.playerData.GetBannerFromSubtype((int)item.subType);
                 print(" ˆˆ^ bannerItem number to assign level  " + bannerItem);
                 switch (bannerItem)
                 {
