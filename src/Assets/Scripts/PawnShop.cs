@@ -3123,7 +3123,7 @@ public class PawnShop : MonoBehaviour
     {
         if (Advertisement.IsReady("rewardedVideo"))
         {
-            var options = new ShowOptions { resultCallback = OnBrideAd };
+            var options = new ShowOptions { resultCallback = OnBribeAd };
             Advertisement.Show("rewardedVideo", options);
         }
         else
@@ -3132,7 +3132,7 @@ public class PawnShop : MonoBehaviour
         }
     }
 
-    void OnBrideAd(ShowResult result)
+    void OnBribeAd(ShowResult result)
     {
         switch (result)
         {
