@@ -2653,7 +2653,7 @@ public class PawnShop : MonoBehaviour
             bubbleTommy.SetActive(true);
             tommyAnimator.SetTrigger("trig_raiseOneBrow");
             houseScroll.SetActive(true);
-            btn.image.sprite = btn.GetComponent<Button>().spriteState.pressedSprite;
+            btn.image.sprite = btn.spriteState.pressedSprite;
         }
         else
         {
@@ -3239,7 +3239,7 @@ public class PawnShop : MonoBehaviour
 
 
 
-            burnTime = (int)eventArg.json["time"].AsInt;
+            burnTime = eventArg.json["time"].AsInt;
 
             if (burnTime == 0)
             {
