@@ -2171,9 +2171,9 @@ public class PawnShop : MonoBehaviour
             loanAmount = 0;
             Transform content = GameObject.Find("ContentCollateral").transform;
 
-            GameObject[] items = GameObject.FindGameObjectsWithTag("itemToPawn");
+            GameObject[] itemsToPawn = GameObject.FindGameObjectsWithTag("itemToPawn");
 
-            foreach (GameObject item in items)
+            foreach (GameObject item in itemsToPawn)
             {
                 Destroy(item);
             }
