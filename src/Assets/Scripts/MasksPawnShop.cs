@@ -400,10 +400,10 @@ public class MasksPawnShop : MonoBehaviour
         pawnShop.terminateFinanceButton.SetActive(true);
 
         TimeSpan passedTime = DateTime.UtcNow - GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeTime;
-        TimeSpan financeTime = GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+        TimeSpan dueTime = GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
 
-        int hour = financeTime.Hours;
-        if (financeTime.Days > 0) hour += financeTime.Days * 24;
+        int hour = dueTime.Hours;
+        if (dueTime.Days > 0) hour += dueTime.Days * 24;
         if (hour < 24)
         {
             print("inside if of FinancedSetup gun < 24");
@@ -438,11 +438,11 @@ public class MasksPawnShop : MonoBehaviour
 
         while (loseItemTimeText.activeSelf)
         {
-            TimeSpan passedTime = GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+            TimeSpan dueTime = GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
 
-            int hour = passedTime.Hours;
-            if (passedTime.Days > 0) hour += passedTime.Days * 24;
-            loseItemTimeText.GetComponent<Text>().text = hour + "h " + passedTime.Minutes + "min " + passedTime.Seconds + "s";
+            int hour = dueTime.Hours;
+            if (dueTime.Days > 0) hour += dueTime.Days * 24;
+            loseItemTimeText.GetComponent<Text>().text = hour + "h " + dueTime.Minutes + "min " + dueTime.Seconds + "s";
             yield return new WaitForSeconds(1f);
         }
     }

@@ -486,10 +486,10 @@ public class PawnShop : MonoBehaviour
 
     private void TrustMeterIndicator()
     {
-        TimeSpan timeElapsed;
+        TimeSpan timeLeft;
         if (GameManager.Instance.playerData.LocationID == 1)
         {
-            timeElapsed = DateTime.Parse((GameManager.Instance.playerData.Pawn1OpenTime + pawnShop1OpenTime).ToString()).Subtract(DateTime.UtcNow);
+            timeLeft = DateTime.Parse((GameManager.Instance.playerData.Pawn1OpenTime + pawnShop1OpenTime).ToString()).Subtract(DateTime.UtcNow);
             print("Pawn1Status " + GameManager.Instance.playerData.Pawn1IsOpen);
             if (GameManager.Instance.playerData.Pawn1IsOpen)
             {
@@ -509,10 +509,9 @@ public class PawnShop : MonoBehaviour
                 }
                 else
                 {
-                    Text closingTimeObj = closingTimeText;
-                    string timeString = timeElapsed.Minutes + "m " + timeElapsed.Seconds + "s";
+                    string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
-                    closingTimeObj.text = timeString;
+                    closingTimeText.text = timeString;
                 }
                 trustMeter.localScale = new Vector3(GameManager.Instance.playerData.Pawn1TrustMeter / 5.0f, 1, 1);
             }
@@ -527,7 +526,7 @@ public class PawnShop : MonoBehaviour
         }
         else if (GameManager.Instance.playerData.LocationID == 2)
         {
-            timeElapsed = DateTime.Parse((GameManager.Instance.playerData.Pawn2OpenTime + pawnShop2OpenTime).ToString()).Subtract(DateTime.UtcNow);
+            timeLeft = DateTime.Parse((GameManager.Instance.playerData.Pawn2OpenTime + pawnShop2OpenTime).ToString()).Subtract(DateTime.UtcNow);
 
             print("Pawn2Status " + GameManager.Instance.playerData.Pawn2IsOpen);
             if (GameManager.Instance.playerData.Pawn2IsOpen)
@@ -545,10 +544,9 @@ public class PawnShop : MonoBehaviour
                 }
                 else
                 {
-                    Text closingTimeObj = closingTimeText;
-                    string timeString = timeElapsed.Minutes + "m " + timeElapsed.Seconds + "s";
+                    string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
-                    closingTimeObj.text = timeString;
+                    closingTimeText.text = timeString;
                 }
                 trustMeter.localScale = new Vector3(GameManager.Instance.playerData.Pawn2TrustMeter / 10.0f, 1, 1);
             }
@@ -563,7 +561,7 @@ public class PawnShop : MonoBehaviour
         }
         else if (GameManager.Instance.playerData.LocationID == 3)
         {
-            timeElapsed = DateTime.Parse((GameManager.Instance.playerData.Pawn3OpenTime + pawnShop3OpenTime).ToString()).Subtract(DateTime.UtcNow);
+            timeLeft = DateTime.Parse((GameManager.Instance.playerData.Pawn3OpenTime + pawnShop3OpenTime).ToString()).Subtract(DateTime.UtcNow);
             print("Pawn3Status " + GameManager.Instance.playerData.Pawn3IsOpen);
             if (GameManager.Instance.playerData.Pawn3IsOpen)
             {
@@ -581,10 +579,9 @@ public class PawnShop : MonoBehaviour
                 }
                 else
                 {
-                    Text closingTimeObj = closingTimeText;
-                    string timeString = timeElapsed.Minutes + "m " + timeElapsed.Seconds + "s";
+                    string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
-                    closingTimeObj.text = timeString;
+                    closingTimeText.text = timeString;
                 }
                 trustMeter.localScale = new Vector3(GameManager.Instance.playerData.Pawn3TrustMeter / 20.0f, 1, 1);
             }
@@ -599,7 +596,7 @@ public class PawnShop : MonoBehaviour
         }
         else if (GameManager.Instance.playerData.LocationID == 4)
         {
-            timeElapsed = DateTime.Parse((GameManager.Instance.playerData.Pawn4OpenTime + pawnShop4OpenTime).ToString()).Subtract(DateTime.UtcNow);
+            timeLeft = DateTime.Parse((GameManager.Instance.playerData.Pawn4OpenTime + pawnShop4OpenTime).ToString()).Subtract(DateTime.UtcNow);
             print("Pawn4Status " + GameManager.Instance.playerData.Pawn4IsOpen);
             if (GameManager.Instance.playerData.Pawn4IsOpen)
             {
@@ -616,10 +613,9 @@ public class PawnShop : MonoBehaviour
                 }
                 else
                 {
-                    Text closingTimeObj = closingTimeText;
-                    string timeString = timeElapsed.Minutes + "m " + timeElapsed.Seconds + "s";
+                    string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
-                    closingTimeObj.text = timeString;
+                    closingTimeText.text = timeString;
                 }
                 trustMeter.localScale = new Vector3(GameManager.Instance.playerData.Pawn4TrustMeter / 40.0f, 1, 1);
             }
@@ -634,7 +630,7 @@ public class PawnShop : MonoBehaviour
         }
         else if (GameManager.Instance.playerData.LocationID == 5)
         {
-            timeElapsed = DateTime.Parse((GameManager.Instance.playerData.Pawn5OpenTime + pawnShop5OpenTime).ToString()).Subtract(DateTime.UtcNow);
+            timeLeft = DateTime.Parse((GameManager.Instance.playerData.Pawn5OpenTime + pawnShop5OpenTime).ToString()).Subtract(DateTime.UtcNow);
             print("Pawn5Status " + GameManager.Instance.playerData.Pawn5IsOpen);
             if (GameManager.Instance.playerData.Pawn5IsOpen)
             {
@@ -652,10 +648,9 @@ public class PawnShop : MonoBehaviour
                 }
                 else
                 {
-                    Text closingTimeObj = closingTimeText;
-                    string timeString = timeElapsed.Minutes + "m " + timeElapsed.Seconds + "s";
+                    string timeString = timeLeft.Minutes + "m " + timeLeft.Seconds + "s";
                     trustMeterText.text = timeString;
-                    closingTimeObj.text = timeString;
+                    closingTimeText.text = timeString;
                 }
                 trustMeter.localScale = new Vector3(GameManager.Instance.playerData.Pawn5TrustMeter / 50.0f, 1, 1);
             }
@@ -1117,8 +1112,8 @@ public class PawnShop : MonoBehaviour
         if (buyHouseLevel != 0)
         {
             bubbleTommyText.text = "Congratulations you bought a level " + buyHouseLevel + " house!";
-            List<InventoryItem> houseCount = GameManager.Instance.playerData.Houses;
-            int itemCount = houseCount.Where(i => (int)i.subType == buyHouseLevel && i.pawned == false && i.isFinanced == false).Count();
+            List<InventoryItem> houses = GameManager.Instance.playerData.Houses;
+            int itemCount = houses.Where(i => (int)i.subType == buyHouseLevel && i.pawned == false && i.isFinanced == false).Count();
             if (GameObject.Find("House" + buyHouseLevel + "QTY"))
                 GameObject.Find("House" + buyHouseLevel + "QTY").GetComponent<Text>().text = itemCount + " Owned";
 
@@ -1145,8 +1140,8 @@ public class PawnShop : MonoBehaviour
         if (buyCarLevel != 0)
         {
             bubbleTommyText.text = "Congratulations you bought a level " + buyCarLevel + " car!";
-            List<InventoryItem> carCount = GameManager.Instance.playerData.Cars;
-            int itemCount = carCount.Where(i => (int)i.subType == buyCarLevel && i.pawned == false && i.isFinanced == false).Count();
+            List<InventoryItem> cars = GameManager.Instance.playerData.Cars;
+            int itemCount = cars.Where(i => (int)i.subType == buyCarLevel && i.pawned == false && i.isFinanced == false).Count();
             print("finding game object : " + "Car" + buyCarLevel + "QTY");
             if (GameObject.Find("Car" + buyCarLevel + "QTY"))
                 GameObject.Find("Car" + buyCarLevel + "QTY").GetComponent<Text>().text = itemCount + " Owned";
@@ -1214,38 +1209,38 @@ public class PawnShop : MonoBehaviour
 
     public void CountItems()
     {
-        List<InventoryItem> houseCount = GameManager.Instance.playerData.Houses;
-        house1CounterLoans = houseCount.Where(i => i.subType == ItemSubType.CrackHouse && i.pawned == false && i.isFinanced == false).Count();
-        house2CounterLoans = houseCount.Where(i => i.subType == ItemSubType.RegularHouse && i.pawned == false && i.isFinanced == false).Count();
-        house3CounterLoans = houseCount.Where(i => i.subType == ItemSubType.LargeHouse && i.pawned == false && i.isFinanced == false).Count();
-        house4CounterLoans = houseCount.Where(i => i.subType == ItemSubType.Mansion && i.pawned == false && i.isFinanced == false).Count();
-        house5CounterLoans = houseCount.Where(i => i.subType == ItemSubType.Estate && i.pawned == false && i.isFinanced == false).Count();
+        List<InventoryItem> houses = GameManager.Instance.playerData.Houses;
+        house1CounterLoans = houses.Where(i => i.subType == ItemSubType.CrackHouse && i.pawned == false && i.isFinanced == false).Count();
+        house2CounterLoans = houses.Where(i => i.subType == ItemSubType.RegularHouse && i.pawned == false && i.isFinanced == false).Count();
+        house3CounterLoans = houses.Where(i => i.subType == ItemSubType.LargeHouse && i.pawned == false && i.isFinanced == false).Count();
+        house4CounterLoans = houses.Where(i => i.subType == ItemSubType.Mansion && i.pawned == false && i.isFinanced == false).Count();
+        house5CounterLoans = houses.Where(i => i.subType == ItemSubType.Estate && i.pawned == false && i.isFinanced == false).Count();
         print("hous1: " + house1CounterLoans + " house2 " + house2CounterLoans + "house3: " + house3CounterLoans + " hous4 " + house4CounterLoans + " house5: " + house5CounterLoans);
 
-        List<InventoryItem> carCount = GameManager.Instance.playerData.Cars;
-        car2CounterLoans = carCount.Where(i => i.subType == ItemSubType.RegularSedan && i.pawned == false && i.isFinanced == false).Count();
-        car3CounterLoans = carCount.Where(i => i.subType == ItemSubType.RedFerrari && i.pawned == false && i.isFinanced == false).Count();
-        car4CounterLoans = carCount.Where(i => i.subType == ItemSubType.HyperCar && i.pawned == false && i.isFinanced == false).Count();
-        car5CounterLoans = carCount.Where(i => i.subType == ItemSubType.LuxurySedan && i.pawned == false && i.isFinanced == false).Count();
+        List<InventoryItem> cars = GameManager.Instance.playerData.Cars;
+        car2CounterLoans = cars.Where(i => i.subType == ItemSubType.RegularSedan && i.pawned == false && i.isFinanced == false).Count();
+        car3CounterLoans = cars.Where(i => i.subType == ItemSubType.RedFerrari && i.pawned == false && i.isFinanced == false).Count();
+        car4CounterLoans = cars.Where(i => i.subType == ItemSubType.HyperCar && i.pawned == false && i.isFinanced == false).Count();
+        car5CounterLoans = cars.Where(i => i.subType == ItemSubType.LuxurySedan && i.pawned == false && i.isFinanced == false).Count();
 
-        List<InventoryItem> gunCount = GameManager.Instance.playerData.Guns;
-        gun1CounterLoans = gunCount.Where(i => i.subType == ItemSubType.NineMM && i.pawned == false && i.isFinanced == false).Count();
-        gun2CounterLoans = gunCount.Where(i => i.subType == ItemSubType.SawedOff && i.pawned == false && i.isFinanced == false).Count();
-        gun3CounterLoans = gunCount.Where(i => i.subType == ItemSubType.Tech9 && i.pawned == false && i.isFinanced == false).Count();
+        List<InventoryItem> guns = GameManager.Instance.playerData.Guns;
+        gun1CounterLoans = guns.Where(i => i.subType == ItemSubType.NineMM && i.pawned == false && i.isFinanced == false).Count();
+        gun2CounterLoans = guns.Where(i => i.subType == ItemSubType.SawedOff && i.pawned == false && i.isFinanced == false).Count();
+        gun3CounterLoans = guns.Where(i => i.subType == ItemSubType.Tech9 && i.pawned == false && i.isFinanced == false).Count();
 
-        List<InventoryItem> maskCount = GameManager.Instance.playerData.Masks;
-        mask1CounterLoans = maskCount.Where(i => i.subType == ItemSubType.Jason && i.pawned == false && i.isFinanced == false).Count();
-        mask2CounterLoans = maskCount.Where(i => i.subType == ItemSubType.Batman && i.pawned == false && i.isFinanced == false).Count();
-        mask3CounterLoans = maskCount.Where(i => i.subType == ItemSubType.Minecraft && i.pawned == false && i.isFinanced == false).Count();
+        List<InventoryItem> masks = GameManager.Instance.playerData.Masks;
+        mask1CounterLoans = masks.Where(i => i.subType == ItemSubType.Jason && i.pawned == false && i.isFinanced == false).Count();
+        mask2CounterLoans = masks.Where(i => i.subType == ItemSubType.Batman && i.pawned == false && i.isFinanced == false).Count();
+        mask3CounterLoans = masks.Where(i => i.subType == ItemSubType.Minecraft && i.pawned == false && i.isFinanced == false).Count();
     }
 
     public bool IsCarOwned()
     {
-        List<InventoryItem> carCount = GameManager.Instance.playerData.Cars;
-        car2CounterLoans = carCount.Where(i => i.subType == ItemSubType.RegularSedan && i.pawned == false && i.isFinanced == false).Count();
-        car3CounterLoans = carCount.Where(i => i.subType == ItemSubType.RedFerrari && i.pawned == false && i.isFinanced == false).Count();
-        car4CounterLoans = carCount.Where(i => i.subType == ItemSubType.HyperCar && i.pawned == false && i.isFinanced == false).Count();
-        car5CounterLoans = carCount.Where(i => i.subType == ItemSubType.LuxurySedan && i.pawned == false && i.isFinanced == false).Count();
+        List<InventoryItem> cars = GameManager.Instance.playerData.Cars;
+        car2CounterLoans = cars.Where(i => i.subType == ItemSubType.RegularSedan && i.pawned == false && i.isFinanced == false).Count();
+        car3CounterLoans = cars.Where(i => i.subType == ItemSubType.RedFerrari && i.pawned == false && i.isFinanced == false).Count();
+        car4CounterLoans = cars.Where(i => i.subType == ItemSubType.HyperCar && i.pawned == false && i.isFinanced == false).Count();
+        car5CounterLoans = cars.Where(i => i.subType == ItemSubType.LuxurySedan && i.pawned == false && i.isFinanced == false).Count();
         if (car2CounterLoans > 0 || car3CounterLoans > 0 || car4CounterLoans > 0 || car5CounterLoans > 0)
         {
             return true;
@@ -1255,12 +1250,12 @@ public class PawnShop : MonoBehaviour
 
     public bool IsHouseOwned()
     {
-        List<InventoryItem> houseCount = GameManager.Instance.playerData.Houses;
-        house1CounterLoans = houseCount.Where(i => i.subType == ItemSubType.CrackHouse && i.pawned == false && i.isFinanced == false).Count();
-        house2CounterLoans = houseCount.Where(i => i.subType == ItemSubType.RegularHouse && i.pawned == false && i.isFinanced == false).Count();
-        house3CounterLoans = houseCount.Where(i => i.subType == ItemSubType.LargeHouse && i.pawned == false && i.isFinanced == false).Count();
-        house4CounterLoans = houseCount.Where(i => i.subType == ItemSubType.Mansion && i.pawned == false && i.isFinanced == false).Count();
-        house5CounterLoans = houseCount.Where(i => i.subType == ItemSubType.Estate && i.pawned == false && i.isFinanced == false).Count();
+        List<InventoryItem> houses = GameManager.Instance.playerData.Houses;
+        house1CounterLoans = houses.Where(i => i.subType == ItemSubType.CrackHouse && i.pawned == false && i.isFinanced == false).Count();
+        house2CounterLoans = houses.Where(i => i.subType == ItemSubType.RegularHouse && i.pawned == false && i.isFinanced == false).Count();
+        house3CounterLoans = houses.Where(i => i.subType == ItemSubType.LargeHouse && i.pawned == false && i.isFinanced == false).Count();
+        house4CounterLoans = houses.Where(i => i.subType == ItemSubType.Mansion && i.pawned == false && i.isFinanced == false).Count();
+        house5CounterLoans = houses.Where(i => i.subType == ItemSubType.Estate && i.pawned == false && i.isFinanced == false).Count();
         if (house1CounterLoans > 0 || house2CounterLoans > 0 || house3CounterLoans > 0 || house4CounterLoans > 0 || house5CounterLoans > 0)
         {
             return true;
@@ -1325,8 +1320,7 @@ public class PawnShop : MonoBehaviour
                 childClone.transform.GetChild(3).GetComponent<Text>().text = loan.loanAmount.ToString(); 
 
 
-                int itemOrder = (int)item.subType;
-                int bannerItem = GameManager.Instance.playerData.GetBannerFromSubtype(itemOrder);
+                int bannerItem = GameManager.Instance.playerData.GetBannerFromSubtype((int)item.subType);
                 print(" ˆˆ^ bannerItem number to assign level  " + bannerItem);
                 switch (bannerItem)
                 {
@@ -1352,8 +1346,7 @@ public class PawnShop : MonoBehaviour
                         break;
                 }
 
-                int itemOrder2 = (int)item.subType;
-                int itemFrom = GameManager.Instance.playerData.GetItemFromSubtype(itemOrder2);
+                int itemFrom = GameManager.Instance.playerData.GetItemFromSubtype((int)item.subType);
 
                 float precentage = 0;
                 if (GameManager.Instance.playerData.LocationID == 1)
@@ -1511,8 +1504,7 @@ public class PawnShop : MonoBehaviour
 
 
 
-                int itemOrder = (int)item.subType;
-                int bannerItem = GameManager.Instance.playerData.GetBannerFromSubtype(itemOrder);
+                int bannerItem = GameManager.Instance.playerData.GetBannerFromSubtype((int)item.subType);
                 print(" ˆˆ^ bannerItem number to assign level  " + bannerItem);
                 switch (bannerItem)
                 {
@@ -2179,9 +2171,9 @@ public class PawnShop : MonoBehaviour
             loanAmount = 0;
             Transform content = GameObject.Find("ContentCollateral").transform;
 
-            GameObject[] items = GameObject.FindGameObjectsWithTag("itemToPawn");
+            GameObject[] itemsToPawn = GameObject.FindGameObjectsWithTag("itemToPawn");
 
-            foreach (GameObject item in items)
+            foreach (GameObject item in itemsToPawn)
             {
                 Destroy(item);
             }
@@ -2661,7 +2653,7 @@ public class PawnShop : MonoBehaviour
             bubbleTommy.SetActive(true);
             tommyAnimator.SetTrigger("trig_raiseOneBrow");
             houseScroll.SetActive(true);
-            btn.image.sprite = btn.GetComponent<Button>().spriteState.pressedSprite;
+            btn.image.sprite = btn.spriteState.pressedSprite;
         }
         else
         {
@@ -3131,7 +3123,7 @@ public class PawnShop : MonoBehaviour
     {
         if (Advertisement.IsReady("rewardedVideo"))
         {
-            var options = new ShowOptions { resultCallback = OnBrideAd };
+            var options = new ShowOptions { resultCallback = OnBribeAd };
             Advertisement.Show("rewardedVideo", options);
         }
         else
@@ -3140,7 +3132,7 @@ public class PawnShop : MonoBehaviour
         }
     }
 
-    void OnBrideAd(ShowResult result)
+    void OnBribeAd(ShowResult result)
     {
         switch (result)
         {
@@ -3247,7 +3239,7 @@ public class PawnShop : MonoBehaviour
 
 
 
-            burnTime = (int)eventArg.json["time"].AsInt;
+            burnTime = eventArg.json["time"].AsInt;
 
             if (burnTime == 0)
             {
