@@ -78,8 +78,8 @@ public class Login : MonoBehaviour {
 
 	void OnLoginError(object sender, System.EventArgs e)
 	{
-		JsonEventArg robEvent = (JsonEventArg)e;
-		Debug.Log (robEvent.json);
+		JsonEventArg args = (JsonEventArg)e;
+		Debug.Log (args.json);
 		
 		PlayerPrefs.SetInt("rememberMe", 0);
 		
