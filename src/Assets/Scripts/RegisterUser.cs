@@ -126,11 +126,11 @@ public class RegisterUser : MonoBehaviour
     }
     public void LinkOldDevice()
     {
-        string codee = oldCodeField.text;
+        string code = oldCodeField.text;
         Debug.Log("Old code reg...");
         JSONNode RegisterUser = new JSONClass();
         RegisterUser["type"] = "VALIDATE_CODE";
-        RegisterUser["code"] = codee;
+        RegisterUser["code"] = code;
         print("message " + RegisterUser["type"]);
         GameManager.Instance.server.SendMessage(RegisterUser);   // app userlogin
     }
