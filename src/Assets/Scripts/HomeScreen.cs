@@ -335,7 +335,7 @@ public class HomeScreen: MonoBehaviour {
 		JsonEventArg je = (JsonEventArg)e;
 		Debug.Log ("OnCheckMessagesOk: " + je.json.ToString());
 		messages = GameManager.Instance.playerData.Messages.OrderByDescending(x => x.messageTime).ToList();
-		int totalDue = GameManager.Instance.playerData.Inventory.Where(i => i.pawned == true).Count();
+		int pawnedCount = GameManager.Instance.playerData.Inventory.Where(i => i.pawned == true).Count();
 		int BowMessageCount= messages.Where(i => i.messageType == GlobalMessageType.BowMsg && i.isRead == false).Count();
 		int totalUnreadMessages = messages.Where(i => i.isRead == false).Count();
 
@@ -347,9 +347,9 @@ public class HomeScreen: MonoBehaviour {
 				GameObject.Find ("MessagesButton").transform.FindChild ("Notifications").gameObject.SetActive (true);
 				GameObject.Find ("MessagesButton").transform.FindChild ("Notifications").transform.FindChild("NotificationsNumber").GetComponent<Text>().text = "" + totalUnreadMessages;
 			}
-			if (totalDue > 0) {
+			if (pawnedCount > 0) {
 				GameObject.Find ("LoansButton").transform.FindChild ("Notifications").gameObject.SetActive (true);
-				GameObject.Find ("LoansButton").transform.FindChild ("Notifications").transform.FindChild("NotificationsNumber").GetComponent<Text>().text = "" + totalDue;
+				GameObject.Find ("LoansButton").transform.FindChild ("Notifications").transform.FindChild("NotificationsNumber").GetComponent<Text>().text = "" + pawnedCount;
 			}
 			if (BowMessageCount > 0) {
 				GameObject.Find ("GiftCardsButton").transform.FindChild ("Notifications").gameObject.SetActive (true);
