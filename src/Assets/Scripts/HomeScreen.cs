@@ -804,25 +804,25 @@ public class HomeScreen: MonoBehaviour {
 		}
 		foreach (int wonItem in WonItems) {
 			print ("items generated :  " + wonItem);
-			GameObject panel2 = Instantiate (PrizePanelPrefab);
-			panel2.transform.SetParent (wonBowMessage.transform);
-			panel2.transform.localScale = new Vector3 (1f, 1f, 1f);
-			panel2.transform.localPosition = new Vector3 (0f, -250f, 0f);
-			panel2.transform.FindChild ("BowPrizeItem").GetChild (1).GetComponent<Image> ().sprite = ItemImagesScript._instance.DetermineItems (wonItem);
-			panel2.transform.FindChild ("BowPrizeItem").GetChild (2).gameObject.SetActive (true);
-			panel2.transform.FindChild ("BowPrizeItem").GetChild (2).GetComponent<Image> ().sprite = LevelImagesScript._instance.GetScratchLevelSprites (wonItem);
+			GameObject prizePanel = Instantiate (PrizePanelPrefab);
+			prizePanel.transform.SetParent (wonBowMessage.transform);
+			prizePanel.transform.localScale = new Vector3 (1f, 1f, 1f);
+			prizePanel.transform.localPosition = new Vector3 (0f, -250f, 0f);
+			prizePanel.transform.FindChild ("BowPrizeItem").GetChild (1).GetComponent<Image> ().sprite = ItemImagesScript._instance.DetermineItems (wonItem);
+			prizePanel.transform.FindChild ("BowPrizeItem").GetChild (2).gameObject.SetActive (true);
+			prizePanel.transform.FindChild ("BowPrizeItem").GetChild (2).GetComponent<Image> ().sprite = LevelImagesScript._instance.GetScratchLevelSprites (wonItem);
 			ItemType itemType1 = (ItemType)System.Enum.ToObject (typeof(ItemType), GameManager.Instance.playerData.GetItemFromSubtype (wonItem));
 			if (itemType1 == ItemType.Money) {
-				panel2.transform.FindChild ("BowPrizeItem").GetChild (2).GetComponent<Image> ().sprite = moneyLevelImage;
+				prizePanel.transform.FindChild ("BowPrizeItem").GetChild (2).GetComponent<Image> ().sprite = moneyLevelImage;
 				if (wonItem == 50) {
-					panel2.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = "10";
+					prizePanel.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = "10";
 				}
 			} else {
-				panel2.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = itemType1.ToString ();
+				prizePanel.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = itemType1.ToString ();
 			}
 				
-			panel2.transform.GetChild (4).GetComponent<Button> ().onClick.AddListener (() => {
-				OnBtnClaimPrizes (panel2);
+			prizePanel.transform.GetChild (4).GetComponent<Button> ().onClick.AddListener (() => {
+				OnBtnClaimPrizes (prizePanel);
 			});
 		}
 	}
