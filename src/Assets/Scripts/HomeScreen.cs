@@ -811,14 +811,14 @@ public class HomeScreen: MonoBehaviour {
 			prizePanel.transform.FindChild ("BowPrizeItem").GetChild (1).GetComponent<Image> ().sprite = ItemImagesScript._instance.DetermineItems (wonItem);
 			prizePanel.transform.FindChild ("BowPrizeItem").GetChild (2).gameObject.SetActive (true);
 			prizePanel.transform.FindChild ("BowPrizeItem").GetChild (2).GetComponent<Image> ().sprite = LevelImagesScript._instance.GetScratchLevelSprites (wonItem);
-			ItemType itemType1 = (ItemType)System.Enum.ToObject (typeof(ItemType), GameManager.Instance.playerData.GetItemFromSubtype (wonItem));
-			if (itemType1 == ItemType.Money) {
+			ItemType itemType = (ItemType)System.Enum.ToObject (typeof(ItemType), GameManager.Instance.playerData.GetItemFromSubtype (wonItem));
+			if (itemType == ItemType.Money) {
 				prizePanel.transform.FindChild ("BowPrizeItem").GetChild (2).GetComponent<Image> ().sprite = moneyLevelImage;
 				if (wonItem == 50) {
 					prizePanel.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = "10";
 				}
 			} else {
-				prizePanel.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = itemType1.ToString ();
+				prizePanel.transform.FindChild ("BowPrizeItem").GetChild (2).GetChild (0).GetChild (0).GetComponent<Text> ().text = itemType.ToString ();
 			}
 				
 			prizePanel.transform.GetChild (4).GetComponent<Button> ().onClick.AddListener (() => {
