@@ -266,10 +266,10 @@ public class CarsMenu : MonoBehaviour
                             StopCoroutine(countdownRoutine);
                         }
 
-                        TimeSpan passedTime = car.financeDueTime - DateTime.UtcNow;
-						int hour = passedTime.Hours;
-						if (passedTime.Days > 0)
-							hour += passedTime.Days * 24;
+                        TimeSpan remainingTime = car.financeDueTime - DateTime.UtcNow;
+						int hour = remainingTime.Hours;
+						if (remainingTime.Days > 0)
+							hour += remainingTime.Days * 24;
 
 						if (hour <= 24)
 						{
@@ -435,10 +435,10 @@ public class CarsMenu : MonoBehaviour
                         StopCoroutine(countdownRoutine);
                     }
 
-                    TimeSpan passedTime = car.financeDueTime - DateTime.UtcNow;
-                    int hour = passedTime.Hours;
-                    if (passedTime.Days > 0)
-                        hour += passedTime.Days * 24;
+                    TimeSpan remainingTime = car.financeDueTime - DateTime.UtcNow;
+                    int hour = remainingTime.Hours;
+                    if (remainingTime.Days > 0)
+                        hour += remainingTime.Days * 24;
 
                     if (hour <= 24)
                     {
@@ -548,14 +548,14 @@ public class CarsMenu : MonoBehaviour
         {
             while (LoseItemText.activeSelf)
             {
-                TimeSpan passedTime = item.financeDueTime - DateTime.UtcNow;
-                int hour = passedTime.Hours;
-                if (passedTime.Days > 0)
-                    hour += passedTime.Days * 24;
+                TimeSpan remainingTime = item.financeDueTime - DateTime.UtcNow;
+                int hour = remainingTime.Hours;
+                if (remainingTime.Days > 0)
+                    hour += remainingTime.Days * 24;
 
-                LoseItemText.GetComponent<Text>().text = hour + "h " + passedTime.Minutes + "min " + passedTime.Seconds + "s";
+                LoseItemText.GetComponent<Text>().text = hour + "h " + remainingTime.Minutes + "min " + remainingTime.Seconds + "s";
 
-                if (hour <= 0 && passedTime.Minutes <= 0 && passedTime.Seconds <= 0)
+                if (hour <= 0 && remainingTime.Minutes <= 0 && remainingTime.Seconds <= 0)
                 {
                     LoseItemText.SetActive(false);
                     print("calling get inventory");
