@@ -300,11 +300,11 @@ public class GunsMasksMenu : MonoBehaviour {
 						}
 						foreach (var item in GameManager.Instance.playerData.Guns.Where(i => i.subType == (ItemSubType)currentSubtype && i.isFinanced == true)) {
 
-							var financeDueTime = (item.financeDueTime) - DateTime.UtcNow;
-							int remainingHours = financeDueTime.Hours;
+							var remainingTime = (item.financeDueTime) - DateTime.UtcNow;
+							int remainingHours = remainingTime.Hours;
 
-							if (financeDueTime.Days > 0) {
-								remainingHours += (financeDueTime.Days * 24);
+							if (remainingTime.Days > 0) {
+								remainingHours += (remainingTime.Days * 24);
 							}
 
 							if (remainingHours <= 24) {
@@ -386,11 +386,11 @@ public class GunsMasksMenu : MonoBehaviour {
 						}
 						foreach (var item in GameManager.Instance.playerData.Masks.Where(i => i.subType == (ItemSubType)currentSubtype && i.isFinanced == true)) {
 
-							var financeDueTime = (item.financeDueTime) - DateTime.UtcNow;
-							int remainingHours = financeDueTime.Hours;
+							var remainingTime = (item.financeDueTime) - DateTime.UtcNow;
+							int remainingHours = remainingTime.Hours;
 
-							if (financeDueTime.Days > 0) {
-								remainingHours += (financeDueTime.Days * 24);
+							if (remainingTime.Days > 0) {
+								remainingHours += (remainingTime.Days * 24);
 							}
 
 							if (remainingHours <= 24) {
@@ -582,11 +582,11 @@ public class GunsMasksMenu : MonoBehaviour {
 						}
 						foreach (var item in GameManager.Instance.playerData.Guns.Where(i => i.subType == (ItemSubType)currentSubtype && i.isFinanced == true)) {
 
-							var financeDueTime = (item.financeDueTime) - DateTime.UtcNow;
-							int remainingHours = financeDueTime.Hours;
+							var remainingTime = (item.financeDueTime) - DateTime.UtcNow;
+							int remainingHours = remainingTime.Hours;
 
-							if (financeDueTime.Days > 0) {
-								remainingHours += (financeDueTime.Days * 24);
+							if (remainingTime.Days > 0) {
+								remainingHours += (remainingTime.Days * 24);
 							}
 
 							if (remainingHours <= 24) {
@@ -667,11 +667,11 @@ public class GunsMasksMenu : MonoBehaviour {
 						}
 						foreach (var item in GameManager.Instance.playerData.Masks.Where(i => i.subType == (ItemSubType)currentSubtype && i.isFinanced == true)) {
 
-							var financeDueTime = (item.financeDueTime) - DateTime.UtcNow;
-							int remainingHours = financeDueTime.Hours;
+							var remainingTime = (item.financeDueTime) - DateTime.UtcNow;
+							int remainingHours = remainingTime.Hours;
 
-							if (financeDueTime.Days > 0) {
-								remainingHours += (financeDueTime.Days * 24);
+							if (remainingTime.Days > 0) {
+								remainingHours += (remainingTime.Days * 24);
 							}
 
 							if (remainingHours <= 24) {
