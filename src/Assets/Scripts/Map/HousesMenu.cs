@@ -249,14 +249,14 @@ public class HousesMenu : MonoBehaviour {
                     houseInfoPawnedText.text = string.Empty;
                     foreach (var item in GameManager.Instance.playerData.Houses.Where(i => i.subType == ItemSubType.CrackHouse && !i.pawned && i.isFinanced == true))
                     {
-                        TimeSpan ts;
-                        ts = item.financeDueTime - DateTime.UtcNow;
+                        TimeSpan remainingTime;
+                        remainingTime = item.financeDueTime - DateTime.UtcNow;
 
-                        int hour = ts.Hours;
+                        int hour = remainingTime.Hours;
 
-                        if (ts.Days > 0)
+                        if (remainingTime.Days > 0)
                         {
-                            hour += ts.Days * 24;
+                            hour += remainingTime.Days * 24;
                         }
 
                         if (hour <= 24)
@@ -301,14 +301,14 @@ public class HousesMenu : MonoBehaviour {
                     houseInfoPawnedText.text = string.Empty;
                     foreach (var item in GameManager.Instance.playerData.Houses.Where(i => i.subType == ItemSubType.RegularHouse && !i.pawned && i.isFinanced == true))
                     {
-                        TimeSpan ts;
-                        ts = item.financeDueTime - DateTime.UtcNow;
+                        TimeSpan remainingTime;
+                        remainingTime = item.financeDueTime - DateTime.UtcNow;
 
-                        int hour = ts.Hours;
+                        int hour = remainingTime.Hours;
 
-                        if (ts.Days > 0)
+                        if (remainingTime.Days > 0)
                         {
-                            hour += ts.Days * 24;
+                            hour += remainingTime.Days * 24;
                         }
 
                         if (hour <= 24)
@@ -351,14 +351,14 @@ public class HousesMenu : MonoBehaviour {
                     houseInfoPawnedText.text = string.Empty;
                     foreach (var item in GameManager.Instance.playerData.Houses.Where(i => i.subType == ItemSubType.LargeHouse && !i.pawned && i.isFinanced == true))
                     {
-                        TimeSpan ts;
-                        ts = item.financeDueTime - DateTime.UtcNow;
+                        TimeSpan remainingTime;
+                        remainingTime = item.financeDueTime - DateTime.UtcNow;
 
-                        int hour = ts.Hours;
+                        int hour = remainingTime.Hours;
 
-                        if (ts.Days > 0)
+                        if (remainingTime.Days > 0)
                         {
-                            hour += ts.Days * 24;
+                            hour += remainingTime.Days * 24;
                         }
 
                         if (hour <= 24)
@@ -400,14 +400,14 @@ public class HousesMenu : MonoBehaviour {
                     houseInfoPawnedText.text = string.Empty;
                     foreach (var item in GameManager.Instance.playerData.Houses.Where(i => i.subType == ItemSubType.Mansion && !i.pawned && i.isFinanced == true))
                     {
-                        TimeSpan ts;
-                        ts = item.financeDueTime - DateTime.UtcNow;
+                        TimeSpan remainingTime;
+                        remainingTime = item.financeDueTime - DateTime.UtcNow;
 
-                        int hour = ts.Hours;
+                        int hour = remainingTime.Hours;
 
-                        if (ts.Days > 0)
+                        if (remainingTime.Days > 0)
                         {
-                            hour += ts.Days * 24;
+                            hour += remainingTime.Days * 24;
                         }
 
                         if (hour <= 24)
@@ -449,14 +449,14 @@ public class HousesMenu : MonoBehaviour {
                     houseInfoPawnedText.text = string.Empty;
                     foreach (var item in GameManager.Instance.playerData.Houses.Where(i => i.subType == ItemSubType.Estate && !i.pawned && i.isFinanced == true))
                     {
-                        TimeSpan ts;
-                        ts = item.financeDueTime - DateTime.UtcNow;
+                        TimeSpan remainingTime;
+                        remainingTime = item.financeDueTime - DateTime.UtcNow;
 
-                        int hour = ts.Hours;
+                        int hour = remainingTime.Hours;
 
-                        if (ts.Days > 0)
+                        if (remainingTime.Days > 0)
                         {
-                            hour += ts.Days * 24;
+                            hour += remainingTime.Days * 24;
                         }
 
                         if (hour <= 24)
