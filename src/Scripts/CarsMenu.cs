@@ -280,8 +280,8 @@ public class CarsMenu : MonoBehaviour
 
 							
 							print ("***** current subtype in car: " + currentSubtype);
-							int n = GameManager.Instance.playerData.Cars.Where(i => i.subType == car.subType && i.isFinanced == true).Count();
-							carInfoText.text = "Financed: " + n;
+							int financedCount = GameManager.Instance.playerData.Cars.Where(i => i.subType == car.subType && i.isFinanced == true).Count();
+							carInfoText.text = "Financed: " + financedCount;
 
 								hoodDisplay.sprite = hoodDisplaySprites[currentSubtype-2];
 
@@ -449,8 +449,8 @@ public class CarsMenu : MonoBehaviour
 
 
                         print("***** current subtype in car: " + currentSubtype);
-                        int n = GameManager.Instance.playerData.Cars.Where(i => i.subType == car.subType && i.isFinanced == true).Count();
-                        carInfoText.text = "Financed: " + n;
+                        int financedCount = GameManager.Instance.playerData.Cars.Where(i => i.subType == car.subType && i.isFinanced == true).Count();
+                        carInfoText.text = "Financed: " + financedCount;
 
                         hoodDisplay.sprite = hoodDisplaySprites[currentSubtype - 2];
 
