@@ -288,7 +288,7 @@ public class CarsMenu : MonoBehaviour
 							TimeSpan time = DateTime.Parse((car.financeTime + financingDuration).ToString()).Subtract(DateTime.UtcNow);
 
 							print ("Level: " + GameManager.Instance.playerData.Level + " currentsubtype-1: " + (currentSubtype - 1));
-							if (GameManager.Instance.playerData.Level >= (int)currentSubtype-1)
+							if (GameManager.Instance.playerData.Level >= currentSubtype-1)
 							{
                                 paymentDue.transform.FindChild("GoPayButton").gameObject.SetActive(true);
                                 LockText.SetActive(false);
@@ -457,7 +457,7 @@ public class CarsMenu : MonoBehaviour
                         TimeSpan time = DateTime.Parse((car.financeTime + financingDuration).ToString()).Subtract(DateTime.UtcNow);
 
                         print("Level: " + GameManager.Instance.playerData.Level + " currentsubtype-1: " + (currentSubtype - 1));
-                        if (GameManager.Instance.playerData.Level >= (int)currentSubtype - 1)
+                        if (GameManager.Instance.playerData.Level >= currentSubtype - 1)
                         {
                             paymentDue.transform.FindChild("GoPayButton").gameObject.SetActive(true);
                             LockText.SetActive(false);
