@@ -680,8 +680,8 @@ public class LoansMenu : MonoBehaviour
             clone2.transform.GetChild(3).GetComponent<Text>().text = pawnPrice.ToString();
 
             //Banner level
-            int subtpe = (int)item.subType;
-            int bannerItemNumberSubtype = GameManager.Instance.playerData.GetBannerFromSubtype(subtpe);
+            int subtype = (int)item.subType;
+            int bannerItemNumberSubtype = GameManager.Instance.playerData.GetBannerFromSubtype(subtype);
             print(" ˆˆ^ bannerItem number to assign level  " + bannerItemNumberSubtype);
             switch (bannerItemNumberSubtype)
             {
