@@ -320,7 +320,7 @@ public class LoansMenu : MonoBehaviour
          || GameManager.Instance.playerData.Houses.Where(i => !i.pawned && !i.isFinanced).Count() > 0
          || GameManager.Instance.playerData.Guns.Where(i => !i.pawned && !i.isFinanced).Count() > 0
          || GameManager.Instance.playerData.Masks.Where(i => !i.pawned && !i.isFinanced).Count() > 0)
-        { int paymentDue = 0;
+        { int paymentDueCounter = 0;
 
             List<Loan> loans = GameManager.Instance.playerData.Loans;
             List<InventoryItem> allitems = GameManager.Instance.playerData.Inventory;
@@ -336,12 +336,12 @@ public class LoansMenu : MonoBehaviour
                 if (loan.loanTime < DateTime.UtcNow)
                 {
                     print("inside if (loan.loanTime < DateTime.UtcNow) { ");
-                    paymentDue++;
+                    paymentDueCounter++;
 
                 }
             }
 
-            if (paymentDue > 0 )
+            if (paymentDueCounter > 0 )
             {
                 print("Inside if (paymentDueCounter > 0) ..");
 
