@@ -500,7 +500,7 @@ public class LoansMenu : MonoBehaviour
 
     void InstantiateItems(GameObject clone, GameObject prefab, string name)
     {
-        clone = Instantiate(prefab) as GameObject;
+        clone = Instantiate(prefab);
         clone.transform.SetParent(contentLoanItems.transform);
 
         clone.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -558,7 +558,7 @@ public class LoansMenu : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-        GameObject clone = Instantiate(loansContainerPrefab) as GameObject;
+        GameObject clone = Instantiate(loansContainerPrefab);
         clone.transform.SetParent(contentOutstandingLoans.transform);
 
         clone.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
@@ -585,7 +585,7 @@ public class LoansMenu : MonoBehaviour
             Transform itemPlacement = GameObject.Find(item.loanID.ToString()).transform.GetChild(4).GetChild(0).GetChild(0);
             itemPlacement.GetComponent<RectTransform>().offsetMax += new Vector2(0, 88);
             print("Instantiate itemToPawnPrefab inside loanContainer");
-            GameObject clone2 = Instantiate(itemToPawnPrefab) as GameObject;
+            GameObject clone2 = Instantiate(itemToPawnPrefab);
             clone2.transform.SetParent(itemPlacement);
             clone2.transform.localScale = new Vector3(1f, 1f, 1f);
             clone2.name = itemNumber.ToString();
@@ -741,7 +741,7 @@ public class LoansMenu : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-        GameObject clone = Instantiate(loansContainerPrefab) as GameObject;
+        GameObject clone = Instantiate(loansContainerPrefab);
         clone.transform.SetParent(contentOutstandingLoans.transform);
 
         clone.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
@@ -766,7 +766,7 @@ public class LoansMenu : MonoBehaviour
             Transform itemPlacement = clone.transform.GetChild(4).GetChild(0).GetChild(0);
             itemPlacement.GetComponent<RectTransform>().offsetMax += new Vector2(0, 88);
             print("Instantiate itemToPawnPrefab inside loanContainer");
-            GameObject clone2 = Instantiate(itemToPawnPrefab) as GameObject;
+            GameObject clone2 = Instantiate(itemToPawnPrefab);
             clone2.transform.SetParent(itemPlacement);
             clone2.transform.localScale = new Vector3(1f, 1f, 1f);
             clone2.name = itemNumber.ToString();
