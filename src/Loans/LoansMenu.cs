@@ -363,10 +363,10 @@ public class LoansMenu : MonoBehaviour
                 StartCoroutine(ResetInterests());
 
                 //make background red for collateral loanContainer
-                GameObject[] loanContainters = GameObject.FindGameObjectsWithTag("loanContainer");
-                for (int i = 0; i < loanContainters.Length; ++i)
+                GameObject[] loanContainers = GameObject.FindGameObjectsWithTag("loanContainer");
+                for (int i = 0; i < loanContainers.Length; ++i)
                 {
-                    loanContainters[i].transform.GetChild(0).GetComponent<Image>().color = Color.red;
+                    loanContainers[i].transform.GetChild(0).GetComponent<Image>().color = Color.red;
                 }
             }
             else
@@ -394,10 +394,10 @@ public class LoansMenu : MonoBehaviour
                 StartCoroutine(ResetPayOffs());
 
                 //make background green for collateral loanContainer
-                GameObject[] loanContainters = GameObject.FindGameObjectsWithTag("loanContainer");
-                for (int i = 0; i < loanContainters.Length; ++i)
+                GameObject[] loanContainers = GameObject.FindGameObjectsWithTag("loanContainer");
+                for (int i = 0; i < loanContainers.Length; ++i)
                 {
-                    loanContainters[i].transform.GetChild(0).GetComponent<Image>().color = Color.green;
+                    loanContainers[i].transform.GetChild(0).GetComponent<Image>().color = Color.green;
                 }
 
             }
