@@ -810,7 +810,7 @@ public class LoansMenu : MonoBehaviour
 
             //get Item type name based on GameDataClass enum
             int itemNumberSubtype = (int)item.subType;
-            int nameOfItemType = GameManager.Instance.playerData.GetItemFromSubtype(itemNumberSubtype);
+            int itemTypeNumber = GameManager.Instance.playerData.GetItemFromSubtype(itemNumberSubtype);
 
             //Item price fill
 
@@ -843,9 +843,9 @@ public class LoansMenu : MonoBehaviour
             clone2.transform.GetChild(3).GetComponent<Text>().text = finalPawnPrice.ToString();
 
             //Item Name 
-            ItemType objName = (ItemType)Enum.ToObject(typeof(ItemType), nameOfItemType);
-            Debug.Log("Type item: " + objName);
-            clone2.transform.GetChild(2).GetComponent<Text>().text = objName.ToString();
+            ItemType itemType = (ItemType)Enum.ToObject(typeof(ItemType), itemTypeNumber);
+            Debug.Log("Type item: " + itemType);
+            clone2.transform.GetChild(2).GetComponent<Text>().text = itemType.ToString();
 
 
             //always  reset scroll snap to most recen instantiate number
