@@ -257,16 +257,16 @@ public class GiftCardsMenu : MonoBehaviour
         GameObject cards = GameObject.Find("ContentCardsGoogle").gameObject;
 
         var cardG1 = GameManager.Instance.playerData.giftCardsList.Where(i => i.item_subtype_id == 33).FirstOrDefault();
-        Transform card11 = cards.transform.GetChild(0).transform;
-        CheckCard(card11, cardG1, 1);
+        Transform card1Tr = cards.transform.GetChild(0).transform;
+        CheckCard(card1Tr, cardG1, 1);
 
         var cardG2 = GameManager.Instance.playerData.giftCardsList.Where(i => i.item_subtype_id == 36).FirstOrDefault();
-        Transform card12 = cards.transform.GetChild(1).transform;
-        CheckCard(card12, cardG2, 2);
+        Transform card2Tr = cards.transform.GetChild(1).transform;
+        CheckCard(card2Tr, cardG2, 2);
 
         var cardG3 = GameManager.Instance.playerData.giftCardsList.Where(i => i.item_subtype_id == 39).FirstOrDefault();
-        Transform card13 = cards.transform.GetChild(2).transform;
-        CheckCard(card13, cardG3, 3);
+        Transform card3Tr = cards.transform.GetChild(2).transform;
+        CheckCard(card3Tr, cardG3, 3);
 
         currentGiftCardSubtype = googleCards[scrollSnap._currentPage];
         var cardG = GameManager.Instance.playerData.giftCardsList.Where(i => i.item_subtype_id == currentGiftCardSubtype).FirstOrDefault();
