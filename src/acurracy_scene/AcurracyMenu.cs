@@ -48,8 +48,8 @@ public class AcurracyMenu : MonoBehaviour {
 
 	public void OnBuyAccuracyMinutesOk(object sender,EventArgs e)
 	{
-		JsonEventArg test = (JsonEventArg) e;
-		Debug.Log ("BuyAccuracyMinutesOk: " + test.json);
+		JsonEventArg js = (JsonEventArg) e;
+		Debug.Log ("BuyAccuracyMinutesOk: " + js.json);
 		buyingAccuracyPanel.SetActive (false);
 		trainingInProgressPanel.SetActive (true);
 		accuracyBuying = 0;		
@@ -285,15 +285,15 @@ public class AcurracyMenu : MonoBehaviour {
 
 	public void OnSpeedUpTrainingOk(object sender,EventArgs e)
 	{		
-		JsonEventArg test = (JsonEventArg) e;
-		Debug.Log ("OnSpeedUpTrainingOk: " + test.json);
+		JsonEventArg js = (JsonEventArg) e;
+		Debug.Log ("OnSpeedUpTrainingOk: " + js.json);
 		GameManager.Instance.server.GetData ();	
 	}
 
 	public void OnSpeedUpTrainingError(object sender,EventArgs e)
 	{		
-		JsonEventArg test = (JsonEventArg) e;
-		Debug.Log ("OnSpeedUpTrainingError: " + test.json);
+		JsonEventArg js = (JsonEventArg) e;
+		Debug.Log ("OnSpeedUpTrainingError: " + js.json);
 	}
 
 	public void OnBtnVideoClick() {
