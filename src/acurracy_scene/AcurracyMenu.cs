@@ -74,9 +74,9 @@ public class AcurracyMenu : MonoBehaviour {
 		Debug.Log("ACC2 " + acc);
 		TimeSpan passedTime =  DateTime.UtcNow - GameManager.Instance.timeDiffNow - GameManager.Instance.playerData.AccuracyTime;
 		TimeSpan remainingTime =  DateTime.Parse((GameManager.Instance.playerData.AccuracyTime + new TimeSpan(0, GameManager.Instance.playerData.AccuracyTrainingMinutes,0)).ToString()).Subtract(DateTime.UtcNow - GameManager.Instance.timeDiffNow);
-		int elaps = (int)passedTime.TotalMinutes;
-		remainingTrainingMinutes = GameManager.Instance.playerData.AccuracyTrainingMinutes - elaps;
-		Debug.Log(string.Empty+elaps+" "+remainingTrainingMinutes);
+		int elapsedMinutes = (int)passedTime.TotalMinutes;
+		remainingTrainingMinutes = GameManager.Instance.playerData.AccuracyTrainingMinutes - elapsedMinutes;
+		Debug.Log(string.Empty+elapsedMinutes+" "+remainingTrainingMinutes);
 		currentAcurracyText.text = acc + " / ";
 
 		if (level == 1) {
