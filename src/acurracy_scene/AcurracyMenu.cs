@@ -232,8 +232,8 @@ public class AcurracyMenu : MonoBehaviour {
 		}
 	}
 
-	private void AddMinutes(int minutes) {
-		while (0 < minutes) {
+	private void AddMinutes(int points) {
+		while (0 < points) {
 			if (GameManager.Instance.playerData.Accuracy + accuracyBuying <= 40) {
 				accuracyTrainingMinutes += GameManager.Instance.gameData.AccuracyDuration1;
 				accuracyCost += GameManager.Instance.gameData.AccuracyCost1;
@@ -250,13 +250,13 @@ public class AcurracyMenu : MonoBehaviour {
 				accuracyTrainingMinutes += GameManager.Instance.gameData.AccuracyDuration5;
 				accuracyCost += GameManager.Instance.gameData.AccuracyCost5;
 			}
-			minutes--;
+			points--;
 		}
 		payAmount.text = accuracyCost.ToString();
 	}
 
-	private void SubMinutes(int minutes) {
-		while (0 < minutes) {
+	private void SubMinutes(int points) {
+		while (0 < points) {
 			if (GameManager.Instance.playerData.Accuracy + accuracyBuying <= 40) {
 				accuracyTrainingMinutes -= GameManager.Instance.gameData.AccuracyDuration1;
 				accuracyCost -= GameManager.Instance.gameData.AccuracyCost1;
@@ -273,7 +273,7 @@ public class AcurracyMenu : MonoBehaviour {
 				accuracyTrainingMinutes -= GameManager.Instance.gameData.AccuracyDuration5;
 				accuracyCost -= GameManager.Instance.gameData.AccuracyCost5;
 			}
-			minutes--;
+			points--;
 		}
 		payAmount.text = accuracyCost.ToString();
 	}
