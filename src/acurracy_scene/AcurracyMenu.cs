@@ -92,8 +92,8 @@ public class AcurracyMenu : MonoBehaviour {
 			maxAcurracyText.text = "50%";
 			accuracyMax = 50;
 			classMaxText.text = "(CLASS 2 MAX)";
-			if (acc > 50) {
-				GameManager.Instance.playerData.Accuracy = 50;
+			if (acc > accuracyMax) {
+				GameManager.Instance.playerData.Accuracy = accuracyMax;
 				GameManager.Instance.server.SetData ();
 				currentAcurracyText.text = "50 / ";
 			}
@@ -101,8 +101,8 @@ public class AcurracyMenu : MonoBehaviour {
 			maxAcurracyText.text = "60%";
 			accuracyMax = 60;
 			classMaxText.text = "(CLASS 3 MAX)";
-			if (acc > 60) {
-				GameManager.Instance.playerData.Accuracy = 60;
+			if (acc > accuracyMax) {
+				GameManager.Instance.playerData.Accuracy = accuracyMax;
 				GameManager.Instance.server.SetData ();
 				currentAcurracyText.text = "60 / ";
 			}
@@ -110,8 +110,8 @@ public class AcurracyMenu : MonoBehaviour {
 			maxAcurracyText.text = "70%";
 			accuracyMax = 70;
 			classMaxText.text = "(CLASS 4 MAX)";
-			if (acc > 70) {
-				GameManager.Instance.playerData.Accuracy = 70;
+			if (acc > accuracyMax) {
+				GameManager.Instance.playerData.Accuracy = accuracyMax;
 				GameManager.Instance.server.SetData ();
 				currentAcurracyText.text = "70 / ";
 			}
@@ -119,8 +119,8 @@ public class AcurracyMenu : MonoBehaviour {
 			maxAcurracyText.text = "75%";
 			accuracyMax = 75;
 			classMaxText.text = "(CLASS 5 MAX)";
-			if (acc > 75) {
-				GameManager.Instance.playerData.Accuracy = 75;
+			if (acc > accuracyMax) {
+				GameManager.Instance.playerData.Accuracy = accuracyMax;
 				GameManager.Instance.server.SetData ();
 				currentAcurracyText.text = "75 / ";
 			}
