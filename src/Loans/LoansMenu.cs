@@ -320,7 +320,7 @@ public class LoansMenu : MonoBehaviour
          || GameManager.Instance.playerData.Houses.Where(i => !i.pawned && !i.isFinanced).Count() > 0
          || GameManager.Instance.playerData.Guns.Where(i => !i.pawned && !i.isFinanced).Count() > 0
          || GameManager.Instance.playerData.Masks.Where(i => !i.pawned && !i.isFinanced).Count() > 0)
-        { int paymentDue = 0;
+        { int paymentDueCounter = 0;
 
             List<Loan> loans = GameManager.Instance.playerData.Loans;
             List<InventoryItem> allitems = GameManager.Instance.playerData.Inventory;
@@ -336,12 +336,12 @@ public class LoansMenu : MonoBehaviour
                 if (loan.loanTime < DateTime.UtcNow)
                 {
                     print("inside if (loan.loanTime < DateTime.UtcNow) { ");
-                    paymentDue++;
+                    paymentDueCounter++;
 
                 }
             }
 
-            if (paymentDue > 0 )
+            if (paymentDueCounter > 0 )
             {
                 print("Inside if (paymentDueCounter > 0) ..");
 
@@ -363,10 +363,10 @@ public class LoansMenu : MonoBehaviour
                 StartCoroutine(ResetInterests());
 
                 //make background red for collateral loanContainer
-                GameObject[] loanContainters = GameObject.FindGameObjectsWithTag("loanContainer");
-                for (int i = 0; i < loanContainters.Length; ++i)
+                GameObject[] loanContainers = GameObject.FindGameObjectsWithTag("loanContainer");
+                for (int i = 0; i < loanContainers.Length; ++i)
                 {
-                    loanContainters[i].transform.GetChild(0).GetComponent<Image>().color = Color.red;
+                    loanContainers[i].transform.GetChild(0).GetComponent<Image>().color = Color.red;
                 }
             }
             else
@@ -394,10 +394,10 @@ public class LoansMenu : MonoBehaviour
                 StartCoroutine(ResetPayOffs());
 
                 //make background green for collateral loanContainer
-                GameObject[] loanContainters = GameObject.FindGameObjectsWithTag("loanContainer");
-                for (int i = 0; i < loanContainters.Length; ++i)
+                GameObject[] loanContainers = GameObject.FindGameObjectsWithTag("loanContainer");
+                for (int i = 0; i < loanContainers.Length; ++i)
                 {
-                    loanContainters[i].transform.GetChild(0).GetComponent<Image>().color = Color.green;
+                    loanContainers[i].transform.GetChild(0).GetComponent<Image>().color = Color.green;
                 }
 
             }
@@ -500,7 +500,7 @@ public class LoansMenu : MonoBehaviour
 
     void InstantiateItems(GameObject clone, GameObject prefab, string name)
     {
-        clone = Instantiate(prefab) as GameObject;
+        clone = Instantiate(prefab);
         clone.transform.SetParent(contentLoanItems.transform);
 
         clone.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -558,7 +558,7 @@ public class LoansMenu : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-        GameObject clone = Instantiate(loansContainerPrefab) as GameObject;
+        GameObject clone = Instantiate(loansContainerPrefab);
         clone.transform.SetParent(contentOutstandingLoans.transform);
 
         clone.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
@@ -585,7 +585,7 @@ public class LoansMenu : MonoBehaviour
             Transform itemPlacement = GameObject.Find(item.loanID.ToString()).transform.GetChild(4).GetChild(0).GetChild(0);
             itemPlacement.GetComponent<RectTransform>().offsetMax += new Vector2(0, 88);
             print("Instantiate itemToPawnPrefab inside loanContainer");
-            GameObject clone2 = Instantiate(itemToPawnPrefab) as GameObject;
+            GameObject clone2 = Instantiate(itemToPawnPrefab);
             clone2.transform.SetParent(itemPlacement);
             clone2.transform.localScale = new Vector3(1f, 1f, 1f);
             clone2.name = itemNumber.ToString();
@@ -680,8 +680,8 @@ public class LoansMenu : MonoBehaviour
             clone2.transform.GetChild(3).GetComponent<Text>().text = pawnPrice.ToString();
 
             //Banner level
-            int subtpe = (int)item.subType;
-            int bannerItemNumberSubtype = GameManager.Instance.playerData.GetBannerFromSubtype(subtpe);
+            int subtype = (int)item.subType;
+            int bannerItemNumberSubtype = GameManager.Instance.playerData.GetBannerFromSubtype(subtype);
             print(" ˆˆ^ bannerItem number to assign level  " + bannerItemNumberSubtype);
             switch (bannerItemNumberSubtype)
             {
@@ -741,7 +741,7 @@ public class LoansMenu : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-        GameObject clone = Instantiate(loansContainerPrefab) as GameObject;
+        GameObject clone = Instantiate(loansContainerPrefab);
         clone.transform.SetParent(contentOutstandingLoans.transform);
 
         clone.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
@@ -766,7 +766,7 @@ public class LoansMenu : MonoBehaviour
             Transform itemPlacement = clone.transform.GetChild(4).GetChild(0).GetChild(0);
             itemPlacement.GetComponent<RectTransform>().offsetMax += new Vector2(0, 88);
             print("Instantiate itemToPawnPrefab inside loanContainer");
-            GameObject clone2 = Instantiate(itemToPawnPrefab) as GameObject;
+            GameObject clone2 = Instantiate(itemToPawnPrefab);
             clone2.transform.SetParent(itemPlacement);
             clone2.transform.localScale = new Vector3(1f, 1f, 1f);
             clone2.name = itemNumber.ToString();
@@ -810,7 +810,7 @@ public class LoansMenu : MonoBehaviour
 
             //get Item type name based on GameDataClass enum
             int itemNumberSubtype = (int)item.subType;
-            int nameOfItemType = GameManager.Instance.playerData.GetItemFromSubtype(itemNumberSubtype);
+            int itemTypeNumber = GameManager.Instance.playerData.GetItemFromSubtype(itemNumberSubtype);
 
             //Item price fill
 
@@ -843,9 +843,9 @@ public class LoansMenu : MonoBehaviour
             clone2.transform.GetChild(3).GetComponent<Text>().text = finalPawnPrice.ToString();
 
             //Item Name 
-            ItemType objName = (ItemType)Enum.ToObject(typeof(ItemType), nameOfItemType);
-            Debug.Log("Type item: " + objName);
-            clone2.transform.GetChild(2).GetComponent<Text>().text = objName.ToString();
+            ItemType itemType = (ItemType)Enum.ToObject(typeof(ItemType), itemTypeNumber);
+            Debug.Log("Type item: " + itemType);
+            clone2.transform.GetChild(2).GetComponent<Text>().text = itemType.ToString();
 
 
             //always  reset scroll snap to most recen instantiate number

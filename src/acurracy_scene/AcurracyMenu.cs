@@ -48,8 +48,8 @@ public class AcurracyMenu : MonoBehaviour {
 
 	public void OnBuyAccuracyMinutesOk(object sender,EventArgs e)
 	{
-		JsonEventArg test = (JsonEventArg) e;
-		Debug.Log ("BuyAccuracyMinutesOk: " + test.json);
+		JsonEventArg js = (JsonEventArg) e;
+		Debug.Log ("BuyAccuracyMinutesOk: " + js.json);
 		buyingAccuracyPanel.SetActive (false);
 		trainingInProgressPanel.SetActive (true);
 		accuracyBuying = 0;		
@@ -74,9 +74,9 @@ public class AcurracyMenu : MonoBehaviour {
 		Debug.Log("ACC2 " + acc);
 		TimeSpan passedTime =  DateTime.UtcNow - GameManager.Instance.timeDiffNow - GameManager.Instance.playerData.AccuracyTime;
 		TimeSpan remainingTime =  DateTime.Parse((GameManager.Instance.playerData.AccuracyTime + new TimeSpan(0, GameManager.Instance.playerData.AccuracyTrainingMinutes,0)).ToString()).Subtract(DateTime.UtcNow - GameManager.Instance.timeDiffNow);
-		int elaps = (int)passedTime.TotalMinutes;
-		remainingTrainingMinutes = GameManager.Instance.playerData.AccuracyTrainingMinutes - elaps;
-		Debug.Log(string.Empty+elaps+" "+remainingTrainingMinutes);
+		int elapsedMinutes = (int)passedTime.TotalMinutes;
+		remainingTrainingMinutes = GameManager.Instance.playerData.AccuracyTrainingMinutes - elapsedMinutes;
+		Debug.Log(string.Empty+elapsedMinutes+" "+remainingTrainingMinutes);
 		currentAcurracyText.text = acc + " / ";
 
 		if (level == 1) {
@@ -92,8 +92,8 @@ public class AcurracyMenu : MonoBehaviour {
 			maxAcurracyText.text = "50%";
 			accuracyMax = 50;
 			classMaxText.text = "(CLASS 2 MAX)";
-			if (acc > 50) {
-				GameManager.Instance.playerData.Accuracy = 50;
+			if (acc > accuracyMax) {
+				GameManager.Instance.playerData.Accuracy = accuracyMax;
 				GameManager.Instance.server.SetData ();
 				currentAcurracyText.text = "50 / ";
 			}
@@ -101,8 +101,8 @@ public class AcurracyMenu : MonoBehaviour {
 			maxAcurracyText.text = "60%";
 			accuracyMax = 60;
 			classMaxText.text = "(CLASS 3 MAX)";
-			if (acc > 60) {
-				GameManager.Instance.playerData.Accuracy = 60;
+			if (acc > accuracyMax) {
+				GameManager.Instance.playerData.Accuracy = accuracyMax;
 				GameManager.Instance.server.SetData ();
 				currentAcurracyText.text = "60 / ";
 			}
@@ -110,8 +110,8 @@ public class AcurracyMenu : MonoBehaviour {
 			maxAcurracyText.text = "70%";
 			accuracyMax = 70;
 			classMaxText.text = "(CLASS 4 MAX)";
-			if (acc > 70) {
-				GameManager.Instance.playerData.Accuracy = 70;
+			if (acc > accuracyMax) {
+				GameManager.Instance.playerData.Accuracy = accuracyMax;
 				GameManager.Instance.server.SetData ();
 				currentAcurracyText.text = "70 / ";
 			}
@@ -119,8 +119,8 @@ public class AcurracyMenu : MonoBehaviour {
 			maxAcurracyText.text = "75%";
 			accuracyMax = 75;
 			classMaxText.text = "(CLASS 5 MAX)";
-			if (acc > 75) {
-				GameManager.Instance.playerData.Accuracy = 75;
+			if (acc > accuracyMax) {
+				GameManager.Instance.playerData.Accuracy = accuracyMax;
 				GameManager.Instance.server.SetData ();
 				currentAcurracyText.text = "75 / ";
 			}
@@ -232,8 +232,8 @@ public class AcurracyMenu : MonoBehaviour {
 		}
 	}
 
-	private void AddMinutes(int minutes) {
-		while (0 < minutes) {
+	private void AddMinutes(int points) {
+		while (0 < points) {
 			if (GameManager.Instance.playerData.Accuracy + accuracyBuying <= 40) {
 				accuracyTrainingMinutes += GameManager.Instance.gameData.AccuracyDuration1;
 				accuracyCost += GameManager.Instance.gameData.AccuracyCost1;
@@ -250,13 +250,13 @@ public class AcurracyMenu : MonoBehaviour {
 				accuracyTrainingMinutes += GameManager.Instance.gameData.AccuracyDuration5;
 				accuracyCost += GameManager.Instance.gameData.AccuracyCost5;
 			}
-			minutes--;
+			points--;
 		}
 		payAmount.text = accuracyCost.ToString();
 	}
 
-	private void SubMinutes(int minutes) {
-		while (0 < minutes) {
+	private void SubMinutes(int points) {
+		while (0 < points) {
 			if (GameManager.Instance.playerData.Accuracy + accuracyBuying <= 40) {
 				accuracyTrainingMinutes -= GameManager.Instance.gameData.AccuracyDuration1;
 				accuracyCost -= GameManager.Instance.gameData.AccuracyCost1;
@@ -273,7 +273,7 @@ public class AcurracyMenu : MonoBehaviour {
 				accuracyTrainingMinutes -= GameManager.Instance.gameData.AccuracyDuration5;
 				accuracyCost -= GameManager.Instance.gameData.AccuracyCost5;
 			}
-			minutes--;
+			points--;
 		}
 		payAmount.text = accuracyCost.ToString();
 	}
@@ -285,15 +285,15 @@ public class AcurracyMenu : MonoBehaviour {
 
 	public void OnSpeedUpTrainingOk(object sender,EventArgs e)
 	{		
-		JsonEventArg test = (JsonEventArg) e;
-		Debug.Log ("OnSpeedUpTrainingOk: " + test.json);
+		JsonEventArg js = (JsonEventArg) e;
+		Debug.Log ("OnSpeedUpTrainingOk: " + js.json);
 		GameManager.Instance.server.GetData ();	
 	}
 
 	public void OnSpeedUpTrainingError(object sender,EventArgs e)
 	{		
-		JsonEventArg test = (JsonEventArg) e;
-		Debug.Log ("OnSpeedUpTrainingError: " + test.json);
+		JsonEventArg js = (JsonEventArg) e;
+		Debug.Log ("OnSpeedUpTrainingError: " + js.json);
 	}
 
 	public void OnBtnVideoClick() {
