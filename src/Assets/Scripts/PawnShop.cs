@@ -383,7 +383,7 @@ public class PawnShop : MonoBehaviour
     public void OnTestPurchase()
     {
 
-        GameObject popUp = Instantiate(iapPrefab) as GameObject;
+        GameObject popUp = Instantiate(iapPrefab);
         popUp.transform.SetParent(GameObject.FindGameObjectWithTag("MainCanvas").transform);
         popUp.transform.localScale = new Vector3(1, 1, 1);
         popUp.transform.localPosition = new Vector3(0, 0, 0);
@@ -1285,7 +1285,7 @@ public class PawnShop : MonoBehaviour
         print("instantiate payoffss");
         yield return new WaitForEndOfFrame();
         
-        GameObject clone = Instantiate(loansContainerPrefab) as GameObject;
+        GameObject clone = Instantiate(loansContainerPrefab);
         clone.transform.SetParent(contentOutstandingLoans.transform);
         clone.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
         clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -1308,7 +1308,7 @@ public class PawnShop : MonoBehaviour
 
             print("Instantiate itemToPawnPrefab inside loanContainer");
 
-                GameObject childClone = Instantiate(itemToPawnPrefab) as GameObject;
+                GameObject childClone = Instantiate(itemToPawnPrefab);
                 childClone.transform.SetParent(content);
                 childClone.transform.localScale = new Vector3(1, 1, 1);
                 childClone.transform.name = itemNumber.ToString();
@@ -1389,7 +1389,7 @@ public class PawnShop : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
 
-        GameObject clone = Instantiate(loansContainerPrefab) as GameObject;
+        GameObject clone = Instantiate(loansContainerPrefab);
         clone.transform.SetParent(contentOutstandingLoans.transform);
         clone.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
         clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -1415,7 +1415,7 @@ public class PawnShop : MonoBehaviour
 
                 print("Instantiate itemToPawnPrefab inside loanContainer");
 
-                GameObject childClone = Instantiate(itemToPawnPrefab) as GameObject;
+                GameObject childClone = Instantiate(itemToPawnPrefab);
                 childClone.transform.SetParent(content);
                 childClone.transform.localScale = new Vector3(1, 1, 1);
                 childClone.transform.name = itemNumber.ToString();
@@ -1765,7 +1765,7 @@ public class PawnShop : MonoBehaviour
     }
     void InstantiateItems(GameObject clone, GameObject prefab, string name)
     {
-        clone = Instantiate(prefab) as GameObject;
+        clone = Instantiate(prefab);
         clone.transform.SetParent(contentLoanItems.transform);
         clone.transform.localScale = new Vector3(1, 1, 1);
         clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2028,7 +2028,7 @@ public class PawnShop : MonoBehaviour
 
             if (car2CounterLoans > 0)
             {
-                clone = Instantiate(car2Prefab) as GameObject;
+                clone = Instantiate(car2Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2037,7 +2037,7 @@ public class PawnShop : MonoBehaviour
 
             if (house1CounterLoans > 0)
             {
-                clone = Instantiate(house1Prefab) as GameObject;
+                clone = Instantiate(house1Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2046,7 +2046,7 @@ public class PawnShop : MonoBehaviour
 
             if (gun1CounterLoans > 0)
             {
-                clone = Instantiate(gun2Prefab) as GameObject;
+                clone = Instantiate(gun2Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2055,7 +2055,7 @@ public class PawnShop : MonoBehaviour
 
             if (mask1CounterLoans > 0)
             {
-                clone = Instantiate(mask1Prefab) as GameObject;
+                clone = Instantiate(mask1Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2064,7 +2064,7 @@ public class PawnShop : MonoBehaviour
 
             if (car3CounterLoans > 0)
             {
-                clone = Instantiate(car3Prefab) as GameObject;
+                clone = Instantiate(car3Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2073,7 +2073,7 @@ public class PawnShop : MonoBehaviour
 
             if (house2CounterLoans > 0)
             {
-                clone = Instantiate(house2Prefab) as GameObject;
+                clone = Instantiate(house2Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2082,7 +2082,7 @@ public class PawnShop : MonoBehaviour
 
             if (gun2CounterLoans > 0)
             {
-                clone = Instantiate(gun3Prefab) as GameObject;
+                clone = Instantiate(gun3Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2091,7 +2091,7 @@ public class PawnShop : MonoBehaviour
 
             if (mask2CounterLoans > 0)
             {
-                clone = Instantiate(mask2Prefab) as GameObject;
+                clone = Instantiate(mask2Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2100,7 +2100,7 @@ public class PawnShop : MonoBehaviour
 
             if (car4CounterLoans > 0)
             {
-                clone = Instantiate(car4Prefab) as GameObject;
+                clone = Instantiate(car4Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2109,7 +2109,7 @@ public class PawnShop : MonoBehaviour
 
             if (house3CounterLoans > 0)
             {
-                clone = Instantiate(house3Prefab) as GameObject;
+                clone = Instantiate(house3Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2118,7 +2118,7 @@ public class PawnShop : MonoBehaviour
 
             if (gun3CounterLoans > 0)
             {
-                clone = Instantiate(gun4Prefab) as GameObject;
+                clone = Instantiate(gun4Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2127,7 +2127,7 @@ public class PawnShop : MonoBehaviour
 
             if (mask3CounterLoans > 0)
             {
-                clone = Instantiate(mask3Prefab) as GameObject;
+                clone = Instantiate(mask3Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2136,7 +2136,7 @@ public class PawnShop : MonoBehaviour
 
             if (car5CounterLoans > 0)
             {
-                clone = Instantiate(car5Prefab) as GameObject;
+                clone = Instantiate(car5Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2145,7 +2145,7 @@ public class PawnShop : MonoBehaviour
 
             if (house4CounterLoans > 0)
             {
-                clone = Instantiate(house4Prefab) as GameObject;
+                clone = Instantiate(house4Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2155,7 +2155,7 @@ public class PawnShop : MonoBehaviour
             if (house5CounterLoans > 0)
             {
                 print(" UUUUUUU  instantiate house5prefab");
-                clone = Instantiate(house5Prefab) as GameObject;
+                clone = Instantiate(house5Prefab);
                 clone.transform.SetParent(contentLoanItems.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
                 clone.transform.localPosition = new Vector3(0, 0, 0);
@@ -2193,7 +2193,7 @@ public class PawnShop : MonoBehaviour
         Transform content = GameObject.Find("ContentCollateral").transform;
         content.GetComponent<RectTransform>().offsetMax += new Vector2(0, 88);
 
-        GameObject clone = Instantiate(itemToPawnPrefab) as GameObject;
+        GameObject clone = Instantiate(itemToPawnPrefab);
         clone.transform.SetParent(content);
         clone.transform.localScale = new Vector3(1, 1, 1);
         clone.tag = "itemToPawn";
