@@ -389,11 +389,11 @@ public class GunsPawnShop : MonoBehaviour
         pawnShop.terminateFinanceButton.SetActive(true);
 
         TimeSpan passedTime = DateTime.UtcNow - GameManager.Instance.playerData.Guns.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeTime;
-        TimeSpan dueTime = GameManager.Instance.playerData.Guns.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+        TimeSpan remainingTime = GameManager.Instance.playerData.Guns.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
 
-        int hour = dueTime.Hours;
-        if (dueTime.Days > 0)
-            hour += (dueTime.Days * 24);
+        int hour = remainingTime.Hours;
+        if (remainingTime.Days > 0)
+            hour += (remainingTime.Days * 24);
 
         if (hour < 24)
         {
@@ -425,13 +425,13 @@ public class GunsPawnShop : MonoBehaviour
         loseItemTimeText.SetActive(true);
         while (loseItemTimeText.activeSelf)
         {
-            TimeSpan dueTime = GameManager.Instance.playerData.Guns.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+            TimeSpan remainingTime = GameManager.Instance.playerData.Guns.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
 
-            int hour = dueTime.Hours;
-            if (dueTime.Days > 0)
-                hour += (dueTime.Days * 24);
+            int hour = remainingTime.Hours;
+            if (remainingTime.Days > 0)
+                hour += (remainingTime.Days * 24);
 
-            loseItemTimeText.GetComponent<Text>().text = hour + "h " + dueTime.Minutes + "min " + dueTime.Seconds + "s";
+            loseItemTimeText.GetComponent<Text>().text = hour + "h " + remainingTime.Minutes + "min " + remainingTime.Seconds + "s";
             yield return new WaitForSeconds(1);
         }
     }

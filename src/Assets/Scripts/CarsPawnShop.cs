@@ -463,13 +463,13 @@ public class CarsPawnShop : MonoBehaviour
         TimeSpan itemTime = DateTime.UtcNow - cars.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeTime;
 
         // Get hours left to pay
-        TimeSpan dueTime = cars.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+        TimeSpan remainingTime = cars.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
 
 
-        int hour = dueTime.Hours;
-        if (dueTime.Days > 0)
+        int hour = remainingTime.Hours;
+        if (remainingTime.Days > 0)
         {
-            hour += dueTime.Days * 24;
+            hour += remainingTime.Days * 24;
         }
         if (hour < 24)
         {
@@ -506,14 +506,14 @@ public class CarsPawnShop : MonoBehaviour
         while (loseItemTimeText.activeSelf)
         {
             // Get hours left to pay
-            TimeSpan dueTime = cars.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
-            int hour = dueTime.Hours;
-            if (dueTime.Days > 0)
+            TimeSpan remainingTime = cars.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+            int hour = remainingTime.Hours;
+            if (remainingTime.Days > 0)
             {
-                hour += dueTime.Days * 24;
+                hour += remainingTime.Days * 24;
             }
 
-            loseItemTimeText.GetComponent<Text>().text = hour + "h " + dueTime.Minutes + "min " + dueTime.Seconds + "s";
+            loseItemTimeText.GetComponent<Text>().text = hour + "h " + remainingTime.Minutes + "min " + remainingTime.Seconds + "s";
              yield return new WaitForSeconds(1);
         }
     }

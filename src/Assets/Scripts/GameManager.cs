@@ -107,10 +107,10 @@ public class GameManager : MonoBehaviour {
 		GameObject loseItemTimeText = GameObject.Find("LoseItemTimeText");
 		while (loseItemTimeText.activeSelf) {
 			InventoryItem item = playerData.Inventory.FirstOrDefault(i => (int)i.subType == subtype && i.isFinanced);
-			TimeSpan passedTime = item.financeDueTime - DateTime.UtcNow;
-			int hour = passedTime.Hours + passedTime.Days * 24;
-			loseItemTimeText.GetComponent<Text>().text = hour + "h " + passedTime.Minutes + "min " + passedTime.Seconds + "s";
-			if (passedTime.TotalSeconds <= 0) {
+			TimeSpan remainingTime = item.financeDueTime - DateTime.UtcNow;
+			int hour = remainingTime.Hours + remainingTime.Days * 24;
+			loseItemTimeText.GetComponent<Text>().text = hour + "h " + remainingTime.Minutes + "min " + remainingTime.Seconds + "s";
+			if (remainingTime.TotalSeconds <= 0) {
 				loseItemTimeText.SetActive(false);
 				server.GetInventory();
 			}

@@ -400,10 +400,10 @@ public class MasksPawnShop : MonoBehaviour
         pawnShop.terminateFinanceButton.SetActive(true);
 
         TimeSpan passedTime = DateTime.UtcNow - GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeTime;
-        TimeSpan dueTime = GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+        TimeSpan remainingTime = GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
 
-        int hour = dueTime.Hours;
-        if (dueTime.Days > 0) hour += dueTime.Days * 24;
+        int hour = remainingTime.Hours;
+        if (remainingTime.Days > 0) hour += remainingTime.Days * 24;
         if (hour < 24)
         {
             print("inside if of FinancedSetup gun < 24");
@@ -438,11 +438,11 @@ public class MasksPawnShop : MonoBehaviour
 
         while (loseItemTimeText.activeSelf)
         {
-            TimeSpan dueTime = GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+            TimeSpan remainingTime = GameManager.Instance.playerData.Masks.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
 
-            int hour = dueTime.Hours;
-            if (dueTime.Days > 0) hour += dueTime.Days * 24;
-            loseItemTimeText.GetComponent<Text>().text = hour + "h " + dueTime.Minutes + "min " + dueTime.Seconds + "s";
+            int hour = remainingTime.Hours;
+            if (remainingTime.Days > 0) hour += remainingTime.Days * 24;
+            loseItemTimeText.GetComponent<Text>().text = hour + "h " + remainingTime.Minutes + "min " + remainingTime.Seconds + "s";
             yield return new WaitForSeconds(1f);
         }
     }

@@ -447,11 +447,11 @@ public class HousesPawnShop : MonoBehaviour {
 		pawnShop.terminateFinanceButton.SetActive(true);
 
 		TimeSpan financeTime = DateTime.UtcNow - houses.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeTime;
-		TimeSpan dueTime = houses.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
+		TimeSpan remainingTime = houses.Where(i => (int)i.subType == itemType && i.isFinanced == true).First().financeDueTime - DateTime.UtcNow;
 
-		int hour =  dueTime.Hours;
-		if (dueTime.Days > 0) {
-			hour += dueTime.Days * 24;
+		int hour =  remainingTime.Hours;
+		if (remainingTime.Days > 0) {
+			hour += remainingTime.Days * 24;
 		}
 
 		if (hour < 24) {
@@ -486,14 +486,14 @@ public class HousesPawnShop : MonoBehaviour {
 		loseItemTimeText.SetActive (true);
 
 		while (loseItemTimeText.activeSelf) {
-			TimeSpan dueTime = houses.Where (i => (int)i.subType == itemType && i.isFinanced == true).First ().financeDueTime - DateTime.UtcNow;
-			int hour = dueTime.Hours;
+			TimeSpan remainingTime = houses.Where (i => (int)i.subType == itemType && i.isFinanced == true).First ().financeDueTime - DateTime.UtcNow;
+			int hour = remainingTime.Hours;
 
-			if (dueTime.Days > 0) {
-				hour += dueTime.Days * 24;
+			if (remainingTime.Days > 0) {
+				hour += remainingTime.Days * 24;
 			}
 
-			loseItemTimeText.GetComponent<Text> ().text = hour + "h " + dueTime.Minutes + "min " + dueTime.Seconds + "s";
+			loseItemTimeText.GetComponent<Text> ().text = hour + "h " + remainingTime.Minutes + "min " + remainingTime.Seconds + "s";
 
 			yield return new WaitForSeconds (1);
 		}
